@@ -24,7 +24,9 @@ namespace CaldaVan.UIFramework
 		Special,
 		OnChange,
 		OnSelectionChange,
-		InitialControl
+		InitialControl,
+		License,
+		Sort
 	}
 	#endregion
 }
