@@ -255,6 +255,9 @@ namespace CaldaVan.ZendeTro
                 case FieldType.Int64:
                     return reader.ReadInt64();
 
+                case FieldType.Decimal:
+                    return reader.ReadDecimal();
+
                 case FieldType.Single:
                     return reader.ReadSingle();
 
@@ -264,6 +267,9 @@ namespace CaldaVan.ZendeTro
                 case FieldType.DateTime:
                 case FieldType.Date:
                     return DateTime.FromBinary(reader.ReadInt64());
+
+                case FieldType.TimeSpan:
+                    return new TimeSpan(reader.ReadInt64());
 
                 case FieldType.Binary:
                     var blobLength = reader.ReadInt32();
@@ -279,8 +285,8 @@ namespace CaldaVan.ZendeTro
                     return blob;
 
                 default:
-                    // Decimal and TimeSpan have no case in either direction, so a column of those
-                    // types cannot be carried unless its value is null or a string.
+                    // None and Unknown have no payload, so a column of those types cannot be
+                    // carried unless its value is null or a string.
                     throw new NotImplementedException($"{nameof(ReadValue)} not implemented for {nameof(FieldType)}: {fieldType.GetName()} ({(int)fieldType})");
             }
         }
@@ -370,6 +376,10 @@ namespace CaldaVan.ZendeTro
                     writer.Write((long)value);
                     break;
 
+                case FieldType.Decimal:
+                    writer.Write((decimal)value);
+                    break;
+
                 case FieldType.Single:
                     writer.Write((float)value);
                     break;
@@ -383,6 +393,10 @@ namespace CaldaVan.ZendeTro
                     // ToBinary keeps the DateTime Kind, so FromBinary gives back the same Kind and
                     // ticks.
                     writer.Write(((DateTime)value).ToBinary());
+                    break;
+
+                case FieldType.TimeSpan:
+                    writer.Write(((TimeSpan)value).Ticks);
                     break;
 
                 case FieldType.Binary:

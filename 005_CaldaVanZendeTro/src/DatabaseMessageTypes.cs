@@ -867,8 +867,8 @@ namespace CaldaVan.ZendeTro
             QueryID = queryID;
             Messages = messages;
 
-            // DatabaseID is not written to Data, so on read it comes only from the base message
-            // and is not derived from the inner messages again.
+            // DatabaseID is not written to Data; on read it is taken from the first inner
+            // message again.
             if ((messages != null) && (Messages.Length > 0))
                 DatabaseID = Messages[0].DatabaseID;
 
@@ -979,6 +979,8 @@ namespace CaldaVan.ZendeTro
                         }
 
                         Messages = messages;
+                        if (messages.Length > 0)
+                            DatabaseID = messages[0].DatabaseID;
                     }
                 }
             }

@@ -460,6 +460,8 @@ namespace CaldaVan.ZendeTro
       Unused2,
       Sentient,
       MASC,
+      Standard,
+      Partner,
       
       /// <summary>
       /// Total follows the last real member, so it equals the member count as long as the numbering
@@ -493,6 +495,7 @@ namespace CaldaVan.ZendeTro
       RFID,
       Perimeter,
       CustomProtocol,
+      To_Be_Determined,
 
       /// <summary>
       /// None comes after the last class; values sent as a byte must keep this ordering for both
@@ -511,11 +514,13 @@ namespace CaldaVan.ZendeTro
       Fingerprint,
       ISMonCtrlAPI,
       LiveVideo,
+      Camera = LiveVideo,
       RedundantServers,
       RFIDTagEncoding,
       Training,
       VisitorManagement,
       Biometrics,
+      WIFI,
 
       Total
     }
@@ -564,10 +569,10 @@ namespace CaldaVan.ZendeTro
     {
       get
       {
-        // Demo mode means the license is not valid, can expire, and its expiry has passed in local
-        // time. LicenseExpiration comes back from FromFileTimeUtc with Kind Utc, so the comparison
-        // uses raw ticks across different kinds.
-        return !LicenseValid && LicenseCanExpire && LicenseExpiration < DateTime.Now;
+        // Demo mode means the license is not valid, can expire, and its expiry has passed.
+        // LicenseExpiration comes back from FromFileTimeUtc with Kind Utc, so both sides are
+        // compared in UTC.
+        return !LicenseValid && LicenseCanExpire && LicenseExpiration.ToUniversalTime() < DateTime.UtcNow;
       }
     }
     public Boolean LicenseCanExpire { get; private set; }

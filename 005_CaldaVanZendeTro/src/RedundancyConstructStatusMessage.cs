@@ -38,18 +38,18 @@ namespace CaldaVan.ZendeTro
         {
           // Each blob is written as a 4-byte length followed by that many bytes. There are six
           // blobs, always in this fixed order.
-          writer.Write((uint)SessionStream.GetBuffer().Length);
-          writer.Write(SessionStream.GetBuffer(), 0, SessionStream.GetBuffer().Length);
-          writer.Write((uint)TimerStream.GetBuffer().Length);
-          writer.Write(TimerStream.GetBuffer(), 0, TimerStream.GetBuffer().Length);
-          writer.Write((uint)DoorConstructStream.GetBuffer().Length);
-          writer.Write(DoorConstructStream.GetBuffer(), 0, DoorConstructStream.GetBuffer().Length);
-          writer.Write((uint)AlarmZoneStream.GetBuffer().Length);
-          writer.Write(AlarmZoneStream.GetBuffer(), 0, AlarmZoneStream.GetBuffer().Length);
-          writer.Write((uint)CallStationStream.GetBuffer().Length);
-          writer.Write(CallStationStream.GetBuffer(), 0, CallStationStream.GetBuffer().Length);
-          writer.Write((uint)CustomScriptStream.GetBuffer().Length);
-          writer.Write(CustomScriptStream.GetBuffer(), 0, CustomScriptStream.GetBuffer().Length);
+          writer.Write((uint)SessionStream.Length);
+          writer.Write(SessionStream.ToArray());
+          writer.Write((uint)TimerStream.Length);
+          writer.Write(TimerStream.ToArray());
+          writer.Write((uint)DoorConstructStream.Length);
+          writer.Write(DoorConstructStream.ToArray());
+          writer.Write((uint)AlarmZoneStream.Length);
+          writer.Write(AlarmZoneStream.ToArray());
+          writer.Write((uint)CallStationStream.Length);
+          writer.Write(CallStationStream.ToArray());
+          writer.Write((uint)CustomScriptStream.Length);
+          writer.Write(CustomScriptStream.ToArray());
 
           Data = m.ToArray();
         }
