@@ -478,7 +478,7 @@ namespace CaldaVan.CommonUtil
                             if (ss.Parent.Logger != null) ss.Parent.Logger.Write(string.Format("{0} Queueing message, used {1} bytes, {2} remaining", ss.Parent.Name, i - start, count - i));
                             // The dictionary is static, so every MessageSocket in the process maps
                             // types the same way.
-                            MessageBase message = MessageDictionary.GetMessageOfType(ss.FromRemoteMessage);
+                            MessageBase message = (MessageBase)MessageDictionary.GetMessageOfType(ss.FromRemoteMessage);
                             MessageFrom MessageFrom = new MessageFrom(ss, message);
                             if (ss.Parent.Logger != null) ss.Parent.Logger.Write(ss.Parent.Name + " Queued message: " + message);
 

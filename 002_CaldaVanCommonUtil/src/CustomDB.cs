@@ -118,7 +118,7 @@ namespace CaldaVan.CommonUtil
         // constructor to use when you want to select data from multiple tables, which must be joined (e.g. from datasect "DeviceType,Device")
         public CustomDB(string tableName, Type objectType, string fieldToFilterOutDefaultRec = "")
         {
-            if (dbConnectionString.Length == 0)
+            if (string.IsNullOrEmpty(dbConnectionString))
                 throw new ArgumentException("Connection string not set.");
 
             // The auto-increment cache is static and shared by all instances. It is loaded once,

@@ -224,8 +224,8 @@ namespace CaldaVan.CommonUtil
                     //Our read cursor moves up however many bytes we actually copied out.
                     used += howmuchtocopy;
 
-                    //Make sure we read the whole header
-                    if (HeaderSize == MessageHeaderSize)
+                    //Make sure we read the whole header; only the first chunk's header starts the message
+                    if (HeaderSize == MessageHeaderSize && Received == 0)
                     {
                         int totalSize = TotalSizeFromHeader;
                         if (totalSize < 0)
@@ -233,7 +233,6 @@ namespace CaldaVan.CommonUtil
 
                         Type = TypeFromHeader;
                         Data = new byte[Math.Min(totalSize, MessageBlockSize)]; // IMPORTANT! Grows as data arrives.
-                        Received = 0; // Reset us back to the start of the buffer.
                     }
                 }
 
@@ -241,9 +240,11 @@ namespace CaldaVan.CommonUtil
                 if (HeaderSize == MessageHeaderSize)
                 {
                     int expected = TotalSizeFromHeader;
+                    // Each chunk carries its own header; read this chunk's data only, then the next header.
+                    int chunkEnd = OffsetFromHeader + ChunkSizeFromHeader;
                     if (expected > 0)
                     {
-                        int howmuchtoread = Math.Min(expected - Received, bytes - used);
+                        int howmuchtoread = Math.Min(chunkEnd - Received, bytes - used);
 
                         if (Received + howmuchtoread > Data.Length)
                         {
@@ -258,10 +259,11 @@ namespace CaldaVan.CommonUtil
                         used += howmuchtoread;
                     }
 
-                    if (Received == expected)
+                    if (Received == chunkEnd)
                     {
                         HeaderSize = 0;
-                        return true;
+                        if (Received == expected)
+                            return true;
                     }
                 }
             }

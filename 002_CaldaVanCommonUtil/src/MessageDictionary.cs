@@ -21,6 +21,12 @@ namespace CaldaVan.CommonUtil {
         static Dictionary<short, Type> dictionary;
 
         /// <summary>
+        /// Held while the table is built, so instances created on several threads at once build
+        /// it only once and none of them sees it half built.
+        /// </summary>
+        static readonly object buildLock = new object();
+
+        /// <summary>
         /// Logger is used for debugging.
         /// </summary>
         public LoggerBase Logger { get; set; }
@@ -89,27 +95,29 @@ namespace CaldaVan.CommonUtil {
         /// iterate through product assemblies to build dictionary of message types.
         /// </summary>
         private void Build() {
-            // A table left by an earlier instance is reused as is. The list properties of this
-            // instance then stay null, and the public BuildFromAssembly overloads would throw on
-            // them.
-            if(dictionary != null)
-                return;
+            lock(buildLock) {
+                // A table left by an earlier instance is reused as is. The list properties of this
+                // instance then stay null, and the public BuildFromAssembly overloads would throw on
+                // them.
+                if(dictionary != null)
+                    return;
 
-            if(Logger != null)
-                Logger.Write("MessageDictionary:");
+                if(Logger != null)
+                    Logger.Write("MessageDictionary:");
 
-            dictionary = new Dictionary<short, Type>();
+                dictionary = new Dictionary<short, Type>();
 
-            ProductAssemblies = new List<Assembly>(GetLoadedProductAssemblies());
+                ProductAssemblies = new List<Assembly>(GetLoadedProductAssemblies());
 
-            // keep track of assemblies that we've processed to avoid
-            // getting caught in cycles.
-            ProcessedAssemblyNames = new List<string>();
-            FailedAssemblyNames = new List<string>();
+                // keep track of assemblies that we've processed to avoid
+                // getting caught in cycles.
+                ProcessedAssemblyNames = new List<string>();
+                FailedAssemblyNames = new List<string>();
 
-            // first, add the messages from assemblies that we know about.
-            foreach(var assembly in ProductAssemblies)
-                BuildFromAssembly(assembly);
+                // first, add the messages from assemblies that we know about.
+                foreach(var assembly in ProductAssemblies)
+                    BuildFromAssembly(assembly);
+            }
         }
 
         /// <summary>

@@ -86,9 +86,9 @@ namespace CaldaVan.CommonUtil
         {
             using (BinaryReader reader = new BinaryReader(Stream))
             {
-                MessageBase message = new MessageBase();
                 while (!StopReading)
                 {
+                    MessageBase message = new MessageBase();
                     try
                     {
                         if (!reader.BaseStream.CanRead)

@@ -559,9 +559,9 @@ namespace CaldaVan.CommonUtil
 
 		private ICollection<string> GetSetupInstalledGroupItems(string groupName)
 		{
-			// The set uses the default case-sensitive string comparer, so the Contains checks in
-			// GetIs*Installed and Load* are case-sensitive.
-			HashSet<string> resultItems = new HashSet<string>();
+			// Names compare ignoring case, as the Windows registry does (Mono's registry returns
+			// key names lower-cased).
+			HashSet<string> resultItems = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			ReadProductKey(Path.Combine("Setup", groupName), delegate(RegistryKey groupKey)
 			{
 				if (groupKey != null)
@@ -956,19 +956,28 @@ namespace CaldaVan.CommonUtil
 				// Try to load from the global assembly cache (if asked to do so)
 				if (options.HasFlag(ResolveProductAssemblyOptions.CheckGlobalAssemblyCache))
 				{
-					AssemblyName globalCacheAssemblyName = (AssemblyName)assemblyName.Clone();
-					// Clearing the version lets the global assembly cache enumerate every version
-					// of the name. AssemblyNameMatches then applies the version rules.
-					if (allowLaterVersion) globalCacheAssemblyName.Version = null;
-					foreach (AssemblyName itemAssemblyName in FusionWrapper.EnumCachedAssemblyNames(globalCacheAssemblyName.FullName, true, true, false, false, true, false))
+					// Fusion (the global assembly cache) is Windows-only; where it is missing the
+					// lookup is logged and skipped like a failing registry source.
+					try
 					{
-						if (AssemblyNameMatches(itemAssemblyName, assemblyName, allowLaterVersion))
+						AssemblyName globalCacheAssemblyName = (AssemblyName)assemblyName.Clone();
+						// Clearing the version lets the global assembly cache enumerate every version
+						// of the name. AssemblyNameMatches then applies the version rules.
+						if (allowLaterVersion) globalCacheAssemblyName.Version = null;
+						foreach (AssemblyName itemAssemblyName in FusionWrapper.EnumCachedAssemblyNames(globalCacheAssemblyName.FullName, true, true, false, false, true, false))
 						{
-							// This is a per-iteration copy so each deferred load captures its own
-							// name.
-							var itemAssemblyName2 = itemAssemblyName;
-							checkCandidateAssembly(itemAssemblyName2, () => Assembly.Load(itemAssemblyName2));
+							if (AssemblyNameMatches(itemAssemblyName, assemblyName, allowLaterVersion))
+							{
+								// This is a per-iteration copy so each deferred load captures its own
+								// name.
+								var itemAssemblyName2 = itemAssemblyName;
+								checkCandidateAssembly(itemAssemblyName2, () => Assembly.Load(itemAssemblyName2));
+							}
 						}
+					}
+					catch (Exception ex)
+					{
+						Debug.WriteLine("Exception while searching the global assembly cache for \"{0}\": {1}", assemblyName, ex);
 					}
 				}
 

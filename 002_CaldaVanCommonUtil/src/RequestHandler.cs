@@ -349,7 +349,7 @@ namespace CaldaVan.CommonUtil
         }
 
         /// <summary>
-        /// The base answers Connect with a Connected status and ignores heartbeats, while other
+        /// The base answers Connect with a Success status and ignores heartbeats, while other
         /// types are only logged. Overrides should call it to keep that reply.
         /// </summary>
         public virtual void ProcessMessage(SocketState socketState, MessageBase message)
@@ -363,7 +363,7 @@ namespace CaldaVan.CommonUtil
             {
                 case (short) MessageTypes.Connect:
                     socketState.Parent.Name = ((ConnectMessage) message).ClientName;
-                    SendClientMessage(socketState, new ConnectStatusMessage(ConnectionStatus.Connected));
+                    SendClientMessage(socketState, new ConnectStatusMessage(ConnectionStatus.Success));
                     break;
                 case (short ) MessageTypes.Heartbeat:
                     break;

@@ -134,7 +134,7 @@ namespace CaldaVan.CommonUtil
             }
             catch (Exception e)
             {
-                if (logger != null) logger.Write("SimpleSocket.GetIPEndPoint exception: ", e.ToString());
+                if (logger != null) logger.Write("SimpleSocket.GetIPEndPoint exception: {0}", e.ToString());
             }
 
             if (logger != null)

@@ -211,7 +211,7 @@ namespace CaldaVan.ISTree
 						messages.Add(new SetStateMessage(DateTime.UtcNow, action.Target.Parent.Parent.ID, action.Target.Parent.Index, action.Target.Index, SetStateMessage.StateType.ClearForce, ushort.MaxValue, false, uint.MaxValue));
 						break;
 					case ActionType.ShuntAlarm:
-						messages.Add(new SetStateMessage(DateTime.UtcNow, action.Target.Parent.Parent.ID, action.Target.Parent.Index, action.Target.Index, SetStateMessage.StateType.ShuntAlarm, ushort.MaxValue, false, uint.MaxValue));
+						messages.Add(new SetStateMessage(DateTime.UtcNow, action.Target.Parent.Parent.ID, action.Target.Parent.Index, action.Target.Index, SetStateMessage.StateType.Shunt, ushort.MaxValue, false, uint.MaxValue));
 						break;
 					case ActionType.ClearShunt:
 						messages.Add(new SetStateMessage(DateTime.UtcNow, action.Target.Parent.Parent.ID, action.Target.Parent.Index, action.Target.Index, SetStateMessage.StateType.ClearShunt, ushort.MaxValue, false, uint.MaxValue));
@@ -229,7 +229,7 @@ namespace CaldaVan.ISTree
 						messages.Add(new CustomScriptMessage(action.Target.ID, CustomScriptMessage.CommandType.Start));
 						break;
 					case ActionType.ResetCounter:
-						messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.Clear));
+						messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.Reset));
 						break;
 					// Pulse sends the same timer Start command as StartTimer.
 					case ActionType.Pulse:
@@ -289,19 +289,19 @@ namespace CaldaVan.ISTree
 									messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.Decrement));
 									break;
 								case ActionType.AutoIncrementSecond:
-									messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.AutoIncrementSec));
+									messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.AutoIncSec));
 									break;
 								case ActionType.AutoIncrementMinute:
-									messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.AutoIncrementMin));
+									messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.AutoIncMin));
 									break;
 								case ActionType.AutoDecrementSecond:
-									messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.AutoDecrementSec));
+									messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.AutoDecSec));
 									break;
 								case ActionType.AutoDecrementMinute:
-									messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.AutoDecrementMin));
+									messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.AutoDecMin));
 									break;
 								case ActionType.ClearAutoIncrementDecrement:
-									messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.AutoIncrementDecrementClear));
+									messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.ClearAutoIncDec));
 									break;
 							}
 						}
@@ -310,10 +310,10 @@ namespace CaldaVan.ISTree
 							switch(action.Action)
 							{
 								case ActionType.IncrementCounter:
-									messages.Add(new SetStateMessage(DateTime.UtcNow, action.Target.Parent.Parent.ID, action.Target.Parent.Index, action.Target.Index, SetStateMessage.StateType.IncrementCounter, ushort.MaxValue, false, uint.MaxValue));
+									messages.Add(new SetStateMessage(DateTime.UtcNow, action.Target.Parent.Parent.ID, action.Target.Parent.Index, action.Target.Index, SetStateMessage.StateType.Increment, ushort.MaxValue, false, uint.MaxValue));
 									break;
 								case ActionType.DecrementCounter:
-									messages.Add(new SetStateMessage(DateTime.UtcNow, action.Target.Parent.Parent.ID, action.Target.Parent.Index, action.Target.Index, SetStateMessage.StateType.DecrementCounter, ushort.MaxValue, false, uint.MaxValue));
+									messages.Add(new SetStateMessage(DateTime.UtcNow, action.Target.Parent.Parent.ID, action.Target.Parent.Index, action.Target.Index, SetStateMessage.StateType.Decrement, ushort.MaxValue, false, uint.MaxValue));
 									break;
 								case ActionType.AutoDecrementSecond:
 									messages.Add(new SetStateMessage(DateTime.UtcNow, action.Target.Parent.Parent.ID, action.Target.Parent.Index, action.Target.Index, SetStateMessage.StateType.AutoDecrementSecond, ushort.MaxValue, false, uint.MaxValue));
@@ -510,22 +510,22 @@ namespace CaldaVan.ISTree
 						SetHotObject(hotObjects, action.Target);
 						break;
 					case ActionType.DownloadHolidays:
-						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.DownloadHolidays));
+						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.Holidays));
 						break;
 					case ActionType.DownloadTimeZones:
-						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.DownloadTimeZones));
+						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.TimeZones));
 						break;
 					case ActionType.DownloadCards:
-						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.DownloadCards));
+						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.Cards));
 						break;
 					case ActionType.DownloadComplete:
-						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.DownloadComplete));
+						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.Complete));
 						break;
 					case ActionType.DownloadFirmware:
-						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.DownloadFirmware));
+						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.Firmware));
 						break;
 					case ActionType.DownloadSettings:
-						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.DownloadSettings));
+						messages.Add(new DownloadMessage(sessionID, action.Target.ID, DownloadType.Settings));
 						break;
 					case ActionType.VirtualizePanel:
 					case ActionType.UnvirtualizePanel:
@@ -733,7 +733,7 @@ namespace CaldaVan.ISTree
 							messages.Add(new DBGridMessage(sessionID, dbGridTarget2.ID, action.TargetID, (DBGridMessage.CommandType)(action.Action - ActionType.SortBy) + (byte)DBGridMessage.CommandType.SortBy));
 						break;
 					case ActionType.RecordBulkModify:
-						messages.Add(new DBGridMessage(sessionID, action.TargetID, action.TargetID, DBGridMessage.CommandType.ModifySeveral));
+						messages.Add(new DBGridMessage(sessionID, action.TargetID, action.TargetID, DBGridMessage.CommandType.RecordBulkModify));
 						break;
 					case ActionType.RecordSearch:
 						messages.Add(new DBGridMessage(sessionID, action.TargetID, action.TargetID, DBGridMessage.CommandType.RecordSearch));

@@ -206,12 +206,12 @@ namespace CaldaVan.ISTree
 		public virtual CardReadType ValidateRead(CardReadMessage cardRead, DBLoadResponseMessage cardData, List<uint> accessEntryIDs)
 		{
 			// Check activate date
-			if ((DateTime)cardData.GetValue("activate_date", FieldType.SQLDateTime, 0) > DateTime.Now)
-				return CardReadType.OutsideActivateDate;
+			if ((DateTime)cardData.GetValue("activate_date", FieldType.DateTime, 0) > DateTime.Now)
+				return CardReadType.CardInactive;
 
 			// A deactivate date equal to now already counts as expired.
-			if ((DateTime)cardData.GetValue("dactivate_date", FieldType.SQLDateTime, 0) <= DateTime.Now)
-				return CardReadType.PastDeactivateDate;
+			if ((DateTime)cardData.GetValue("dactivate_date", FieldType.DateTime, 0) <= DateTime.Now)
+				return CardReadType.CardExpired;
 
 			ISReader reader = Project.FindNode<ISReader>(cardRead.ReaderID);
 			if (reader != null)
@@ -233,12 +233,12 @@ namespace CaldaVan.ISTree
 
 								// Returns on the first matching row, so a later group granting the
 								// same reader at another time is never consulted.
-								return valid ? CardReadType.Valid : CardReadType.InvalidReaderTimeZone;
+								return valid ? CardReadType.ValidRead : CardReadType.TimezoneViolationReader;
 							}
 				}
 
 			// Also returned when the reader is not found or no group lists it.
-			return CardReadType.InvalidAccessEntry;
+			return CardReadType.InvalidReader;
 		}
 
 		/// <summary>
@@ -253,9 +253,9 @@ namespace CaldaVan.ISTree
 			List<MessageBase> messages = new List<MessageBase>();
 			// Values are unboxed to their stored types first, long and short, before narrowing;
 			// the database must supply exactly those types or the casts throw.
-			messages.Add(new CardStatusMessage(time, (ulong)(long)cardData.GetValue("card_number", FieldType.Number, 0),
-				(ulong)(long)cardData.GetValue("siteCode", FieldType.Number, 0),
-				(byte)(short)cardData.GetValue("card_format", FieldType.Combo, 0), reader.ID, null));
+			messages.Add(new CardStatusMessage(time, (ulong)(long)cardData.GetValue("card_number", FieldType.Int64, 0),
+				(ulong)(long)cardData.GetValue("siteCode", FieldType.Int64, 0),
+				(byte)(short)cardData.GetValue("card_format", FieldType.Int16, 0), reader.ID, null));
 			return messages;
 		}
 

@@ -391,12 +391,12 @@ namespace CaldaVan.ISTree
                 // equal arrays.
                 ActionArray selectedActions = new ActionArray(new List<ActionItem>() {
                     new ActionItem(ActionType.SelectCallStation, this),
-                    new ActionItem(ActionType.ToneMessage, clickSound)
+                    new ActionItem(ActionType.Play, clickSound)
                 });
 
                 ActionArray deselectedActions = new ActionArray(new List<ActionItem>() {
                     new ActionItem(ActionType.DeselectCallStation, this),
-                    new ActionItem(ActionType.ToneMessage, clickSound)
+                    new ActionItem(ActionType.Play, clickSound)
                 });
 
                 // Create screen object.
@@ -422,7 +422,7 @@ namespace CaldaVan.ISTree
                 // selected state deselects it; each click also plays the tone.
                 screenObject.States[0].MouseDownActionArray.AddRange(new List<ActionItem>() {
                     new ActionItem(ActionType.SelectCallStation, this),
-                    new ActionItem(ActionType.ToneMessage, clickSound)
+                    new ActionItem(ActionType.Play, clickSound)
                 });
 
                 // Select State
@@ -430,7 +430,7 @@ namespace CaldaVan.ISTree
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Selected, ExprQualifierType.None, ExprOperatorType.None)},
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.DeselectCallStation, this),
-                        new ActionItem(ActionType.ToneMessage, clickSound)
+                        new ActionItem(ActionType.Play, clickSound)
                     })
                 );
 
@@ -439,7 +439,7 @@ namespace CaldaVan.ISTree
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Disabled, ExprQualifierType.None, ExprOperatorType.None)},
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.SelectCallStation, this),
-                        new ActionItem(ActionType.ToneMessage, clickSound)
+                        new ActionItem(ActionType.Play, clickSound)
                     })
                 );
 
@@ -449,7 +449,7 @@ namespace CaldaVan.ISTree
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Disabled, ExprQualifierType.None, ExprOperatorType.None)},
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.DeselectCallStation, this),
-                        new ActionItem(ActionType.ToneMessage, clickSound)
+                        new ActionItem(ActionType.Play, clickSound)
                     })
                 );
 
@@ -458,7 +458,7 @@ namespace CaldaVan.ISTree
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.CallIn, ExprQualifierType.None, ExprOperatorType.None)},
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.SelectCallStation, this),
-                        new ActionItem(ActionType.ToneMessage, clickSound)
+                        new ActionItem(ActionType.Play, clickSound)
                     })
                 );
 
@@ -468,7 +468,7 @@ namespace CaldaVan.ISTree
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.CallIn, ExprQualifierType.None, ExprOperatorType.None)},
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.DeselectCallStation, this),
-                        new ActionItem(ActionType.ToneMessage, clickSound)
+                        new ActionItem(ActionType.Play, clickSound)
                     })
                 );
 
@@ -478,7 +478,7 @@ namespace CaldaVan.ISTree
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.CallIn, ExprQualifierType.None, ExprOperatorType.None)},  
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.SelectCallStation, this),
-                        new ActionItem(ActionType.ToneMessage, clickSound)
+                        new ActionItem(ActionType.Play, clickSound)
                     })
                 );
 
@@ -489,7 +489,7 @@ namespace CaldaVan.ISTree
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Selected, ExprQualifierType.None, ExprOperatorType.None)},
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.DeselectCallStation, this),
-                        new ActionItem(ActionType.ToneMessage, clickSound)
+                        new ActionItem(ActionType.Play, clickSound)
                     })
                 );
 
@@ -500,7 +500,7 @@ namespace CaldaVan.ISTree
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Disabled, ExprQualifierType.None, ExprOperatorType.None)},
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.SelectCallStation, this),
-                        new ActionItem(ActionType.ToneMessage, clickSound)
+                        new ActionItem(ActionType.Play, clickSound)
                     })
                 );
 
@@ -512,7 +512,7 @@ namespace CaldaVan.ISTree
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Selected, ExprQualifierType.None, ExprOperatorType.None)},  
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.DeselectCallStation, this),
-                        new ActionItem(ActionType.ToneMessage, clickSound)
+                        new ActionItem(ActionType.Play, clickSound)
                     })
                 );
 
@@ -521,7 +521,7 @@ namespace CaldaVan.ISTree
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Tamper, ExprQualifierType.None, ExprOperatorType.None)}, 
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.SelectCallStation, this),
-                        new ActionItem(ActionType.ToneMessage, clickSound)
+                        new ActionItem(ActionType.Play, clickSound)
                     })
                 );
 
@@ -531,7 +531,7 @@ namespace CaldaVan.ISTree
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Tamper, ExprQualifierType.None, ExprOperatorType.None)},  
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.DeselectCallStation, this),
-                        new ActionItem(ActionType.ToneMessage, clickSound)
+                        new ActionItem(ActionType.Play, clickSound)
                     })
                 );
 

@@ -248,7 +248,7 @@ namespace CaldaVan.ISTree
                 plus.States[0].LabelHorizJust = HorizontalAlignment.Center;
 
                 //setup action point on the plus screen object
-                plus.States[0].MouseDownActionArray.Add(new ActionItem(ActionType.PulseIOPoint, click));
+                plus.States[0].MouseDownActionArray.Add(new ActionItem(ActionType.Play, click));
                 plus.States[0].MouseDownActionArray.Add(new ActionItem(ActionType.IncrementCounter, this));
 
                 background.Add(plus);
@@ -263,7 +263,7 @@ namespace CaldaVan.ISTree
                 minus.States[0].LabelHorizJust = HorizontalAlignment.Center;
 
                 //setup action point on the minus screen object
-                minus.States[0].MouseDownActionArray.Add(new ActionItem(ActionType.PulseIOPoint, click));
+                minus.States[0].MouseDownActionArray.Add(new ActionItem(ActionType.Play, click));
                 minus.States[0].MouseDownActionArray.Add(new ActionItem(ActionType.DecrementCounter, this));
 
                 background.Add(minus);

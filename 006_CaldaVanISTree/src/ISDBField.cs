@@ -25,25 +25,25 @@ namespace CaldaVan.ISTree
         [RuleType(UIRuleType.Editable, StringValue = "IsInternal", BoolValue = true)]
         [RuleType(UIRuleType.Editable, StringValue = "IsCustom", BoolValue = true)]
         //binary
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "GUID", IntValue = (int)IC.FieldType.BINARY)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "GUID", IntValue = (int)IC.FieldType.Guid)]
         // string
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "String", IntValue = (int)IC.FieldType.STRING)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "String", IntValue = (int)IC.FieldType.String)]
         //boolean            
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Boolean", IntValue = (int)IC.FieldType.BOOL)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Boolean", IntValue = (int)IC.FieldType.Boolean)]
         //numeric
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Byte", IntValue = (int)IC.FieldType.BYTE)]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Int16", IntValue = (int)IC.FieldType.INT16)]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Int32", IntValue = (int)IC.FieldType.INT32)]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Int64", IntValue = (int)IC.FieldType.INT64)]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Decimal", IntValue = (int)IC.FieldType.DECIMAL)]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Single", IntValue = (int)IC.FieldType.FLOAT)]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Double", IntValue = (int)IC.FieldType.DOUBLE)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Byte", IntValue = (int)IC.FieldType.Byte)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Int16", IntValue = (int)IC.FieldType.Int16)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Int32", IntValue = (int)IC.FieldType.Int32)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Int64", IntValue = (int)IC.FieldType.Int64)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Decimal", IntValue = (int)IC.FieldType.Decimal)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Single", IntValue = (int)IC.FieldType.Single)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Double", IntValue = (int)IC.FieldType.Double)]
         //datetime
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Date", IntValue = (int)IC.FieldType.DATE)]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "DateTime", IntValue = (int)IC.FieldType.DATETIME)]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "TimeSpan", IntValue = (int)IC.FieldType.TIMESPAN)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Date", IntValue = (int)IC.FieldType.Date)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "DateTime", IntValue = (int)IC.FieldType.DateTime)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "TimeSpan", IntValue = (int)IC.FieldType.TimeSpan)]
         //Other
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Binary", IntValue = (int)IC.FieldType.BLOB)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Binary", IntValue = (int)IC.FieldType.Binary)]
         public IC.FieldType FieldType { get; set; }
 
         /// <summary>
@@ -52,44 +52,44 @@ namespace CaldaVan.ISTree
         [ControlType(UIControlType.NumberBoxControl, Label = "Field Size:", LabelID = "FIELDSIZE")]
         [RuleType(UIRuleType.Editable, StringValue = "IsInternal", BoolValue = true)]
         [RuleType(UIRuleType.Editable, StringValue = "IsCustom", BoolValue = true)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.BINARY)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.BOOL)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.BYTE)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.INT16)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.INT32)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.INT64)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DECIMAL)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.FLOAT)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DOUBLE)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DATE)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DATETIME)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.TIMESPAN)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.BLOB)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Guid)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Boolean)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Byte)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Int16)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Int32)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Int64)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Decimal)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Single)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Double)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Date)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DateTime)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.TimeSpan)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Binary)]
         public int FieldSize { get; set; }
 
         /// <summary>
         /// Editable only for internal, non-custom fields, and only for the field types listed
-        /// below; BYTE and BLOB are not among them.
+        /// below; Byte and Binary are not among them.
         /// </summary>
         [ControlType(UIControlType.ComboBoxControl, Label = "Special Field Type:", LabelID = "SPECIALFIELDTYPE")]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "None", IntValue = (int)IC.SpecialFieldType.NONE)]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Photo", IntValue = (int)IC.SpecialFieldType.PHOTO)]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Signature", IntValue = (int)IC.SpecialFieldType.SIGNATURE)]
-        [RuleType(UIRuleType.Validation_Int32, StringValue = "Fingerprint", IntValue = (int)IC.SpecialFieldType.FINGERPRINT)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "None", IntValue = (int)IC.SpecialFieldType.None)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Photo", IntValue = (int)IC.SpecialFieldType.Photo)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Signature", IntValue = (int)IC.SpecialFieldType.Signature)]
+        [RuleType(UIRuleType.Validation_Int32, StringValue = "Fingerprint", IntValue = (int)IC.SpecialFieldType.Fingerprint)]
         [RuleType(UIRuleType.Editable, StringValue = "IsInternal", BoolValue = true)]
         [RuleType(UIRuleType.Editable, StringValue = "IsCustom", BoolValue = false)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.BINARY)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.STRING)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.BOOL)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.INT16)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.INT32)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.INT64)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DECIMAL)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.FLOAT)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DOUBLE)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DATE)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DATETIME)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.TIMESPAN)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Guid)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.String)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Boolean)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Int16)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Int32)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Int64)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Decimal)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Single)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Double)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Date)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DateTime)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.TimeSpan)]
         public IC.SpecialFieldType SpecialFieldType { get; set; }
 
         /// <summary>
@@ -141,18 +141,18 @@ namespace CaldaVan.ISTree
         /// Indicates whether this field is required.
         /// </summary>
         [ControlType(UIControlType.CheckBoxControl, Label = "Required:", LabelID = "ISREQUIRED")]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.BINARY)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.BOOL)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.BYTE)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.INT16)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.INT32)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.INT64)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DECIMAL)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.FLOAT)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DOUBLE)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DATE)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DATETIME)]
-        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.TIMESPAN)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Guid)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Boolean)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Byte)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Int16)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Int32)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Int64)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Decimal)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Single)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Double)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.Date)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.DateTime)]
+        [RuleType(UIRuleType.Editable, StringValue = "FieldType", IntValue = (int)IC.FieldType.TimeSpan)]
         public bool IsRequired { get; set; }
 
         /// <summary>
@@ -199,27 +199,27 @@ namespace CaldaVan.ISTree
                 {
                     switch (this.FieldType)
                     {
-                        case IC.FieldType.STRING: return "ISDBField_text";
-                        case IC.FieldType.BOOL: return "ISDBField_boolean";
-                        // BINARY is grouped with the numeric types here, so it gets the numeric
+                        case IC.FieldType.String: return "ISDBField_text";
+                        case IC.FieldType.Boolean: return "ISDBField_boolean";
+                        // Guid is grouped with the numeric types here, so it gets the numeric
                         // icon even though IsNumeric does not count it.
-                        case IC.FieldType.BINARY:
-                        case IC.FieldType.BYTE:
-                        case IC.FieldType.DECIMAL:
-                        case IC.FieldType.DOUBLE:
-                        case IC.FieldType.INT16:
-                        case IC.FieldType.INT32:
-                        case IC.FieldType.INT64:
-                        case IC.FieldType.FLOAT:
+                        case IC.FieldType.Guid:
+                        case IC.FieldType.Byte:
+                        case IC.FieldType.Decimal:
+                        case IC.FieldType.Double:
+                        case IC.FieldType.Int16:
+                        case IC.FieldType.Int32:
+                        case IC.FieldType.Int64:
+                        case IC.FieldType.Single:
                             return "ISDBField_numeric";
-                        case IC.FieldType.DATE:
-                        case IC.FieldType.TIMESPAN:
-                        case IC.FieldType.DATETIME:
+                        case IC.FieldType.Date:
+                        case IC.FieldType.TimeSpan:
+                        case IC.FieldType.DateTime:
                             return "ISDBField_date";
-                        case IC.FieldType.BLOB:
-                            // A BLOB shows the image icon only for Photo or Signature; Fingerprint
+                        case IC.FieldType.Binary:
+                            // A Binary field shows the image icon only for Photo or Signature; Fingerprint
                             // and None fall through to the generic binary icon.
-                            if (SpecialFieldType == IC.SpecialFieldType.PHOTO || SpecialFieldType == IC.SpecialFieldType.SIGNATURE)
+                            if (SpecialFieldType == IC.SpecialFieldType.Photo || SpecialFieldType == IC.SpecialFieldType.Signature)
                                 return "ISDBField_image";
                             else
                                 return "ISDBField_binary";
@@ -233,13 +233,13 @@ namespace CaldaVan.ISTree
         }
 
         /// <summary>
-        /// True only for STRING; every other type, including BLOB, reports false.
+        /// True only for String; every other type, including Binary, reports false.
         /// </summary>
         public bool IsAlpha
         {
             get
             {
-                return this.FieldType == IC.FieldType.STRING;
+                return this.FieldType == IC.FieldType.String;
             }
         }
 
@@ -247,15 +247,15 @@ namespace CaldaVan.ISTree
         {
             get
             {
-                // BINARY, BOOL, the date types and BLOB are excluded, so only the seven listed
+                // Guid, Boolean, the date types and Binary are excluded, so only the seven listed
                 // types count as numeric.
-                return this.FieldType == IC.FieldType.BYTE   ||
-                       this.FieldType == IC.FieldType.DECIMAL||
-                       this.FieldType == IC.FieldType.DOUBLE ||
-                       this.FieldType == IC.FieldType.INT16  ||
-                       this.FieldType == IC.FieldType.INT32  ||
-                       this.FieldType == IC.FieldType.INT64  ||
-                       this.FieldType == IC.FieldType.FLOAT;
+                return this.FieldType == IC.FieldType.Byte   ||
+                       this.FieldType == IC.FieldType.Decimal||
+                       this.FieldType == IC.FieldType.Double ||
+                       this.FieldType == IC.FieldType.Int16  ||
+                       this.FieldType == IC.FieldType.Int32  ||
+                       this.FieldType == IC.FieldType.Int64  ||
+                       this.FieldType == IC.FieldType.Single;
             }
         }
 
@@ -284,7 +284,7 @@ namespace CaldaVan.ISTree
         /// <param name="specialFieldType"></param>
         public ISDBField(string name, string fieldName, IC.FieldType fieldType, int? fieldSize = null, bool isInternal = false,
                          bool isReadOnly = false, bool isForeignKey = false, bool isPrimaryKey = false,
-                         IC.SpecialFieldType specialFieldType = IC.SpecialFieldType.NONE, bool isCustom = false)
+                         IC.SpecialFieldType specialFieldType = IC.SpecialFieldType.None, bool isCustom = false)
         {
             Name = name;
             FieldName = fieldName;
@@ -336,11 +336,11 @@ namespace CaldaVan.ISTree
                 Name = "Control - " + this.Name,
                 DBField = this
             };
-            // BOOL maps to a check box and DATE or DATETIME to a date picker; every other type
+            // Boolean maps to a check box and Date or DateTime to a date picker; every other type
             // keeps whatever ControlType the new control starts with.
-            if (this.FieldType == IC.FieldType.BOOL)
+            if (this.FieldType == IC.FieldType.Boolean)
                 ctrl.ControlType = DBControlType.CheckBox;
-            else if (this.FieldType == IC.FieldType.DATE || this.FieldType == IC.FieldType.DATETIME)
+            else if (this.FieldType == IC.FieldType.Date || this.FieldType == IC.FieldType.DateTime)
                 ctrl.ControlType = DBControlType.DateTime;
             // A check box is 23 wide, square with the row height; other controls are 175 wide.
             ctrl.SetRectRegion(70, 0, ctrl.ControlType == DBControlType.CheckBox ? 23: 175, 23);

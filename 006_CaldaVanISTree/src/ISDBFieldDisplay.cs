@@ -466,7 +466,7 @@ namespace CaldaVan.ISTree
         public object GetDisplayValue(List<ColumnInfo> columns, List<object> row)
         {            
             //special case is if only one field and it's a string; just display it            
-            if (this.SourceFields.Count == 1 && this.SourceFields[0].DatabaseField != null && this.SourceFields[0].DatabaseField.FieldType == ISMessaging.FieldType.String)
+            if (this.SourceFields.Count == 1 && this.SourceFields[0].DatabaseField != null && this.SourceFields[0].DatabaseField.FieldType == ZendeTro.FieldType.String)
             {
                 // The single string field is returned as found, with no separator appended and
                 // without conversion, so it may come back as a non-string value from the row or as

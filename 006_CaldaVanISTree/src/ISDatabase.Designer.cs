@@ -20,8 +20,8 @@ namespace CaldaVan.ISTree
 			/// The type of the database.
 			/// </value>
 			[UIFramework.ControlType(UIFramework.UIControlType.Combo, Label = "Database Type:", LabelID = "DATABASETYPE")]
-			[UIFramework.RuleType(UIFramework.UIRuleType.Value, StringValue = "SQL Server", IntValue = (int)(DatabaseType.SQLServer))]
-			[UIFramework.RuleType(UIFramework.UIRuleType.Value, StringValue = "PostgreSQL", IntValue = (int)(DatabaseType.Npgsql))]
+			[UIFramework.RuleType(UIFramework.UIRuleType.Value, StringValue = "SQL Server", IntValue = (int)(DatabaseType.MSSQL))]
+			[UIFramework.RuleType(UIFramework.UIRuleType.Value, StringValue = "PostgreSQL", IntValue = (int)(DatabaseType.PostgreSQL))]
 			public DatabaseType DatabaseType { get; set; }
 
 			/// <summary>
@@ -132,7 +132,7 @@ namespace CaldaVan.ISTree
 		public ISDatabase(string name, DatabaseType? dbType = null, string serverName = null, int? serverPort = null, DatabaseAuthenticationType? authentication = null, string databaseName = null, string username = null, string password = null, bool isInternal = false)
 		{
 			Name = name ?? "New Database";
-			DatabaseType = dbType ?? DatabaseType.Npgsql;
+			DatabaseType = dbType ?? DatabaseType.PostgreSQL;
 			ServerName = serverName ?? "localhost";
 			ServerPort = serverPort ?? 5432;
 			AuthenticationType = authentication ?? DatabaseAuthenticationType.Password;

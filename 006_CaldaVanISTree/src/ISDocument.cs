@@ -1,8 +1,8 @@
 using System.IO;
 
-using CommonUtil;
-using ISMessaging;
-using UIFramework;
+using CaldaVan.CommonUtil;
+using CaldaVan.ZendeTro;
+using CaldaVan.UIFramework;
 
 namespace CaldaVan.ISTree
 {

@@ -18,7 +18,7 @@ namespace CaldaVan.ISTree
         // Main Configuration Tab 
         [ControlType(UIControlType.UIComboControl, Label="Type:", LabelID = "DOORTYPE")]
         [RuleType(UIRuleType.UIDataSource, StringValue="Normal", IntValue=(int)DoorType.NormalDoor)]
-        [RuleType(UIRuleType.UIDataSource, StringValue="Anti-Passback", IntValue=(int)DoorType.AntiPassbackDoor)]
+        [RuleType(UIRuleType.UIDataSource, StringValue="Anti-Passback", IntValue=(int)DoorType.APBDoor)]
         [RuleType(UIRuleType.UIDataSource, StringValue="Muster", IntValue=(int)DoorType.MusterDoor)]
         public DoorType DoorType {get; set;}
 
@@ -716,14 +716,14 @@ namespace CaldaVan.ISTree
                 // added only when the sound file exists.
                 screenObject.States[0].MouseDownActionArray.Add(new ActionItem(ActionType.PulseDoor, this));
                 if (clickSound != null)
-                    screenObject.States[0].MouseDownActionArray.Add(new ActionItem(ActionType.PlaySound, clickSound));
+                    screenObject.States[0].MouseDownActionArray.Add(new ActionItem(ActionType.Play, clickSound));
 
                 screenObject.AddState("Flash To", linkScreen, linkObject, 0, blackImage, Colors.LightGray, Colors.Black, null, null);
 
                 //Interlock group states
                 foreach (ISInterlockGroup group in interlockGroups)
                     screenObject.AddState(group.Name + " Unsecure", linkScreen, linkObject, 0, orangeImage, Colors.White, Colors.Black,
-                        new List<Expression> { new Expression(group, ExprSelectionType.InterlockUnsecured, ExprQualifierType.None, ExprOperatorType.None) }, null);
+                        new List<Expression> { new Expression(group, ExprSelectionType.InterlockUnsecure, ExprQualifierType.None, ExprOperatorType.None) }, null);
 
                 //Intercom states
                 if (EntryIntercomCall != null)
@@ -766,7 +766,7 @@ namespace CaldaVan.ISTree
                 if (ExitAlarmOutput != null)
                     openActions.Add(new ActionItem(ActionType.StartExitAlarm, this));
                 if (clickSound != null)
-                    openActions.Add(new ActionItem(ActionType.PlaySound, clickSound));
+                    openActions.Add(new ActionItem(ActionType.Play, clickSound));
                 screenObject.AddState("Open", linkScreen, linkObject, openFlash, openImage, Colors.Black, Colors.Red,
                     new List<Expression> { new Expression(this, ExprSelectionType.Open, ExprQualifierType.None, ExprOperatorType.None) }, openActions);
                 screenObject.AddState("DOTL", linkScreen, linkObject, dotlFlash, dotlImage, Colors.Black, Colors.Red,

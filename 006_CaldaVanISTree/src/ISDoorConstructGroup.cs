@@ -244,28 +244,28 @@ namespace CaldaVan.ISTree
         }
 
         /// <summary>
-        /// Each item's value is the DevicePropertyType cast to int; Evaluate receives that number.
+        /// Each item's value is the DoorSelectionType cast to int; Evaluate receives that number.
         /// </summary>
         public override List<ComboItem> GetEvaluationSelections(UIStringTable stringTable)
         {
             return new List<ComboItem>()
             {
-                new ComboItem("Open", (int)DevicePropertyType.Open),
-                new ComboItem("Closed", (int)DevicePropertyType.Closed),
-                new ComboItem("Locked", (int)DevicePropertyType.Locked),
-                new ComboItem("Unlocked", (int)DevicePropertyType.Unlocked),
-                new ComboItem("Forced", (int)DevicePropertyType.Forced),
-                new ComboItem("DOTL", (int)DevicePropertyType.DOTL),
-                new ComboItem("DUTL", (int)DevicePropertyType.DUTL),
-                new ComboItem("CommFailure", (int)DevicePropertyType.CommFailure),
-                new ComboItem("EntryAlarm", (int)DevicePropertyType.EntryAlarm),
-                new ComboItem("EntryICCallIn", (int)DevicePropertyType.EntryICCallIn),
-                new ComboItem("EntryICBusy", (int)DevicePropertyType.EntryICBusy),
-                new ComboItem("EntryICConn", (int)DevicePropertyType.EntryICConn),
-                new ComboItem("ExitAlarm", (int)DevicePropertyType.ExitAlarm),
-                new ComboItem("ExitICCallIn", (int)DevicePropertyType.ExitICCallIn),
-                new ComboItem("ExitICBusy", (int)DevicePropertyType.ExitICBusy),
-                new ComboItem("ExitICConn", (int)DevicePropertyType.ExitICConn)
+                new ComboItem("Open", (int)DoorSelectionType.Open),
+                new ComboItem("Closed", (int)DoorSelectionType.Closed),
+                new ComboItem("Locked", (int)DoorSelectionType.Locked),
+                new ComboItem("Unlocked", (int)DoorSelectionType.Unlocked),
+                new ComboItem("Forced", (int)DoorSelectionType.Forced),
+                new ComboItem("DOTL", (int)DoorSelectionType.OpenTooLong),
+                new ComboItem("DUTL", (int)DoorSelectionType.UnlockedTooLong),
+                new ComboItem("CommFailure", (int)DoorSelectionType.CommFailure),
+                new ComboItem("EntryAlarm", (int)DoorSelectionType.EntryAlarm),
+                new ComboItem("EntryICCallIn", (int)DoorSelectionType.EntryICCallIn),
+                new ComboItem("EntryICBusy", (int)DoorSelectionType.EntryICBusy),
+                new ComboItem("EntryICConn", (int)DoorSelectionType.EntryICConn),
+                new ComboItem("ExitAlarm", (int)DoorSelectionType.ExitAlarm),
+                new ComboItem("ExitICCallIn", (int)DoorSelectionType.ExitICCallIn),
+                new ComboItem("ExitICBusy", (int)DoorSelectionType.ExitICBusy),
+                new ComboItem("ExitICConn", (int)DoorSelectionType.ExitICConn)
             };
         }
 

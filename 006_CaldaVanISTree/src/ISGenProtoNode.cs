@@ -448,8 +448,8 @@ namespace CaldaVan.ISTree
                 normalState.InteriorColor = Colors.Green;
                 normalState.LabelObject = this;
                 // Clicking plays the sound first and then sends a reset or command for this node.
-                normalState.MouseDownActionArray.Add(new ActionItem(ActionType.PlaySound, logSound));
-                normalState.MouseDownActionArray.Add(new ActionItem(ActionType.SendResetOrCommand, this));
+                normalState.MouseDownActionArray.Add(new ActionItem(ActionType.Play, logSound));
+                normalState.MouseDownActionArray.Add(new ActionItem(ActionType.SendCommand, this));
 
                 // Only IO nodes get a second state, Active, chosen when this node's value equals
                 // 0, drawn red with white text.
@@ -457,13 +457,13 @@ namespace CaldaVan.ISTree
                 {
                     var activeState = screenObject.CreateState();
                     activeState.Name = "Active";
-                    activeState.ActiveExpression.Add(new Expression(this, 0, ExprQualifierType.Value,
-                        ExprOperatorType.Equal));
+                    activeState.ActiveExpression.Add(new Expression(this, 0, ExprQualifierType.None,
+                        ExprOperatorType.None));
                     activeState.InteriorColor = Colors.Red;
                     activeState.LabelObject = this;
                     activeState.LabelColor = Colors.White;
-                    activeState.MouseDownActionArray.Add(new ActionItem(ActionType.PlaySound, logSound));
-                    activeState.MouseDownActionArray.Add(new ActionItem(ActionType.SendResetOrCommand, this));
+                    activeState.MouseDownActionArray.Add(new ActionItem(ActionType.Play, logSound));
+                    activeState.MouseDownActionArray.Add(new ActionItem(ActionType.SendCommand, this));
                     screenObject.States.Add(activeState);
                 }
 

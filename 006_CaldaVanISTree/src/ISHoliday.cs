@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using CommonUtil;
-using UIFramework;
+using CaldaVan.CommonUtil;
+using CaldaVan.UIFramework;
 
 namespace CaldaVan.ISTree
 {

@@ -130,7 +130,7 @@ namespace CaldaVan.ISTree
             AlarmQueueColumns.Add(new AlarmQueueColumn(AlarmQueueColumnEnum.Date, "Date", HorizJust.Left, 85));
             AlarmQueueColumns.Add(new AlarmQueueColumn(AlarmQueueColumnEnum.Time, "Time", HorizJust.Left, 95));
             AlarmQueueColumns.Add(new AlarmQueueColumn(AlarmQueueColumnEnum.Count, "Count", HorizJust.Left, 45)); 
-            AlarmQueueColumns.Add(new AlarmQueueColumn(AlarmQueueColumnEnum.CardNumber, "Card No.", HorizJust.Left, 60));
+            AlarmQueueColumns.Add(new AlarmQueueColumn(AlarmQueueColumnEnum.Card, "Card No.", HorizJust.Left, 60));
             AlarmQueueColumns.Add(new AlarmQueueColumn(AlarmQueueColumnEnum.AckedBy, "Acked By", HorizJust.Left, 100));
 
             AlarmQueueButtons = new List<AlarmQueueButton>();
@@ -143,9 +143,9 @@ namespace CaldaVan.ISTree
 
             // Defaults for Shunt/Force Queues
             ShuntForceQueueColumns = new List<ShuntForceQueueColumn>();
-            ShuntForceQueueColumns.Add(new ShuntForceQueueColumn(ShuntForceQueueColumnEnum.Description, "Panel Description", HorizJust.Left, 270));
-            ShuntForceQueueColumns.Add(new ShuntForceQueueColumn(ShuntForceQueueColumnEnum.PtType, "Point Type", HorizJust.Left, 150));
-            ShuntForceQueueColumns.Add(new ShuntForceQueueColumn(ShuntForceQueueColumnEnum.PtName, "Point Name", HorizJust.Left, 90));
+            ShuntForceQueueColumns.Add(new ShuntForceQueueColumn(ShuntForceQueueColumnEnum.Panel, "Panel Description", HorizJust.Left, 270));
+            ShuntForceQueueColumns.Add(new ShuntForceQueueColumn(ShuntForceQueueColumnEnum.PointType, "Point Type", HorizJust.Left, 150));
+            ShuntForceQueueColumns.Add(new ShuntForceQueueColumn(ShuntForceQueueColumnEnum.PointName, "Point Name", HorizJust.Left, 90));
             ShuntForceQueueColumns.Add(new ShuntForceQueueColumn(ShuntForceQueueColumnEnum.AlarmShunted, "Alarm Shunted", HorizJust.Left, 85));
             ShuntForceQueueColumns.Add(new ShuntForceQueueColumn(ShuntForceQueueColumnEnum.PointShunted, "Point Shunted", HorizJust.Left, 95));
             ShuntForceQueueColumns.Add(new ShuntForceQueueColumn(ShuntForceQueueColumnEnum.ForcedOn, "Forced On", HorizJust.Left, 85));
@@ -165,7 +165,7 @@ namespace CaldaVan.ISTree
             ResponseComments = new List<string>();
 
             // Defaults for Tab Property
-            TabPosition = UIFramework.Position.Bottom;
+            TabPosition = Position.Bottom;
 
             // Defaults for Alarm Ack Properties
             AckOperation = global::CaldaVan.ISTree.AckOperation.AckOnly;

@@ -523,19 +523,19 @@ namespace CaldaVan.ISTree
                 ObjectState state = result.States[0];
                 state.Name = "Normal";
                 state.LabelObject = this;
-                state.MouseDownActionArray.Add(new ActionItem(ActionType.PlaySound, clickSound));
+                state.MouseDownActionArray.Add(new ActionItem(ActionType.Play, clickSound));
                 state.MouseDownActionArray.Add(new ActionItem(ActionType.ClearEvent, this));
 
                 // The new state is added to States explicitly after it is configured. Its actions
                 // are added through the same reference after that.
                 state = result.CreateState();
                 state.Name = "Alarm";
-                state.ActiveExpression.Add(new Expression(this, (int)PointSelectionType.State, ExprQualifierType.Is, ExprOperatorType.And));
+                state.ActiveExpression.Add(new Expression(this, (int)PointSelectionType.State, ExprQualifierType.None, ExprOperatorType.And));
                 state.InteriorColor = Colors.Red;
                 state.LabelObject = this;
                 state.LabelColor = Colors.White;
                 result.States.Add(state);
-                state.MouseDownActionArray.Add(new ActionItem(ActionType.PlaySound, clickSound));
+                state.MouseDownActionArray.Add(new ActionItem(ActionType.Play, clickSound));
                 state.MouseDownActionArray.Add(new ActionItem(ActionType.AckEvent, this));
 
                 return result as T;

@@ -1,6 +1,6 @@
 using System;
-using CommonUtil;
-using UIFramework;
+using CaldaVan.CommonUtil;
+using CaldaVan.UIFramework;
 
 namespace CaldaVan.ISTree
 {
@@ -70,7 +70,7 @@ namespace CaldaVan.ISTree
             state = screenObject.CreateState();
             state.Name      = "Alarm";
             // The alarm state is active when this input's value equals 0.
-            state.ActiveExpression.Add(new Expression(this, 0, ExprQualifierType.Equals, ExprOperatorType.And));
+            state.ActiveExpression.Add(new Expression(this, 0, ExprQualifierType.None, ExprOperatorType.And));
             state.InteriorColor = System.Windows.Media.Colors.Red;
             state.LabelObject   = this;
             state.LabelColor    = System.Windows.Media.Colors.White;

@@ -1,6 +1,6 @@
 #region
 using CaldaVan.UIFramework;
-using CaldaVan.IntelliCast;
+using CaldaVan.ZendeTro;
 #endregion
 
 namespace CaldaVan.ISTree

@@ -889,13 +889,13 @@ namespace CaldaVan.ISTree
 
                 foreach (ISUser user in Root_Users)
                 {
-                    user.SetViewOption(UserViewOptions.Brineno, true);
+                    user.SetViewOption(UserViewOptions.Accutech, true);
                     user.SetViewOption(UserViewOptions.Live, false);
                     user.SetViewOption(UserViewOptions.AccessManagement, false);
                     user.SetViewOption(UserViewOptions.ScheduledEvents, false);
                     user.SetViewOption(UserViewOptions.Reporting, false);
                     user.SetViewOption(UserViewOptions.Activity, false);
-                    user.DefaultLogon.View = ViewTypeEnum.BrinenoView;
+                    user.DefaultLogon.View = ViewTypeEnum.AccutechView;
                     user.DefaultLogon.IMVisible = false;
                 }
 
@@ -1687,23 +1687,23 @@ namespace CaldaVan.ISTree
 
             ISDBTable cardTable = new ISDBTable("Card", "extra", "CardToken", true, true, false);
             AddChild(tables, cardTable);
-            AddChild(cardTable, new ISDBField("Token ID", "token_id", FieldType.Identity, null, true, false, false, true));
-            var personnel_id = new ISDBField("Personnel ID", "personnel_id", FieldType.Identity, null, true, false, true, false);
+            AddChild(cardTable, new ISDBField("Token ID", "token_id", FieldType.Guid, null, true, false, false, true));
+            var personnel_id = new ISDBField("Personnel ID", "personnel_id", FieldType.Guid, null, true, false, true, false);
             AddChild(cardTable, personnel_id);
-            AddChild(cardTable, new ISDBField("Card Number", "card_number", FieldType.Long, null, true));
-            AddChild(cardTable, new ISDBField("Site Code", "site_code", FieldType.Long, null, true));
+            AddChild(cardTable, new ISDBField("Card Number", "card_number", FieldType.Int64, null, true));
+            AddChild(cardTable, new ISDBField("Site Code", "site_code", FieldType.Int64, null, true));
             AddChild(cardTable, new ISDBField("Card Format", "card_format", FieldType.Byte, null, true));
             AddChild(cardTable, new ISDBField("Card Type", "card_type", FieldType.Byte, null, true));
-            AddChild(cardTable, new ISDBField("Card Emboss Number", "card_emboss_num", FieldType.Text, 50, false));
-            AddChild(cardTable, new ISDBField("Card Label", "card_label", FieldType.Text, 50, false));
-            AddChild(cardTable, new ISDBField("Pin Number", "pin_number", FieldType.Text, 50, true));
+            AddChild(cardTable, new ISDBField("Card Emboss Number", "card_emboss_num", FieldType.String, 50, false));
+            AddChild(cardTable, new ISDBField("Card Label", "card_label", FieldType.String, 50, false));
+            AddChild(cardTable, new ISDBField("Pin Number", "pin_number", FieldType.String, 50, true));
             AddChild(cardTable, new ISDBField("Card Valid", "card_valid", FieldType.Boolean, null, true));
             AddChild(cardTable, new ISDBField("Activate Date", "activate_date", FieldType.Date, null, true));
             AddChild(cardTable, new ISDBField("Expiration Date", "deactivate_date", FieldType.Date, null, true));
             AddChild(cardTable, new ISDBField("Secondary Expire Date", "secondary_expiration_date", FieldType.Date, null, true));
-            AddChild(cardTable, new ISDBField("Expire Days", "expire_days", FieldType.Short, null, true));
-            AddChild(cardTable, new ISDBField("Action Point ID", "action_point_id", FieldType.Integer, null, true));
-            AddChild(cardTable, new ISDBField("Threat Level", "threat_level", FieldType.Short, null, true));
+            AddChild(cardTable, new ISDBField("Expire Days", "expire_days", FieldType.Int16, null, true));
+            AddChild(cardTable, new ISDBField("Action Point ID", "action_point_id", FieldType.Int32, null, true));
+            AddChild(cardTable, new ISDBField("Threat Level", "threat_level", FieldType.Int16, null, true));
             AddChild(cardTable, new ISDBField("Auto Disable", "auto_disable", FieldType.Boolean, null, true));
             AddChild(cardTable, new ISDBField("Grant Long Access Time", "grant_long_access_time", FieldType.Boolean, null, true));
             AddChild(cardTable, new ISDBField("Event Lock Override Capable", "event_lock_override_capable", FieldType.Boolean, null, true));
@@ -1715,84 +1715,84 @@ namespace CaldaVan.ISTree
             AddChild(cardTable, new ISDBField("Activation Group", "activation_group", FieldType.Byte, null, true));
             AddChild(cardTable, new ISDBField("On Access Output", "on_access_output", FieldType.Byte, null, true));
             AddChild(cardTable, new ISDBField("Compass Command Group", "compass_command_group", FieldType.Byte, null, true));
-            AddChild(cardTable, new ISDBField("User Level", "user_level", FieldType.Integer, null, true));
-            AddChild(cardTable, new ISDBField("Badge ID", "badge_id", FieldType.Integer, null, true));
+            AddChild(cardTable, new ISDBField("User Level", "user_level", FieldType.Int32, null, true));
+            AddChild(cardTable, new ISDBField("Badge ID", "badge_id", FieldType.Int32, null, true));
             AddChild(cardTable, new ISDBField("Lost", "lost", FieldType.Boolean, null, true));
             AddChild(cardTable, new ISDBField("Last Read", "last_read", FieldType.DateTime, null, true));
-            AddChild(cardTable, new ISDBField("Last Reader", "last_reader", FieldType.Text, 255, true));
-            AddChild(cardTable, new ISDBField("Last Read Status", "last_read_status", FieldType.Text, 255, true));
+            AddChild(cardTable, new ISDBField("Last Reader", "last_reader", FieldType.String, 255, true));
+            AddChild(cardTable, new ISDBField("Last Read Status", "last_read_status", FieldType.String, 255, true));
             AddChild(cardTable, new ISDBField("Created", "created", FieldType.DateTime, null, true));
-            AddChild(cardTable, new ISDBField("Created By", "created_by", FieldType.Text, 255, true));
+            AddChild(cardTable, new ISDBField("Created By", "created_by", FieldType.String, 255, true));
             AddChild(cardTable, new ISDBField("Updated", "updated", FieldType.DateTime, null, true));
-            AddChild(cardTable, new ISDBField("Updated By", "updated_by", FieldType.Text, 255, true));
+            AddChild(cardTable, new ISDBField("Updated By", "updated_by", FieldType.String, 255, true));
             AddChild(cardTable, new ISDBField("Downloaded", "downloaded", FieldType.DateTime, null, true));
-            AddChild(cardTable, new ISDBField("Downloaded By", "downloaded_by", FieldType.Text, 255, true));
+            AddChild(cardTable, new ISDBField("Downloaded By", "downloaded_by", FieldType.String, 255, true));
             AddChild(cardTable, new ISDBField("Download Required", "download_required", FieldType.Boolean, null, true));
             AddChild(cardTable, new ISDBField("Low Battery", "low_battery", FieldType.Boolean, null, true));
 
             ISDBTable personnelTable = new ISDBTable("Personnel", "extra", "AllPersonnel", true, true, false);
             AddChild(tables, personnelTable);
-            AddChild(personnelTable, new ISDBField("Personnel ID", "id", FieldType.Identity, null, true, false, false, true));
-            AddChild(personnelTable, new ISDBField("Last Name", "name_last", FieldType.Text, 50, true));
-            AddChild(personnelTable, new ISDBField("First Name", "name_first", FieldType.Text, 50, true));
-            AddChild(personnelTable, new ISDBField("Middle Name", "name_middle", FieldType.Text, 50, false));
-            AddChild(personnelTable, new ISDBField("Name Prefix", "name_prefix", FieldType.Text, 50, false));
-            AddChild(personnelTable, new ISDBField("Name Suffix", "name_suffix", FieldType.Text, 50, false));
-            AddChild(personnelTable, new ISDBField("Company", "company", FieldType.Text, 50, false));
-            AddChild(personnelTable, new ISDBField("Department", "department", FieldType.Text, 50, false));
-            AddChild(personnelTable, new ISDBField("Title", "job_title", FieldType.Text, 50, false));
-            AddChild(personnelTable, new ISDBField("Email", "email", FieldType.Text, 255, false));
-            AddChild(personnelTable, new ISDBField("Work Phone", "phone_work", FieldType.Text, 30, false));
-            AddChild(personnelTable, new ISDBField("Work Extension", "phone_work_ext", FieldType.Text, 20, false));
-            AddChild(personnelTable, new ISDBField("Mobile Phone", "phone_mobile", FieldType.Text, 30, false));
-            AddChild(personnelTable, new ISDBField("Home Phone", "phone_home", FieldType.Text, 30, false));
-            AddChild(personnelTable, new ISDBField("Address", "address", FieldType.Text, 150, false));
-            AddChild(personnelTable, new ISDBField("City", "city", FieldType.Text, 50, false));
-            AddChild(personnelTable, new ISDBField("State or Province", "state_or_prov", FieldType.Text, 20, false));
-            AddChild(personnelTable, new ISDBField("Postal Code", "postal_code", FieldType.Text, 20, false));
-            AddChild(personnelTable, new ISDBField("Country", "country", FieldType.Text, 50, false));
-            AddChild(personnelTable, new ISDBField("Notes", "notes", FieldType.Text, null, false));
+            AddChild(personnelTable, new ISDBField("Personnel ID", "id", FieldType.Guid, null, true, false, false, true));
+            AddChild(personnelTable, new ISDBField("Last Name", "name_last", FieldType.String, 50, true));
+            AddChild(personnelTable, new ISDBField("First Name", "name_first", FieldType.String, 50, true));
+            AddChild(personnelTable, new ISDBField("Middle Name", "name_middle", FieldType.String, 50, false));
+            AddChild(personnelTable, new ISDBField("Name Prefix", "name_prefix", FieldType.String, 50, false));
+            AddChild(personnelTable, new ISDBField("Name Suffix", "name_suffix", FieldType.String, 50, false));
+            AddChild(personnelTable, new ISDBField("Company", "company", FieldType.String, 50, false));
+            AddChild(personnelTable, new ISDBField("Department", "department", FieldType.String, 50, false));
+            AddChild(personnelTable, new ISDBField("Title", "job_title", FieldType.String, 50, false));
+            AddChild(personnelTable, new ISDBField("Email", "email", FieldType.String, 255, false));
+            AddChild(personnelTable, new ISDBField("Work Phone", "phone_work", FieldType.String, 30, false));
+            AddChild(personnelTable, new ISDBField("Work Extension", "phone_work_ext", FieldType.String, 20, false));
+            AddChild(personnelTable, new ISDBField("Mobile Phone", "phone_mobile", FieldType.String, 30, false));
+            AddChild(personnelTable, new ISDBField("Home Phone", "phone_home", FieldType.String, 30, false));
+            AddChild(personnelTable, new ISDBField("Address", "address", FieldType.String, 150, false));
+            AddChild(personnelTable, new ISDBField("City", "city", FieldType.String, 50, false));
+            AddChild(personnelTable, new ISDBField("State or Province", "state_or_prov", FieldType.String, 20, false));
+            AddChild(personnelTable, new ISDBField("Postal Code", "postal_code", FieldType.String, 20, false));
+            AddChild(personnelTable, new ISDBField("Country", "country", FieldType.String, 50, false));
+            AddChild(personnelTable, new ISDBField("Notes", "notes", FieldType.String, null, false));
             AddChild(personnelTable, new ISDBField("Photo", "photo", FieldType.Binary, null, false, false, false, false, SpecialFieldType.Photo));
-            AddChild(personnelTable, new ISDBField("Photo Type", "photo_type", FieldType.Text, 50, false));
+            AddChild(personnelTable, new ISDBField("Photo Type", "photo_type", FieldType.String, 50, false));
             AddChild(personnelTable, new ISDBField("Signature", "signature", FieldType.Binary, null, false, false, false, false, SpecialFieldType.Signature));
-            AddChild(personnelTable, new ISDBField("Signature Type", "signature_type", FieldType.Text, 50, false));
+            AddChild(personnelTable, new ISDBField("Signature Type", "signature_type", FieldType.String, 50, false));
             AddChild(personnelTable, new ISDBField("Fingerprint", "fingerprint", FieldType.Binary, null, false, false, false, false, SpecialFieldType.Fingerprint));
-            AddChild(personnelTable, new ISDBField("Fingerprint Type", "fingerprint_type", FieldType.Text, 50, false));
-            AddChild(personnelTable, new ISDBField("User Level", "user_level", FieldType.Integer, null, true));
-            AddChild(personnelTable, new ISDBField("Days to Log", "days_to_log", FieldType.Short, null, true));
-            AddChild(personnelTable, new ISDBField("APB Type ID", "apb_type_id", FieldType.Short, null, true));
-            AddChild(personnelTable, new ISDBField("APB Zone ID", "apb_zone_id", FieldType.Integer, null, true));
-            AddChild(personnelTable, new ISDBField("APB Violations", "apb_violations", FieldType.Short, null, true));
-            AddChild(personnelTable, new ISDBField("Created", "created", FieldType.Text, null, true));
-            AddChild(personnelTable, new ISDBField("Created By", "created_by", FieldType.Text, 255, true));
-            AddChild(personnelTable, new ISDBField("Updated", "updated", FieldType.Text, null, true));
-            AddChild(personnelTable, new ISDBField("Updated By", "updated_by", FieldType.Text, 255, true));
-            AddChild(personnelTable, new ISDBField("Room", "room", FieldType.Text, 50, true));
-            AddChild(personnelTable, new ISDBField("Assigned To", "assigned_to", FieldType.Short, null, true));
+            AddChild(personnelTable, new ISDBField("Fingerprint Type", "fingerprint_type", FieldType.String, 50, false));
+            AddChild(personnelTable, new ISDBField("User Level", "user_level", FieldType.Int32, null, true));
+            AddChild(personnelTable, new ISDBField("Days to Log", "days_to_log", FieldType.Int16, null, true));
+            AddChild(personnelTable, new ISDBField("APB Type ID", "apb_type_id", FieldType.Int16, null, true));
+            AddChild(personnelTable, new ISDBField("APB Zone ID", "apb_zone_id", FieldType.Int32, null, true));
+            AddChild(personnelTable, new ISDBField("APB Violations", "apb_violations", FieldType.Int16, null, true));
+            AddChild(personnelTable, new ISDBField("Created", "created", FieldType.String, null, true));
+            AddChild(personnelTable, new ISDBField("Created By", "created_by", FieldType.String, 255, true));
+            AddChild(personnelTable, new ISDBField("Updated", "updated", FieldType.String, null, true));
+            AddChild(personnelTable, new ISDBField("Updated By", "updated_by", FieldType.String, 255, true));
+            AddChild(personnelTable, new ISDBField("Room", "room", FieldType.String, 50, true));
+            AddChild(personnelTable, new ISDBField("Assigned To", "assigned_to", FieldType.Int16, null, true));
             AddChild(personnelTable, new ISDBField("Admission Date", "admission_date", FieldType.DateTime, null, true));
 
             ISDBTable scheduledEventTable = new ISDBTable("Scheduled Event", "core", "ScheduledEvent", false, true, false);
             AddChild(tables, scheduledEventTable);
-            AddChild(scheduledEventTable, new ISDBField("Scheduled Event ID", "id", FieldType.Identity, null, true, false, false, true));
+            AddChild(scheduledEventTable, new ISDBField("Scheduled Event ID", "id", FieldType.Guid, null, true, false, false, true));
             AddChild(scheduledEventTable, new ISDBField("Start", "start", FieldType.DateTime, null, true));
             AddChild(scheduledEventTable, new ISDBField("Stop", "stop", FieldType.DateTime, null, true));
-            AddChild(scheduledEventTable, new ISDBField("Event ID", "event_id", FieldType.Integer, null, true));
+            AddChild(scheduledEventTable, new ISDBField("Event ID", "event_id", FieldType.Int32, null, true));
             AddChild(scheduledEventTable, new ISDBField("Active", "active", FieldType.Boolean, null, true));
 
 
             ISDBTable vehicleTable = new ISDBTable("Vehicle", "extra", "AllVehicle", true, true, false);
             AddChild(tables, vehicleTable);
-            AddChild(vehicleTable, new ISDBField("Vehicle ID", "id", FieldType.Identity, null, true, false, false, true));
-            AddChild(vehicleTable, new ISDBField("Personnel ID", "personnel_id", FieldType.Identity, null, true, false, true, false));
-            AddChild(vehicleTable, new ISDBField("Make", "make", FieldType.Text, 50, true));
-            AddChild(vehicleTable, new ISDBField("Model", "model", FieldType.Text, 50, true));
-            AddChild(vehicleTable, new ISDBField("Color", "color", FieldType.Text, 50, true));
-            AddChild(vehicleTable, new ISDBField("Accent Color", "accent_color", FieldType.Text, 50, true));
-            AddChild(vehicleTable, new ISDBField("State or Province", "state_or_prov", FieldType.Text, 50, true));
-            AddChild(vehicleTable, new ISDBField("Tag", "tag", FieldType.Text, 50, true));
-            AddChild(vehicleTable, new ISDBField("Sticker", "sticker", FieldType.Text, 50, true));
-            AddChild(vehicleTable, new ISDBField("Year", "year", FieldType.Short, null, true));
-            AddChild(vehicleTable, new ISDBField("Notes", "notes", FieldType.Text, null, false));
+            AddChild(vehicleTable, new ISDBField("Vehicle ID", "id", FieldType.Guid, null, true, false, false, true));
+            AddChild(vehicleTable, new ISDBField("Personnel ID", "personnel_id", FieldType.Guid, null, true, false, true, false));
+            AddChild(vehicleTable, new ISDBField("Make", "make", FieldType.String, 50, true));
+            AddChild(vehicleTable, new ISDBField("Model", "model", FieldType.String, 50, true));
+            AddChild(vehicleTable, new ISDBField("Color", "color", FieldType.String, 50, true));
+            AddChild(vehicleTable, new ISDBField("Accent Color", "accent_color", FieldType.String, 50, true));
+            AddChild(vehicleTable, new ISDBField("State or Province", "state_or_prov", FieldType.String, 50, true));
+            AddChild(vehicleTable, new ISDBField("Tag", "tag", FieldType.String, 50, true));
+            AddChild(vehicleTable, new ISDBField("Sticker", "sticker", FieldType.String, 50, true));
+            AddChild(vehicleTable, new ISDBField("Year", "year", FieldType.Int16, null, true));
+            AddChild(vehicleTable, new ISDBField("Notes", "notes", FieldType.String, null, false));
 
             ISDBField personnelPkey = personnelTable.GetField("id");
             foreach (var childTable in new ISDBTable[] { cardTable, vehicleTable })
@@ -2879,7 +2879,7 @@ namespace CaldaVan.ISTree
 
                     //Create all the child objects here without deserializing them, so the IDs on the object array is updated
                     foreach (MessageBase message in nodeAddedMessage.Messages)
-                        if (message.Type == (short)MessageType.NodeAdded)
+                        if (message.Type == NodeAddedMessage.MessageType)
                         {
                             NodeAddedMessage childNodeAddedMessage = new NodeAddedMessage(message);
                             // The type name may lack an assembly qualifier, so each loaded
@@ -2907,7 +2907,7 @@ namespace CaldaVan.ISTree
                     {
                         switch (message.Type)
                         {
-                            case ((short)MessageType.NodeAdded):
+                            case NodeAddedMessage.MessageType:
                                 NodeAddedMessage childNodeAddedMessage = new NodeAddedMessage(message);
                                 ISObject childParent = Project.FindNodeByID(childNodeAddedMessage.ParentID);
                                 ISObject deserializedChild = (ISObject)ISSerialization.Deserialize(childNodeAddedMessage.Stream, Project);

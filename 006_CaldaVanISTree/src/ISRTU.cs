@@ -361,10 +361,10 @@ namespace CaldaVan.ISTree
             {
                 case DownloadType.Holidays: DownloadHolidaysRequired = msg.NewState; break;
                 case DownloadType.TimeZones: DownloadTimeZonesRequired = msg.NewState; break;
-                case DownloadType.AccessEntries: DownloadAccessEntriesRequired = msg.NewState; break;
+                case DownloadType.Access: DownloadAccessEntriesRequired = msg.NewState; break;
                 case DownloadType.Settings: DownloadSettingsRequired = msg.NewState; break;
                 case DownloadType.Cards: DownloadCardsRequired = msg.NewState; break;
-                case DownloadType.All: DownloadCompleteRequired = msg.NewState; break;
+                case DownloadType.Complete: DownloadCompleteRequired = msg.NewState; break;
                 case DownloadType.Firmware: DownloadFirmwareRequired = msg.NewState; break;
             }
         }

@@ -1,5 +1,5 @@
-using CommonUtil;
-using UIFramework;
+using CaldaVan.CommonUtil;
+using CaldaVan.UIFramework;
 
 namespace CaldaVan.ISTree
 {

@@ -52,7 +52,7 @@ namespace CaldaVan.ISTree
                 ObjectState activeState = so.CreateState();
                 activeState.Name = "Active";
                 activeState.ActiveExpression.Add(
-                    new Expression(this, 0, ExprQualifierType.Equal, ExprOperatorType.None)
+                    new Expression(this, 0, ExprQualifierType.None, ExprOperatorType.None)
                     );
                 activeState.InteriorColor = Colors.Red;
                 activeState.LabelObject = this;

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CommonUtil;
-using UIFramework;
+using CaldaVan.CommonUtil;
+using CaldaVan.UIFramework;
 using System.ComponentModel;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Threading;
-using ISMessaging;
+using CaldaVan.ZendeTro;
 
 namespace CaldaVan.ISTree
 {
@@ -499,7 +499,7 @@ namespace CaldaVan.ISTree
 			base.UpgradeNecessaryCheck();
 
 			foreach (ActionType action in (ActionType [])Enum.GetValues(typeof(ActionType)))
-				if (action != ActionType.Unknown && GetActionHidden(action) == null)
+				if (action != ActionType.None && GetActionHidden(action) == null)
 					HiddenActions.Add(new ActionHidden(action, false, true));
 
 			// Visibility is refreshed on every call from the project, after the missing entries

@@ -757,7 +757,8 @@ namespace CaldaVan.ISTree
         Pentagon, Hexagon, Octagon, Arrow, FourPointedStar, FivePointedStar,
         Cube, Cylinder, CircleSlash, PolyLine, Polygon, DatabaseFieldControl,
         DatabaseFieldDisplay, DatabaseGrid, DatabaseSideBySide, CardActivity,
-        ScreenList, VideoDisplay
+        ScreenList, VideoDisplay, DBFieldNoFrame, DBFieldFrame, DBFieldRectangle,
+        DBFieldRoundedRect, DBFieldEllipse, SharedStyle, PolyCircuitLine
     }
 
     public enum GradientStyles : byte
@@ -813,7 +814,7 @@ namespace CaldaVan.ISTree
 
     public enum PlaceholderType : byte
     {
-        None, StaticRoot, Root, RootWithGroups, Group, RootWithFolders, Folder
+        None, StaticRoot, Root, RootWithGroups, Group, RootWithFolders, Folder, ListOnly
     }
 
     public enum TimeoutInterval

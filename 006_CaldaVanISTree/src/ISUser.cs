@@ -189,7 +189,7 @@ namespace CaldaVan.ISTree
         {
             if (IsCaldaVanLite && option == UserViewOptions.Live)
                 return false;
-            if (!Project.License.LicenseModules.Contains(ISMessaging.LicenseInfoMessage.Modules.Camera) &&
+            if (!Project.License.LicenseModules.Contains(ZendeTro.LicenseInfoMessage.Modules.Camera) &&
                 option == UserViewOptions.VideoManagement)
                 return false;
 
@@ -443,7 +443,7 @@ namespace CaldaVan.ISTree
 
             // Project and its licence must be set before Validate is called; there is no null
             // check here.
-            if (!Project.License.LicenseModules.Contains(ISMessaging.LicenseInfoMessage.Modules.Camera) &&
+            if (!Project.License.LicenseModules.Contains(ZendeTro.LicenseInfoMessage.Modules.Camera) &&
                 GetViewOption(UserViewOptions.VideoManagement))
             {
                 PropertyInfo propertyViewOptions = GetType().GetProperty("ViewOptions");

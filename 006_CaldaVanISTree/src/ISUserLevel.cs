@@ -39,7 +39,7 @@ namespace CaldaVan.ISTree
         {
         }
 
-        public ConditionalUserLevel(ISUserLevel userLevel, ISIOPoint allowedPoint)
+        public ConditionalUserLevel(ISUserLevel userLevel, ISIOPoint allowedPoint = null)
         {
             UserLevel = userLevel;
             AllowedPoint = allowedPoint;

@@ -60,8 +60,8 @@ namespace CaldaVan.ISTree
                 buttonUpState.LabelObject = this;
                 // The click sound is added before the launch action, so the sound fires first on
                 // mouse down.
-                buttonUpState.MouseDownActionArray.Add(new ActionItem(ActionType.PlaySound, soundObject));
-                buttonUpState.MouseDownActionArray.Add(new ActionItem(ActionType.UserProgram, this));
+                buttonUpState.MouseDownActionArray.Add(new ActionItem(ActionType.Play, soundObject));
+                buttonUpState.MouseDownActionArray.Add(new ActionItem(ActionType.LoadProgram, this));
                 return guiObject as T;
             }
             return null;

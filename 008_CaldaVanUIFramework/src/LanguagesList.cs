@@ -33,9 +33,7 @@ namespace CaldaVan.UIFramework
         public LanguagesList()
         {
             productInfo = ProductInfo.Current;
-            // The path is built by string concatenation with backslashes, so it assumes Windows
-            // path rules.
-            propertyPagesFolder = productInfo.InstallPath + @"\Property Pages";
+            propertyPagesFolder = Path.Combine(productInfo.InstallPath, "Property Pages");
         }
 
         #endregion Constructors 

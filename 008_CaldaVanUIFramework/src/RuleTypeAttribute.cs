@@ -132,12 +132,12 @@ namespace CaldaVan.UIFramework
 
         public static bool HasOnChangedRules(PropertyInfo property)
         {
-            return GetRulesOfType(property, UIRuleType.OnChanged).Count > 0;
+            return GetRulesOfType(property, UIRuleType.OnChange).Count > 0;
         }
 
         public static void InvokeOnChangedRules(PropertyInfo property, object editObject, object newValue)
         {
-            List<RuleTypeAttribute> rules = GetRulesOfType(property, UIRuleType.OnChanged);
+            List<RuleTypeAttribute> rules = GetRulesOfType(property, UIRuleType.OnChange);
             foreach (RuleTypeAttribute rule in rules)
             {
                 // StringValue names a public method on the edited object that takes one argument;
@@ -150,12 +150,12 @@ namespace CaldaVan.UIFramework
 
         public static bool HasOnSelectionChangedRules(PropertyInfo property)
         {
-            return GetRulesOfType(property, UIRuleType.OnSelectionChanged).Count > 0;
+            return GetRulesOfType(property, UIRuleType.OnSelectionChange).Count > 0;
         }
 
         public static void InvokeOnSelectionChangedRules(PropertyInfo property, object editObject, object oldValue, object newValue)
         {
-            List<RuleTypeAttribute> rules = GetRulesOfType(property, UIRuleType.OnSelectionChanged);
+            List<RuleTypeAttribute> rules = GetRulesOfType(property, UIRuleType.OnSelectionChange);
             foreach (RuleTypeAttribute rule in rules)
             {
                 // The target method must take the old value and the new value, in that order.
@@ -268,8 +268,8 @@ namespace CaldaVan.UIFramework
             // Iterate through the list
             for (int i = 0; (selectedIndex == -1) && (i < items.Count); i++)
             {
-                // Does the value match a ComboItem value?
-                if ((items[i].Value == null && value == null) || (comboType == UIRuleType.ComboValue && items[i].Value != null && value != null && items[i].Value.Equals(value) || comboType == UIRuleType.ComboTypeChildren && items[i].Value == value))
+                // Does the value match a ComboItem value? Only ComboTypeChildren matches by reference.
+                if ((items[i].Value == null && value == null) || (comboType != UIRuleType.ComboTypeChildren && items[i].Value != null && value != null && items[i].Value.Equals(value) || comboType == UIRuleType.ComboTypeChildren && items[i].Value == value))
                     selectedIndex = i;
             }
             // Default selection to the first value
@@ -389,7 +389,10 @@ namespace CaldaVan.UIFramework
 
         public static bool IsServerBased(PropertyInfo property)
         {
-            List<RuleTypeAttribute> ruleList = GetRulesOfType(property, UIRuleType.License);
+            // ServerBased may be set on a rule of any type.
+            if (property == null)
+                return false;
+            List<RuleTypeAttribute> ruleList = GetRules(property);
             foreach (RuleTypeAttribute rule in ruleList)
             {
                 if (rule.ServerBased)
@@ -454,7 +457,7 @@ namespace CaldaVan.UIFramework
                 // Get the assembly and only the namespace
                 string assembly = typeName.Substring(0, typeName.LastIndexOf('.'));
                 // Resolve the assembly and get the older version of CaldaVan.Office controls.
-                Assembly typeFrom = ProductInfo.Current.ResolveProductAssembly(new AssemblyName(assembly),ResolveProductAssemblyOptions.PreferNewest|ResolveProductAssemblyOptions.IncludeConfiguredPaths|ResolveProductAssemblyOptions.IncludeGACPath|ResolveProductAssemblyOptions.IncludeExecutingAssemblyPath|ResolveProductAssemblyOptions.IncludeAssemblyPath);
+                Assembly typeFrom = ProductInfo.Current.ResolveProductAssembly(new AssemblyName(assembly),ResolveProductAssemblyOptions.Default);
                 if (typeFrom != null)
                 {
                     Type controlType = typeFrom.GetType(typeName);

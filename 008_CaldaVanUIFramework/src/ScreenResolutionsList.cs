@@ -25,7 +25,7 @@ namespace CaldaVan.UIFramework
         public ScreenResolutionsList()
         {
             productInfo = ProductInfo.Current;
-            propertyPagesFolder = productInfo.InstallPath + @"\Property Pages";
+            propertyPagesFolder = Path.Combine(productInfo.InstallPath, "Property Pages");
             DirectoryInfo propertyPages = new DirectoryInfo(propertyPagesFolder);
             // Created here so the later Load and New calls have a root folder to work in.
             if (!propertyPages.Exists)
@@ -44,7 +44,7 @@ namespace CaldaVan.UIFramework
         /// <param name="language">Language folder</param>
         public void Load(string language)
         {
-            languageFolder = propertyPagesFolder + @"\" + language;
+            languageFolder = Path.Combine(propertyPagesFolder, language);
             DirectoryInfo languagefolder = new DirectoryInfo(languageFolder);
             if (languagefolder.Exists)
             {

@@ -25,7 +25,7 @@ namespace CaldaVan.UIFramework
                 // Define ProductInfo if null
                 if (productInfo == null)
                     productInfo = ProductInfo.Current;
-                return productInfo.InstallPath + "\\Property Pages";
+                return Path.Combine(productInfo.InstallPath, "Property Pages");
             }
         }
 
@@ -41,10 +41,9 @@ namespace CaldaVan.UIFramework
         {
             string _className = _class.FullName;
             if (_className.StartsWith("CaldaVan."))
-                _className = _className.Substring(12);
-            // Example: namespace + class "A.B" gives <install>\Property
-            // Pages\en-us\Default\<trimmed name>.xml.
-            return RootFolder + @"\" + _language + @"\" + _resolution + @"\" + _className + ".xml";
+                _className = _className.Substring("CaldaVan.".Length);
+            // Example: class "CaldaVan.A.B" gives <install>/Property Pages/en-us/Default/A.B.xml.
+            return Path.Combine(RootFolder, _language, _resolution, _className + ".xml");
         }
 
         /// <summary>
@@ -65,7 +64,7 @@ namespace CaldaVan.UIFramework
                 Assembly assembly = Assembly.GetAssembly(_class);
                 string className = _class.ToString();
                 if (className.StartsWith("CaldaVan."))
-                    className = className.Substring(12);
+                    className = className.Substring("CaldaVan.".Length);
                 // The embedded resource name is built from the type's namespace plus
                 // ".Property_Pages." and the trimmed class name.
                 className = _class.Namespace + ".Property_Pages." + className + ".xml";
@@ -115,7 +114,7 @@ namespace CaldaVan.UIFramework
                 Assembly assembly = Assembly.GetAssembly(_class);
                 string className = _class.ToString();
                 if (className.StartsWith("CaldaVan."))
-                    className = className.Substring(12);
+                    className = className.Substring("CaldaVan.".Length);
                 className = _class.Namespace + ".Property_Pages." + className + ".xml";
                 string[] names = assembly.GetManifestResourceNames();
                 Stream stream = assembly.GetManifestResourceStream(className);

@@ -63,7 +63,7 @@ namespace CaldaVan.VideoCommon
         }
 
 
-        protected void Dispose(bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (!disposed)
             {

@@ -195,7 +195,7 @@ namespace CaldaVan.CommonUtil.Fusion
                     }
                     const uint dwFlags = 0; // Reserved. Must be 0.
                     enumerator.GetNextAssembly(
-                        0,
+                        IntPtr.Zero,
                         out name,
                         dwFlags);
                 }
@@ -250,7 +250,7 @@ namespace CaldaVan.CommonUtil.Fusion
             IAssemblyName name = null;
             // Display-name parsing, default values and friend-name checks all come from nameFlags.
             // The created name object is the filter passed to CreateAssemblyEnum.
-            Native.CreateAssemblyNameObject(out name, assemblyName, nameFlags, 0);
+            Native.CreateAssemblyNameObject(out name, assemblyName, nameFlags, IntPtr.Zero);
             if (name == null)
             {
                 throw new InvalidOperationException("Unable to create assembly name to query from.");
@@ -289,7 +289,7 @@ namespace CaldaVan.CommonUtil.Fusion
                     }
                     const uint dwFlags = 0; // Reserved. Must be 0.
                     enumerator.GetNextAssembly(
-                        0,
+                        IntPtr.Zero,
                         out name,
                         dwFlags);
                 }

@@ -149,7 +149,7 @@ namespace StandaloneVideoView
 					data.IsCamera = this.isCamera.Checked;
 					data.PlaybackEnabled = this.playbackEnabled.Checked;
 					data.PTZEnabled = this.ptzEnabled.Checked;
-					data.Properties.Clear();
+					data.PropertyDictionary.Clear();
 
 					foreach (var property in this.EditProperties)
 						data.PropertyDictionary[property.Name] = property.Value;
@@ -395,6 +395,29 @@ namespace StandaloneVideoView
 					var enumValue = (Enum) Enum.Parse(pi, protocol);
 
 					propertyInfo.SetValue(instance, Enum.Parse(propertyInfo.PropertyType, protocol));
+
+					// The driver type is found in the assembly loaded above. Each camera it reports
+					// goes under the NVR node, named by its "Name" entry, with every entry as a
+					// property.
+					var nvrNode = this.tree.SelectedNode;
+					var nvrDriver = CaldaVan.VideoCommon.ISCameraBase.CreateDriver(driver, this.MainForm.videoView.Logger);
+
+					nvrDriver.AutoDetectionComplete += (s, args) =>
+					{
+						foreach (var detected in nvrDriver.AutoDetectedCameras)
+						{
+							var camera = data.AddAvailableCamera(detected["Name"], true);
+
+							foreach (var entry in detected)
+								camera.PropertyDictionary[entry.Key] = entry.Value;
+
+							nvrNode.Nodes.Add(this.CreateTreeNode(camera));
+						}
+
+						nvrNode.Expand();
+					};
+
+					nvrDriver.AutoDetect(instance);
 					break;
 
 				default:

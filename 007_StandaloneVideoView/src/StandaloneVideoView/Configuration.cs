@@ -36,7 +36,7 @@ namespace StandaloneVideoView
         {
             Name = "New Configuration";
             AvailableCameras = new List<object>();
-            VideoLayout = VideoView.VideoLayouts.Grid4;
+            VideoLayout = VideoView.VideoLayouts.TwoByTwo;
             CameraNames = new List<string>();
         }
     }

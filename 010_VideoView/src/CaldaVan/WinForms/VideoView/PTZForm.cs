@@ -49,7 +49,7 @@ namespace CaldaVan.WinForms.VideoView
 			Text = title;
 
 			// The offline pad image and light grey back colour mark the disabled state.
-			BackgroundImage = enabled ? Resources.ptz_pad : Resources.ptz_pad_offline;
+			BackgroundImage = enabled ? Properties.Resources.ptz_pad : Properties.Resources.ptz_pad_offline;
 			BackColor = enabled ? Color.Black : Color.LightGray;
 
 			stopButton.Enabled = enabled;
@@ -98,42 +98,42 @@ namespace CaldaVan.WinForms.VideoView
 		/// </summary>
 		private void OnPTZNW(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZNW, true);
+			VideoControl.PTZ(PTZCommands.PTZUpLeft, true);
 		}
 
 		private void OnPTZN(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZN, true);
+			VideoControl.PTZ(PTZCommands.PTZUp, true);
 		}
 
 		private void OnPTZNE(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZNE, true);
+			VideoControl.PTZ(PTZCommands.PTZUpRight, true);
 		}
 
 		private void OnPTZW(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZW, true);
+			VideoControl.PTZ(PTZCommands.PTZLeft, true);
 		}
 
 		private void OnPTZE(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZE, true);
+			VideoControl.PTZ(PTZCommands.PTZRight, true);
 		}
 
 		private void OnPTZSW(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZSW, true);
+			VideoControl.PTZ(PTZCommands.PTZDownLeft, true);
 		}
 
 		private void OnPTZS(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZS, true);
+			VideoControl.PTZ(PTZCommands.PTZDown, true);
 		}
 
 		private void OnPTZSE(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZSE, true);
+			VideoControl.PTZ(PTZCommands.PTZDownRight, true);
 		}
 
 		/// <summary>
@@ -161,66 +161,66 @@ namespace CaldaVan.WinForms.VideoView
 		#region PTZ zoom
 		private void OnZoomIn(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZZoomIn, true);
+			VideoControl.PTZ(PTZCommands.ZoomIn, true);
 		}
 
 		private void OnZoomOut(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZZoomOut, true);
+			VideoControl.PTZ(PTZCommands.ZoomOut, true);
 		}
 
 		private void OnZoomSpeedUp(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZZoomSpeedUp, true);
+			VideoControl.PTZ(PTZCommands.ZoomSpeedUp, true);
 		}
 
 		private void OnZoomSpeedDown(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZZoomSpeedDown, true);
+			VideoControl.PTZ(PTZCommands.ZoomSpeedDown, true);
 		}
 		#endregion
 
 		#region PTZ focus
 		private void OnFocusNear(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZFocusNear, true);
+			VideoControl.PTZ(PTZCommands.FocusNear, true);
 		}
 
 		private void OnFocusFar(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZFocusFar, true);
+			VideoControl.PTZ(PTZCommands.FocusFar, true);
 		}
 
 		private void OnFocusSpeedUp(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZFocusSpeedUp, true);
+			VideoControl.PTZ(PTZCommands.FocusSpeedUp, true);
 		}
 
 		private void OnFocusSpeedDown(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZFocusSpeedDown, true);
+			VideoControl.PTZ(PTZCommands.FocusSpeedDown, true);
 		}
 		#endregion
 
 		#region PTZ iris
 		private void OnIrisOpen(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZIrisOpen, true);
+			VideoControl.PTZ(PTZCommands.IrisOpen, true);
 		}
 
 		private void OnIrisClose(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZIrisClose, true);
+			VideoControl.PTZ(PTZCommands.IrisClose, true);
 		}
 
 		private void OnIrisSpeedUp(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZIrisSpeedUp, true);
+			VideoControl.PTZ(PTZCommands.IrisSpeedUp, true);
 		}
 
 		private void OnIrisSpeedDown(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZIrisSpeedDown, true);
+			VideoControl.PTZ(PTZCommands.IrisSpeedDown, true);
 		}
 		#endregion
 
@@ -229,49 +229,49 @@ namespace CaldaVan.WinForms.VideoView
 		{
 			// Only a left-button release sends the false command.
 			if(e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZNW, false);
+				VideoControl.PTZ(PTZCommands.PTZUpLeft, false);
 		}
 
 		private void OnPTZNUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZN, false);
+				VideoControl.PTZ(PTZCommands.PTZUp, false);
 		}
 
 		private void OnPTZNEUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZNE, false);
+				VideoControl.PTZ(PTZCommands.PTZUpRight, false);
 		}
 
 		private void OnPTZWUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZW, false);
+				VideoControl.PTZ(PTZCommands.PTZLeft, false);
 		}
 
 		private void OnPTZEUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZE, false);
+				VideoControl.PTZ(PTZCommands.PTZRight, false);
 		}
 
 		private void OnPTZSWUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZSW, false);
+				VideoControl.PTZ(PTZCommands.PTZDownLeft, false);
 		}
 
 		private void OnPTZSUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZS, false);
+				VideoControl.PTZ(PTZCommands.PTZDown, false);
 		}
 
 		private void OnPTZSEUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZSE, false);
+				VideoControl.PTZ(PTZCommands.PTZDownRight, false);
 		}
 
 		private void OnStopUp(object sender, MouseEventArgs e)
@@ -299,25 +299,25 @@ namespace CaldaVan.WinForms.VideoView
 		private void OnZoomInUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZZoomIn, false);
+				VideoControl.PTZ(PTZCommands.ZoomIn, false);
 		}
 
 		private void OnZoomOutUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZZoomOut, false);
+				VideoControl.PTZ(PTZCommands.ZoomOut, false);
 		}
 
 		private void OnZoomSpeedUpUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZZoomSpeedUp, false);
+				VideoControl.PTZ(PTZCommands.ZoomSpeedUp, false);
 		}
 
 		private void OnZoomSpeedDownUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZZoomSpeedDown, false);
+				VideoControl.PTZ(PTZCommands.ZoomSpeedDown, false);
 		}
 		#endregion
 
@@ -326,25 +326,25 @@ namespace CaldaVan.WinForms.VideoView
 		private void OnFocusNearUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZFocusNear, false);
+				VideoControl.PTZ(PTZCommands.FocusNear, false);
 		}
 
 		private void OnFocusFarUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZFocusFar, false);
+				VideoControl.PTZ(PTZCommands.FocusFar, false);
 		}
 
 		private void OnFocusSpeedUpUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZFocusSpeedUp, false);
+				VideoControl.PTZ(PTZCommands.FocusSpeedUp, false);
 		}
 
 		private void OnFocusSpeedDownUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZFocusSpeedDown, false);
+				VideoControl.PTZ(PTZCommands.FocusSpeedDown, false);
 		}
 		#endregion
 
@@ -352,25 +352,25 @@ namespace CaldaVan.WinForms.VideoView
 		private void OnIrisOpenUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZIrisOpen, false);
+				VideoControl.PTZ(PTZCommands.IrisOpen, false);
 		}
 
 		private void OnIrisCloseUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZIrisClose, false);
+				VideoControl.PTZ(PTZCommands.IrisClose, false);
 		}
 
 		private void OnIrisSpeedUpUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZIrisSpeedUp, false);
+				VideoControl.PTZ(PTZCommands.IrisSpeedUp, false);
 		}
 
 		private void OnIrisSpeedDownUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
-				VideoControl.PTZ(PTZCommands.PTZIrisSpeedDown, false);
+				VideoControl.PTZ(PTZCommands.IrisSpeedDown, false);
 		}
 		#endregion
 	}

@@ -167,16 +167,16 @@ namespace CaldaVan.WinForms.VideoView {
                   // Alarm types not listed below are drawn white.
                   Color alarmColor = Color.White;
                   switch (alarm.AlarmType) {
-                    case VideoAlarmType.Detection:
+                    case VideoAlarmType.Alarm:
                       alarmColor = Color.Red;
                       break;
-                    case VideoAlarmType.Power:
+                    case VideoAlarmType.Bookmark:
                       alarmColor = Color.Green;
                       break;
-                    case VideoAlarmType.Security:
+                    case VideoAlarmType.Event:
                       alarmColor = Color.Blue;
                       break;
-                    case VideoAlarmType.System:
+                    case VideoAlarmType.SystemAlarm:
                       alarmColor = Color.Salmon;
                       break;
                   }
@@ -302,8 +302,8 @@ namespace CaldaVan.WinForms.VideoView {
       object camera = item.Tag;
 
       // Choosing the current camera does nothing. Switching also needs IsCameraProperty to exist
-      // and return true.
-      if (Control.View.IsAvailableCameraType(camera) && Control.CameraInfo != camera) {
+      // and return true. A preset may be of the camera type too, so it is ruled out here.
+      if (Control.View.IsAvailableCameraType(camera) && Control.CameraInfo != camera && !Control.View.IsPreset(camera)) {
         if (Control.View.IsCameraProperty != null && (bool)Control.View.IsCameraProperty.GetValue(camera, null)) {
           Control.CameraInfo = item.Tag;
           Invalidate();
