@@ -105,7 +105,7 @@ namespace CaldaVan.Video.Tests
             View.SetPresetType(typeof(AvailableCamera));
             View.AvailableCameras = cameras.Cast<object>().ToList();
 
-            // Small enough for Xvfb's default 640x480 screen, with the pointer parked outside it.
+            // The pointer is parked outside the window, so hovering another pane closes a toolbar.
             Form = new Form { StartPosition = FormStartPosition.Manual, Location = new System.Drawing.Point(0, 0), ClientSize = new System.Drawing.Size(400, 300) };
             Form.Controls.Add(View);
             Form.Show();

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using CaldaVan.VideoCommon;
 using StandaloneVideoView;
 using Xunit;
@@ -8,22 +10,32 @@ namespace CaldaVan.Video.Tests
 {
     public class VideoCommonTests
     {
-        static VideoCommonTests()
+        [Fact]
+        public void CreateDriver_LoadsTheDriverByShortOrFullName_AndGivesNullForAnUnknownName()
         {
-            Wall.InstallHere();
+            // A fresh domain, where nothing has loaded the driver assembly yet.
+            AppDomain domain = AppDomain.CreateDomain("drivers", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(Wall).Assembly.Location) });
+            try
+            {
+                var probe = (DriverProbe)domain.CreateInstanceAndUnwrap(typeof(DriverProbe).Assembly.FullName, typeof(DriverProbe).FullName);
+                string axis = "AxisMediaControl.Driver: CaldaVan.AxisMediaControl.Driver.AxisMediaControlCamera, viewer Panel";
+                Assert.Equal(new[] { axis, axis, "null" }, probe.Create("AxisMediaControl", "CaldaVan.AxisMediaControl.Driver.AxisMediaControlCamera", "NoSuchVendor"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
         }
 
-        [Fact]
-        public void CreateDriver_ByShortOrFullName_AndNullForAnUnknownName()
+        public class DriverProbe : MarshalByRefObject
         {
-            ISCameraBase byShortName = ISCameraBase.CreateDriver("AxisMediaControl", null);
-            ISCameraBase byFullName = ISCameraBase.CreateDriver("CaldaVan.AxisMediaControl.Driver.AxisMediaControlCamera", null);
-
-            Assert.Equal("CaldaVan.AxisMediaControl.Driver.AxisMediaControlCamera", byShortName.GetType().FullName);
-            Assert.Equal("AxisMediaControl.Driver", byShortName.GetType().Assembly.GetName().Name);
-            Assert.IsType(byShortName.GetType(), byFullName);
-            Assert.NotNull(byShortName.VideoViewerWinForms);   // Init ran
-            Assert.Null(ISCameraBase.CreateDriver("NoSuchVendor", null));
+            public string[] Create(params string[] names)
+            {
+                Wall.InstallHere();
+                return names.Select(name => ISCameraBase.CreateDriver(name, null))
+                            .Select(d => d == null ? "null" : d.GetType().Assembly.GetName().Name + ": " + d.GetType().FullName + ", viewer " + d.VideoViewerWinForms.GetType().Name)
+                            .ToArray();
+            }
         }
 
         [Fact]

@@ -241,6 +241,15 @@ namespace CaldaVan.Video.Tests
                 Assert.Equal(start, wall.Pane(0).PlaybackTime);
                 Assert.Equal(start, RecordingCamera.Last.PlaybackCurrentTime);
                 Assert.True(wall.Pane(0).PlaybackMode);
+
+                // The timeline marks the alarm in its kind's colour.
+                Panel timeline = Ui.Get<Panel>(tools, "timelinePanel");
+                using (var bitmap = new Bitmap(timeline.Width, timeline.Height))
+                {
+                    timeline.DrawToBitmap(bitmap, new Rectangle(Point.Empty, timeline.Size));
+                    Rectangle mark = wall.Pane(0).VideoAlarms[0].Rect;
+                    Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(mark.X, mark.Y + 5).ToArgb());
+                }
             }
         }
 
