@@ -190,6 +190,7 @@ namespace CaldaVan.Video.Tests
         public override void Snapshot() { Calls.Add("Snapshot"); }
         public override void SaveClip() { Calls.Add("SaveClip"); }
         public override void Record() { Calls.Add("Record"); IsRecording = !IsRecording; }
+        public override List<VideoAlarm> GetAlarms(DateTime startTime, DateTime endTime, bool systemAlarms, bool bookmarks, bool events, bool alarms) { Calls.Add("GetAlarms"); return new List<VideoAlarm>(); }
 
         public void ReportSetup(string setup)
         {

@@ -213,6 +213,18 @@ namespace CaldaVan.Video.Tests
         }
 
         [Fact]
+        public void AlarmsWindow_AsksTheDriver_WhenNoClientHandlesAlarms()
+        {
+            using (var wall = new Wall())
+            {
+                ToolsForm tools = wall.Show(0, Wall.Camera("Gate", RecordingCamera.DriverName));
+                Ui.Click(tools, "alarmsButton");
+                Ui.Click(Ui.OpenForm<AlarmsForm>(), "getAlarmsButton");
+                Assert.Contains("GetAlarms", RecordingCamera.Last.Calls);
+            }
+        }
+
+        [Fact]
         public void AlarmsWindow_AsksForAlarms_AndMovesPlaybackToTheChosenOne()
         {
             DateTime start = DateTime.Now.AddHours(-1);

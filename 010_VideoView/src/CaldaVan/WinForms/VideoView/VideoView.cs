@@ -103,7 +103,9 @@ namespace CaldaVan.WinForms.VideoView
          * The VideoView does not handle alarms itself. It forwards the alarm
          * requests of its video controls to whoever subscribes to this event.
          */
-        public event EventHandler<GetAlarmsArgs> ProcessGetAlarms = delegate { };
+        public event EventHandler<GetAlarmsArgs> ProcessGetAlarms;
+
+        internal bool HandlesGetAlarms { get { return ProcessGetAlarms != null; } }
         #endregion
 
         #region SetupChanged Event
