@@ -226,7 +226,7 @@ namespace CaldaVan.ISTree
 						messages.Add(new CustomScriptMessage(action.Target.ID, CustomScriptMessage.CommandType.Pause));
 						break;
 					case ActionType.ResumeScript:
-						messages.Add(new CustomScriptMessage(action.Target.ID, CustomScriptMessage.CommandType.Start));
+						messages.Add(new CustomScriptMessage(action.Target.ID, CustomScriptMessage.CommandType.Resume));
 						break;
 					case ActionType.ResetCounter:
 						messages.Add(new CounterMessage(action.Target.ID, CounterMessage.CommandType.Reset));
@@ -363,7 +363,7 @@ namespace CaldaVan.ISTree
 								else if(ifAction.Target is ISUser)
 									actionValue = (user == ifAction.Target);
 								else if(ifAction.Target is ISUserMask)
-									actionValue = (user != null) && (user.CurrentMask(computer) == ifAction.Target);
+									actionValue = (user != null) && (computer != null) && (user.CurrentMask(computer) == ifAction.Target);
 								else if(ifAction.Target is ISRoutingMask)
 									actionValue = (computer != null) && ((computer.ForcedRoutingMask == ifAction.Target) || ((computer.ForcedRoutingMask == null) && (computer.RoutingMask == ifAction.Target)));
 							}
@@ -591,11 +591,10 @@ namespace CaldaVan.ISTree
 					case ActionType.UnshuntDOTL:
 					case ActionType.ShuntDUTL:
 					case ActionType.UnshuntDUTL:
-						// The command is the offset from LockDoor. For example, PulseDoor, which
-						// is two after LockDoor, maps to door action 2. ActionType must keep
-						// LockDoor through UnshuntDUTL contiguous and in the same order as
-						// DoorControlAction.
-						messages.Add(new DoorControlMessage(sessionID, action.Target.ID, (DoorControlMessage.DoorControlAction)(action.Action - ActionType.LockDoor), 0, uint.MaxValue, uint.MaxValue, uint.MaxValue, uint.MaxValue));
+						// The command is the offset from OverrideInterlock, which comes first in
+						// both enums. ActionType must keep OverrideInterlock through UnshuntDUTL
+						// contiguous and in the same order as DoorControlAction.
+						messages.Add(new DoorControlMessage(sessionID, action.Target.ID, (DoorControlMessage.DoorControlAction)(action.Action - ActionType.OverrideInterlock), 0, uint.MaxValue, uint.MaxValue, uint.MaxValue, uint.MaxValue));
 						break;
 					case ActionType.SelectCallStation:
 					case ActionType.DeselectCallStation:

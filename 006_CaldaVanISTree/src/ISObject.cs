@@ -1229,7 +1229,7 @@ namespace CaldaVan.ISTree
 
         public static bool IsValidDrop(PropertyInfo property, ISObject droppedObject, object editObject)
         {
-            List<RuleTypeAttribute> rules = RuleTypeAttribute.GetRulesOfType(property, UIRuleType.DropType);
+            List<RuleTypeAttribute> rules = RuleTypeAttribute.GetRulesOfType(property, UIRuleType.DataType);
             foreach (RuleTypeAttribute rule in rules)
             {
                 if (rule.DataType == null)
@@ -1247,7 +1247,7 @@ namespace CaldaVan.ISTree
             if (droppedObject == null)
                 return false;
 
-            List<RuleTypeAttribute> rules = RuleTypeAttribute.GetRulesOfType(property, UIRuleType.DropType);
+            List<RuleTypeAttribute> rules = RuleTypeAttribute.GetRulesOfType(property, UIRuleType.DataType);
             foreach (RuleTypeAttribute rule in rules)
             {
                 if ((rule.DataType != null && droppedObject.GetType().IsSubclassOf(rule.DataType)) || droppedObject.GetType() == rule.DataType)

@@ -462,7 +462,7 @@ namespace CaldaVan.ISTree
         public ISObject FindNodeByPath(string parentPath)
         {
             if (parentPath.StartsWith(Name + ":"))
-                parentPath = parentPath.Replace(Name + ":", "");
+                parentPath = parentPath.Substring(Name.Length + 1);
             string[] pathParts = parentPath.Split(":".ToCharArray());
             ISObject currentNode = null;
             for (int childIndex = 0; currentNode == null && childIndex < this.Children.Count; childIndex++)
@@ -899,7 +899,7 @@ namespace CaldaVan.ISTree
                     user.DefaultLogon.IMVisible = false;
                 }
 
-                Root_Screens[0][0].RemoveAt(0);
+                DeleteNode(Root_Screens[0][0][0]);
 
                 ISPlaceholder brinenoSounds = Root_ApplicationSounds.FindChild<ISPlaceholder>("Brineno", true);
                 ISSound batteryLowSound = brinenoSounds.FindChild<ISSound>("battery low.wav", true);

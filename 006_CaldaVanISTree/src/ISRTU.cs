@@ -399,9 +399,7 @@ namespace CaldaVan.ISTree
                         case ExprSelectionType.PanelVirtual:
                             return Virtual;
                         case ExprSelectionType.PanelDriverOffline:
-                            // Returns Online for the "Driver Offline" selection, so the result is
-                            // true while the panel counts as online.
-                            return Online;
+                            return !Online;
                         case ExprSelectionType.PanelHardwareFault:
                             return HardwareFault;
                     }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using CaldaVan.CommonUtil;
@@ -32,7 +31,7 @@ namespace CaldaVan.ISTree
             public uint ID;
         }
 
-        private static readonly ConcurrentDictionary<Type, PropertyInfo[]> PropertiesByType = new ConcurrentDictionary<Type, PropertyInfo[]>();
+        private static readonly ConcurrentDictionary<Type, GetSet[]> AccessorsByType = new ConcurrentDictionary<Type, GetSet[]>();
 
         private readonly Dictionary<Type, int> writtenTypes = new Dictionary<Type, int>();
         private readonly List<Type> readTypes = new List<Type>();
@@ -102,9 +101,14 @@ namespace CaldaVan.ISTree
             catch (Exception) { return null; }
         }
 
-        private static PropertyInfo[] GetProperties(Type type)
+        /// <summary>
+        /// Compiled accessors of the properties that are written. Unlike PropertyInfo.SetValue they
+        /// do not load the property's type, so a null ISScreen reference is set under Mono too.
+        /// </summary>
+        private static GetSet[] GetAccessors(Type type)
         {
-            return PropertiesByType.GetOrAdd(type, t => SilverlightSerializer.GetPropertyInfo(t.TypeHandle).ToArray());
+            return AccessorsByType.GetOrAdd(type, t => SilverlightSerializer.GetPropertyInfo(t.TypeHandle)
+                .Select(p => (GetSet)Activator.CreateInstance(typeof(GetSetGeneric<,>).MakeGenericType(t, p.PropertyType), p)).ToArray());
         }
 
         /// <summary>
@@ -137,14 +141,14 @@ namespace CaldaVan.ISTree
         {
             // A node's Children are written, whole, only with includeChildren.
             bool isNode = obj is ISObject;
-            PropertyInfo[] properties = GetProperties(obj.GetType()).Where(p => includeChildren || !isNode || p.Name != "Children").ToArray();
+            GetSet[] properties = GetAccessors(obj.GetType()).Where(p => includeChildren || !isNode || p.Name != "Children").ToArray();
             writer.Write((byte)Tag.Object);
             WriteType(obj.GetType());
             writer.Write(properties.Length);
-            foreach (PropertyInfo property in properties)
+            foreach (GetSet property in properties)
             {
                 writer.Write(property.Name);
-                object value = property.GetValue(obj, null);
+                object value = property.Get(obj);
                 if (isNode && property.Name == "Children" && value != null)
                     WriteList((IList)value, true);
                 else
@@ -294,16 +298,16 @@ namespace CaldaVan.ISTree
                 node.Children.Clear();
                 node.Project = project;
             }
-            PropertyInfo[] properties = GetProperties(type);
+            GetSet[] properties = GetAccessors(type);
             int count = reader.ReadInt32();
             for (int i = 0; i < count; i++)
             {
                 string name = reader.ReadString();
                 object value = ReadValue();
                 // A property this version does not have is read past and dropped.
-                PropertyInfo property = Array.Find(properties, p => p.Name == name);
+                GetSet property = Array.Find(properties, p => p.Name == name);
                 if (property != null)
-                    property.SetValue(obj, Resolved(value, v => property.SetValue(obj, v, null)), null);
+                    property.Set(obj, Resolved(value, v => property.Set(obj, v)));
             }
             if (node != null)
             {

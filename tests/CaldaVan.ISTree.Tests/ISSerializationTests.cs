@@ -42,7 +42,7 @@ namespace CaldaVan.ISTree.Tests
             ISProject project = NewProject();
             ISDatabase database = project.AddChild(project, new ISDatabase("Cards"));
             ISDBTable table = project.AddChild(database, new ISDBTable("Cardholders"));
-            ISDBField key = project.AddChild(table, new ISDBField { Name = "Id", FieldName = "id", FieldType = IC.FieldType.Int32 });
+            ISDBField key = project.AddChild(table, new ISDBField { Name = "Id", FieldName = "id", FieldType = FieldType.Int32 });
             ISDBField group = project.AddChild(table, new ISDBField { Name = "Group", FieldName = "group_id", ForeignKeyTargetTable = table, ForeignKeyTargetField = key });
 
             ISDBTable copy = (ISDBTable)project.Clone(table, true);
@@ -55,9 +55,14 @@ namespace CaldaVan.ISTree.Tests
             Assert.Equal("group_id", groupCopy.FieldName);
             Assert.Same(table, groupCopy.ForeignKeyTargetTable);
             Assert.Same(key, groupCopy.ForeignKeyTargetField);
-            Assert.Equal(IC.FieldType.Int32, ((ISDBField)copy[0]).FieldType);
+            Assert.Equal(FieldType.Int32, ((ISDBField)copy[0]).FieldType);
         }
 
+        /// <summary>
+        /// The subtree travels in the node's own stream. Sent as one NodeAdded message per
+        /// descendant instead, AddNode fills each through ISObject.Update, which Mono cannot compile
+        /// (it names ObjectState and its WPF colours).
+        /// </summary>
         [Fact]
         public void AddNodeRebuildsSubtreeWithIDsAndReferences()
         {
@@ -65,10 +70,7 @@ namespace CaldaVan.ISTree.Tests
             ISArea area = sender.AddChild(sender, new ISArea { Name = "Hall" });
             ISIOPoint door = sender.AddChild(area, new ISIOPoint { Name = "Door", PulseDelay = 250 });
             ISIOPoint ack = sender.AddChild(area, new ISIOPoint { Name = "Ack", AcknowledgeStatusPoint = door });
-            Guid session = Guid.NewGuid();
-            List<MessageBase> children = area.Select(c => (MessageBase)new NodeAddedMessage(area.ID, c.ID, c.GetType().ToString(),
-                ISSerialization.Serialize(c, sender, false), session)).ToList();
-            NodeAddedMessage sent = new NodeAddedMessage(sender.ID, area.ID, area.GetType().ToString(), ISSerialization.Serialize(area, sender, false), session, children);
+            NodeAddedMessage sent = new NodeAddedMessage(sender.ID, area.ID, area.GetType().ToString(), ISSerialization.Serialize(area, sender, true), Guid.NewGuid());
 
             ISProject receiver = NewProject();
             ISObject added = receiver.AddNode(new NodeAddedMessage(Received(sent)));
@@ -77,23 +79,28 @@ namespace CaldaVan.ISTree.Tests
             ISIOPoint doorCopy = receiver.FindNode<ISIOPoint>(door.ID);
             ISIOPoint ackCopy = receiver.FindNode<ISIOPoint>(ack.ID);
             Assert.Equal(new ISObject[] { doorCopy, ackCopy }, added.Children);
-            Assert.Equal(new object[] { "Door", 250u, added }, new object[] { doorCopy.Name, doorCopy.PulseDelay, doorCopy.Parent });
+            Assert.Equal(new object[] { "Door", 250u, added, receiver }, new object[] { doorCopy.Name, doorCopy.PulseDelay, doorCopy.Parent, doorCopy.Project });
             Assert.Same(doorCopy, ackCopy.AcknowledgeStatusPoint);
             Assert.NotSame(door, doorCopy);
         }
 
+        /// <summary>
+        /// Mono cannot compile ActionArray.Execute (it names the WPF screen types), so this takes
+        /// the steps of its OnlineDriver case (ActionArray.cs:549-552) and what the server does with
+        /// the message.
+        /// </summary>
         [Fact]
-        public void OnlineDriverActionSendsTheDriverToSave()
+        public void OnlineDriverSaveCarriesTheDriver()
         {
             ISProject project = NewProject();
             TestDriver driver = project.AddChild(project, new TestDriver { Name = "Driver", Retries = 3 });
-            ActionArray actions = new ActionArray { new ActionItem(ActionType.OnlineDriver, driver) };
-            List<MessageBase> messages = new List<MessageBase>();
+            ISDriver clonedDriver = project.Clone(driver, false) as ISDriver;
+            clonedDriver.IsEnabled = true;
+            SaveChangesMessage sent = new SaveChangesMessage(Guid.NewGuid(), driver.ID, driver.GetType().ToString(), ISSerialization.Serialize(clonedDriver, project, false));
 
-            actions.Execute(messages, Guid.NewGuid(), new List<ISObject>());
-
-            SaveChangesMessage save = new SaveChangesMessage(Received(messages.Single()));
+            SaveChangesMessage save = new SaveChangesMessage(Received(sent));
             TestDriver saved = (TestDriver)ISSerialization.Deserialize(save.Stream, project);
+
             Assert.Equal(new object[] { driver.ID, "Driver", 3, true }, new object[] { saved.ID, saved.Name, saved.Retries, saved.IsEnabled });
             Assert.False(driver.IsEnabled);
         }

@@ -320,7 +320,6 @@ namespace StandaloneVideoView.Tests
 			var pane = (VideoControl) main.videoView.Controls[0];
 
 			PickCamera(pane, "Site", "Gate");
-			Console.WriteLine("DBG connected="+pane.Connected+" status="+pane.VideoStatusText+" info="+pane.CameraInfo+" controls="+string.Join(",", pane.Controls.Cast<Control>().Select(c=>c.GetType().Name)));
 			var viewer = pane.Controls.OfType<Panel>().Single().Controls.OfType<AxAxisMediaControl>().Single();
 			Assert.Equal("http://localhost/axis-cgi/mjpg/video.cgi", viewer.MediaURL);
 			Assert.True(pane.Connected);
