@@ -210,9 +210,10 @@ namespace CaldaVan.ISTree
 				return CardReadType.CardInactive;
 
 			// A deactivate date equal to now already counts as expired.
-			if ((DateTime)cardData.GetValue("dactivate_date", FieldType.DateTime, 0) <= DateTime.Now)
+			if ((DateTime)cardData.GetValue("deactivate_date", FieldType.DateTime, 0) <= DateTime.Now)
 				return CardReadType.CardExpired;
 
+			CardReadType result = CardReadType.InvalidReader;
 			ISReader reader = Project.FindNode<ISReader>(cardRead.ReaderID);
 			if (reader != null)
 				foreach (uint id in accessEntryIDs)
@@ -231,14 +232,15 @@ namespace CaldaVan.ISTree
 									valid = prop != null ? (bool)prop.GetValue(data.TimeZone, null) : false;
 								}
 
-								// Returns on the first matching row, so a later group granting the
-								// same reader at another time is never consulted.
-								return valid ? CardReadType.ValidRead : CardReadType.TimezoneViolationReader;
+								// A row outside its time zone lets a later row for the same reader still grant access.
+								if (valid)
+									return CardReadType.ValidRead;
+								result = CardReadType.TimezoneViolationReader;
 							}
 				}
 
-			// Also returned when the reader is not found or no group lists it.
-			return CardReadType.InvalidReader;
+			// InvalidReader when the reader is not found or no group lists it.
+			return result;
 		}
 
 		/// <summary>
@@ -251,11 +253,10 @@ namespace CaldaVan.ISTree
 		public virtual List<MessageBase> SetPanelLogicalPresence(DateTime time, DBLoadResponseMessage cardData, ISReader reader)
 		{
 			List<MessageBase> messages = new List<MessageBase>();
-			// Values are unboxed to their stored types first, long and short, before narrowing;
-			// the database must supply exactly those types or the casts throw.
+			// Values are unboxed to the card table's column types (Int64, Int64, Byte) before narrowing.
 			messages.Add(new CardStatusMessage(time, (ulong)(long)cardData.GetValue("card_number", FieldType.Int64, 0),
-				(ulong)(long)cardData.GetValue("siteCode", FieldType.Int64, 0),
-				(byte)(short)cardData.GetValue("card_format", FieldType.Int16, 0), reader.ID, null));
+				(ulong)(long)cardData.GetValue("site_code", FieldType.Int64, 0),
+				Convert.ToByte(cardData.GetValue("card_format", FieldType.Byte, 0)), reader.ID, null));
 			return messages;
 		}
 

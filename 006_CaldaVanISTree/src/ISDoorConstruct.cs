@@ -313,9 +313,9 @@ namespace CaldaVan.ISTree
                 // The loop runs over the counts already held by this object, so the value only
                 // refills custom arrays that already exist and never adds or removes any.
                 for (int i = 0; i < EntryCustomActions.Count; ++i)
-                    EntryCustomActions[i] = value[10 + i];
+                    EntryCustomActions[i] = value[8 + i];
                 for (int i = 0; i < ExitCustomActions.Count; ++i)
-                    ExitCustomActions[i] = value[10 + i + EntryCustomActions.Count];
+                    ExitCustomActions[i] = value[8 + i + EntryCustomActions.Count];
             }
         }
 

@@ -128,15 +128,13 @@ namespace CaldaVan.ISTree
                 ExitDeniedActions = value[5];
                 EntryCardNotInDBActions = value[6];
                 ExitCardNotInDBActions = value[7];
-                // The setter reads custom entries from index 10, while the getter places them from
-                // index 8. With two entry customs, the getter puts them at 8 and 9, but the setter
-                // reads 10 and 11.
+                // Custom entries are read from index 8, where the getter places them.
                 for (int curr = 0; curr < EntryCustomActions.Count; curr++)
-                    EntryCustomActions[curr] = value[10 + curr];
+                    EntryCustomActions[curr] = value[8 + curr];
                 // Exit customs are read after all entry customs. With two entry customs, the first
-                // exit custom is read from index 12.
+                // exit custom is read from index 10.
                 for (int curr = 0; curr < ExitCustomActions.Count; curr++)
-                    ExitCustomActions[curr] = value[10 + curr + EntryCustomActions.Count];
+                    ExitCustomActions[curr] = value[8 + curr + EntryCustomActions.Count];
             } 
         }
     
