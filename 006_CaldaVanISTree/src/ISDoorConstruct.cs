@@ -674,9 +674,10 @@ namespace CaldaVan.ISTree
                 List<ISInterlockGroup> interlockGroups = new List<ISInterlockGroup>();
                 // Only groups that already list this door get an "Unsecure" state, so the symbol
                 // does not follow group membership changes made after it is created.
-                foreach (ISInterlockGroup group in Project.Root_InterlockGroups)
-                    if (group.InterlockedDoors.Contains(this))
-                        interlockGroups.Add(group);
+                foreach (ISObject groups in Project.Root_InterlockGroups)
+                    foreach (ISInterlockGroup group in groups)
+                        if (group.InterlockedDoors.Contains(this))
+                            interlockGroups.Add(group);
 
                 //Create the screen object
                 ISScreenObject screenObject = new ISScreenObject();

@@ -2652,6 +2652,7 @@ namespace CaldaVan.ISTree
             {
                 ISEventFormatters newRoot = new ISEventFormatters();
                 newRoot.Project = this;
+                newRoot.Parent = Root_Setup;
                 newRoot.ID = Old_Root_EventFormatters.ID;
                 newRoot.Index = Old_Root_EventFormatters.Index;
                 newRoot.UserLevel = Old_Root_EventFormatters.UserLevel;
@@ -2704,6 +2705,7 @@ namespace CaldaVan.ISTree
                         newScreen.Width = oldScreen.Width;
                         newScreen.Height = oldScreen.Height;
                         newScreen.Project = this;
+                        newScreen.Parent = popupScreenRoot;
                         newScreen.ID = oldScreen.ID;
                         newScreen.Index = oldScreen.Index;
                         newScreen.UserLevel = oldScreen.UserLevel;

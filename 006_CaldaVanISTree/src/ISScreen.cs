@@ -226,10 +226,7 @@ namespace CaldaVan.ISTree
 
             for (int i = 0; i < points.Count; i++)
             {
-                // Action targets are read and replaced through this screen's own arrays, not
-                // through newScreen's, so these replacements land on the live screen while only a
-                // name change ends up on the clone.
-                foreach (ActionArray actionArray in DisplayActionArrays)
+                foreach (ActionArray actionArray in newScreen.DisplayActionArrays)
                 {
                     foreach (ActionItem action in actionArray)
                         if (action.Target == points[i])

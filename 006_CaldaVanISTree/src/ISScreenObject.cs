@@ -196,6 +196,90 @@ namespace CaldaVan.ISTree
             }
         }
 
+        /// <summary>
+        /// Collects the name and state labels, and each state's label object, expression targets
+        /// and action targets (sounds aside, as on a screen).
+        /// </summary>
+        public override void GetReprogramData(List<ISObject> points, List<string> text, bool includeChildren)
+        {
+            List<string> texts = new List<string> { Name };
+            List<ISObject> targets = new List<ISObject>();
+            foreach (ObjectState state in States)
+            {
+                texts.Add(state.Label);
+                targets.Add(state.LabelObject);
+                foreach (Expression expression in state.ActiveExpression)
+                    targets.Add(expression.Target);
+                foreach (ActionArray actionArray in state.ActionArrays)
+                    foreach (ActionItem action in actionArray)
+                        targets.Add(action.Target);
+            }
+
+            foreach (string item in texts)
+                if (!string.IsNullOrEmpty(item) && !text.Contains(item))
+                    text.Add(item);
+            foreach (ISObject target in targets)
+                if (target != null && !(target is ISSound) && !points.Contains(target))
+                    points.Add(target);
+
+            base.GetReprogramData(points, text, includeChildren);
+        }
+
+        /// <summary>
+        /// Like a screen: the replacements go into a clone, which is added to changedNodes when
+        /// anything changed; children are reprogrammed on their own.
+        /// </summary>
+        public override void Reprogram(List<ISObject> changedNodes, List<ISObject> points, List<ISObject> replacementPoint,
+            List<string> text, List<string> replacementText, bool includeChildren)
+        {
+            ISScreenObject newObject = Project.Clone(this, false) as ISScreenObject;
+            bool modified = false;
+            for (int i = 0; i < text.Count; i++)
+            {
+                if (newObject.Name == text[i])
+                {
+                    newObject.Name = replacementText[i];
+                    modified = true;
+                }
+                foreach (ObjectState state in newObject.States)
+                    if (state.Label == text[i])
+                    {
+                        state.Label = replacementText[i];
+                        modified = true;
+                    }
+            }
+
+            for (int i = 0; i < points.Count; i++)
+            {
+                foreach (ObjectState state in newObject.States)
+                {
+                    if (state.LabelObject == points[i])
+                    {
+                        state.LabelObject = replacementPoint[i];
+                        modified = true;
+                    }
+                    foreach (Expression expression in state.ActiveExpression)
+                        if (expression.Target == points[i])
+                        {
+                            expression.Target = replacementPoint[i];
+                            modified = true;
+                        }
+                    foreach (ActionArray actionArray in state.ActionArrays)
+                        foreach (ActionItem action in actionArray)
+                            if (action.Target == points[i])
+                            {
+                                action.Target = replacementPoint[i];
+                                modified = true;
+                            }
+                }
+            }
+
+            if (modified)
+                changedNodes.Add(newObject);
+
+            base.Reprogram(changedNodes, points, replacementPoint, text, replacementText, includeChildren);
+        }
+
         public override List<PropertyError> Validate()
         {
             List<PropertyError> errors = base.Validate();
