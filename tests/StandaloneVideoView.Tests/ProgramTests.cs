@@ -68,11 +68,7 @@ namespace StandaloneVideoView.Tests
 		private AvailableCamerasForm OpenEditor()
 		{
 			main.MainMenuStrip.Items[0].PerformClick();
-			var editor = Application.OpenForms.OfType<AvailableCamerasForm>().Last();
-			// Mono's DataGridView throws when its bound list gains a first item while it shows the
-			// new-item row; the tests fill the list the grid shows, so that row is turned off.
-			Find<DataGridView>(editor, "propertiesGrid").AllowUserToAddRows = false;
-			return editor;
+			return Application.OpenForms.OfType<AvailableCamerasForm>().Last();
 		}
 
 		/// <summary>
@@ -85,6 +81,9 @@ namespace StandaloneVideoView.Tests
 			Click(editor, "addDataButton");
 			Find<TextBox>(editor, "name").Text = name;
 			Find<CheckBox>(editor, "isCamera").Checked = isCamera;
+			// Mono's DataGridView throws when its bound list gains a first item while it shows the
+			// new-item row; the rows are added to the list the grid shows, so that row is hidden.
+			Find<DataGridView>(editor, "propertiesGrid").AllowUserToAddRows = false;
 			for (int i = 0; i < properties.Length; i += 2)
 				editor.EditProperties.Add(new EditProperty(properties[i], properties[i + 1]));
 
@@ -103,9 +102,9 @@ namespace StandaloneVideoView.Tests
 			return node;
 		}
 
-		private static AvailableCamera Gate(string name = "Gate")
+		private static AvailableCamera Gate()
 		{
-			var camera = new AvailableCamera(name, true);
+			var camera = new AvailableCamera("Gate", true);
 			camera.Properties = new List<EditProperty> { new EditProperty("Driver", "AxisMediaControl"), new EditProperty("Address", "localhost"), new EditProperty("MediaType", "MEDIA_TYPE_MJPEG") };
 			return camera;
 		}
@@ -227,7 +226,10 @@ namespace StandaloneVideoView.Tests
 			using (new Dialogs(File(file)))
 				Click(editor, "saveButton");
 			using (var dialogs = new Dialogs(Answer(DialogResult.OK)))
+			{
 				Click(editor, "newButton");
+				Assert.StartsWith("Confirm New Configuration: Are you sure", dialogs.Shown.Single());
+			}
 			Assert.Empty(main.Configuration.AvailableCameras);
 			Assert.Empty(tree.Nodes);
 
@@ -332,7 +334,7 @@ namespace StandaloneVideoView.Tests
 			PickCamera(pane, "Site", "Gate");
 			Assert.True(pane.Connected);
 			var other = (VideoControl) main.videoView.Controls[1];
-			other.CameraInfo = ((AvailableCamera) site.Children[0]);
+			other.CameraInfo = site.Children[0];
 			Pump();
 			PickCamera(pane, "Disconnect", "All");
 			Assert.False(pane.Connected || other.Connected);

@@ -84,11 +84,15 @@ namespace StandaloneVideoView
 				this.playbackEnabled.Checked = data.PlaybackEnabled;
 				this.ptzEnabled.Checked = data.PTZEnabled;
 
+				// Mono's DataGridView throws when its bound list gains a first item while the
+				// new-item row is shown, so that row is hidden while the list is refilled.
+				this.propertiesGrid.AllowUserToAddRows = false;
 				this.EditProperties.Clear();
 
 				foreach (KeyValuePair<string, string> kvp in data.PropertyDictionary)
 					this.EditProperties.Add(new EditProperty(kvp.Key, kvp.Value));
 
+				this.propertiesGrid.AllowUserToAddRows = true;
 				this.EnableControls();
 			}
 		}
