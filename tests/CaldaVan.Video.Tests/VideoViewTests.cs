@@ -134,13 +134,14 @@ namespace CaldaVan.Video.Tests
             AvailableCamera gate = Wall.Camera("Gate", RecordingCamera.DriverName);
             AvailableCamera home = gate.AddAvailableCamera("Home");
             home.IsPreset = true;
+            home.Properties = new List<EditProperty> { new EditProperty("Address", "3") };
             using (var wall = new Wall(gate))
             {
                 ToolsForm tools = wall.Show(0, gate);
                 tools.OnCameraCombo();
                 Ui.Item(Ui.Get<ContextMenuStrip>(tools, "cameraMenu").Items, "Gate", "Home").PerformClick();
 
-                Assert.Equal("Preset " + wall.View.PresetAddress(home), RecordingCamera.Last.Calls.Last());
+                Assert.Equal("Preset 3", RecordingCamera.Last.Calls.Last());
                 Assert.Same(gate, wall.Pane(0).CameraInfo);
             }
         }

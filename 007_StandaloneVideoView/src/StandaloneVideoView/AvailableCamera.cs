@@ -68,6 +68,18 @@ namespace StandaloneVideoView
         }
 
         /// <summary>
+        /// The video view reads a preset's address under this name; it is kept in Properties.
+        /// </summary>
+        public string Address
+        {
+            get
+            {
+                string address;
+                return PropertyDictionary.TryGetValue("Address", out address) ? address : string.Empty;
+            }
+        }
+
+        /// <summary>
         /// Typed as object so the list can hold mixed content; Configuration declares
         /// AvailableCamera as a known type for this.
         /// </summary>
