@@ -5,6 +5,8 @@
 set -u
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+# Off UTC, so a local/UTC mix-up in the code shows in the tests.
+export TZ=America/New_York
 dotnet build CaldaVan.slnx -nologo -v q || exit 1
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 passed=0; failed=0; rc=0

@@ -8,7 +8,7 @@ namespace CaldaVan.CommonUtil
     /// <summary>
     /// The serializer settings and member lookups GetWritableAttributes works from.
     /// </summary>
-    public static partial class SilverlightSerializer
+    public static class SilverlightSerializer
     {
         /// <summary>
         /// True while an object is written only to compute its checksum.

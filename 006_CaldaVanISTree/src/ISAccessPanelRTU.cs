@@ -256,7 +256,7 @@ namespace CaldaVan.ISTree
 			// Values are unboxed to the card table's column types (Int64, Int64, Byte) before narrowing.
 			messages.Add(new CardStatusMessage(time, (ulong)(long)cardData.GetValue("card_number", FieldType.Int64, 0),
 				(ulong)(long)cardData.GetValue("site_code", FieldType.Int64, 0),
-				Convert.ToByte(cardData.GetValue("card_format", FieldType.Byte, 0)), reader.ID, null));
+				(byte)cardData.GetValue("card_format", FieldType.Byte, 0), reader.ID, null));
 			return messages;
 		}
 

@@ -121,7 +121,7 @@ namespace CaldaVan.ISTree
 
         /// <summary>
         /// Returns the origin and the size, in that order. A poly object gives the bounds of its
-        /// points. With includeChildren the rectangle also takes in every child screen object.
+        /// points.
         /// </summary>
         public List<Point> GetRectangle(bool includeChildren)
         {
@@ -134,19 +134,6 @@ namespace CaldaVan.ISTree
             }
             else
                 rect = new Rect(Left, Top, Width, Height);
-
-            if (includeChildren)
-            {
-                foreach (ISObject child in Children)
-                {
-                    ISScreenObject screenObject = child as ISScreenObject;
-                    if (screenObject != null)
-                    {
-                        List<Point> childRect = screenObject.GetRectangle(true);
-                        rect.Union(new Rect(childRect[0].X, childRect[0].Y, childRect[1].X, childRect[1].Y));
-                    }
-                }
-            }
             return new List<Point> { new Point(rect.X, rect.Y), new Point(rect.Width, rect.Height) };
         }
 

@@ -52,8 +52,6 @@ namespace AxAXISMEDIACONTROLLib
         // Status bits: a stream is playing, and it is still being opened.
         private const int StatusPlaying = 2;
         private const int StatusOpening = 16;
-        // E_INVALIDARG, for a URL that is not an absolute address.
-        private const int ErrorInvalidUrl = unchecked((int)0x80070057);
 
         private int status;
 
@@ -77,20 +75,14 @@ namespace AxAXISMEDIACONTROLLib
 
         /// <summary>
         /// Like the viewer, needs a window handle and reports back later, through the message loop:
-        /// an error for a URL that is not absolute, else opening and then playing.
+        /// opening and then playing.
         /// </summary>
         public void Play()
         {
-            string url = MediaURL;
             BeginInvoke((Action)(() =>
             {
-                if (!Uri.IsWellFormedUriString(url, UriKind.Absolute))
-                    OnError?.Invoke(this, new _IAxisMediaControlEvents_OnErrorEvent(ErrorInvalidUrl, "Invalid URL: " + url));
-                else
-                {
-                    SetStatus(StatusPlaying | StatusOpening);
-                    SetStatus(StatusPlaying);
-                }
+                SetStatus(StatusPlaying | StatusOpening);
+                SetStatus(StatusPlaying);
             }));
         }
 

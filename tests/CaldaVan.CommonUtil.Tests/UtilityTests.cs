@@ -116,7 +116,7 @@ namespace CaldaVan.CommonUtil.Tests
         [Fact]
         public void SystemInfoReportsTheOperatingSystemArchitecture()
         {
-            var expected = Environment.Is64BitOperatingSystem ? ProcessorArchitecture.Amd64 : ProcessorArchitecture.X86;
+            var expected = System.Runtime.InteropServices.RuntimeInformation.OSArchitecture == System.Runtime.InteropServices.Architecture.X64 ? ProcessorArchitecture.Amd64 : ProcessorArchitecture.X86;
             Assert.Equal(expected, SystemInfo.Current.ProcessorArchitecture);
         }
 

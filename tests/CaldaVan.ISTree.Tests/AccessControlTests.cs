@@ -169,5 +169,19 @@ namespace CaldaVan.ISTree.Tests
             Assert.Equal(CardReadType.CardInactive, panel.ValidateRead(read, CardRow(project, DateTime.Now.AddDays(1), DateTime.Now.AddDays(2)), new List<uint>()));
             Assert.Equal(CardReadType.CardExpired, panel.ValidateRead(read, CardRow(project, DateTime.Now.AddDays(-2), DateTime.Now.AddDays(-1)), new List<uint>()));
         }
+
+        [Fact]
+        public void GuardTourAlarmIntervalAndSequencedTourEnds()
+        {
+            var tour = new ISGuardTour { AlarmInterval = 5 };
+            Assert.Equal(300000u, tour.AlarmIntervalMilliseconds());
+            tour.AlarmIntervalInSeconds = true;
+            Assert.Equal(5000u, tour.AlarmIntervalMilliseconds());
+            tour.AlarmInterval = 0;
+            Assert.Equal(1u, tour.AlarmIntervalMilliseconds());
+
+            tour.OnTourTypeChanged(TourType.Sequenced);
+            Assert.True(tour.FirstPointStartsTour && tour.LastPointStopsTour);
+        }
     }
 }

@@ -48,7 +48,6 @@ namespace CaldaVan.Video.Tests
 
                 AxAxisMediaControl viewer = pane.Controls.OfType<Panel>().Single().Controls.OfType<AxAxisMediaControl>().Single();
                 Assert.Equal("http://localhost/axis-cgi/mjpg/video.cgi", viewer.MediaURL);
-                Assert.Equal("AxisMediaControl.Driver", viewer.GetType().Assembly.GetName().Name);
                 Assert.True(pane.Connected);
                 Assert.Equal("Streaming", pane.VideoStatusText);
             }

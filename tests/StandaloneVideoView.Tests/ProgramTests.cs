@@ -20,6 +20,7 @@ namespace StandaloneVideoView.Tests
 		private static readonly string binDir = Path.GetDirectoryName(typeof(ProgramTests).Assembly.Location);
 		private readonly string dir = Path.Combine(Path.GetTempPath(), "StandaloneVideoView.Tests." + Guid.NewGuid().ToString("N"));
 		private readonly string startDir = Environment.CurrentDirectory;
+		private string userLastConfigFileName;
 		private MainForm main;
 
 		public ProgramTests()
@@ -36,11 +37,14 @@ namespace StandaloneVideoView.Tests
 				form.Dispose();
 			Environment.CurrentDirectory = startDir;
 			Directory.Delete(dir, true);
+			// The user's own last configuration is put back.
+			main.LastConfigFileName = userLastConfigFileName;
 		}
 
 		private MainForm Start(string lastConfigFileName = "")
 		{
 			main = new MainForm();
+			userLastConfigFileName = userLastConfigFileName ?? main.LastConfigFileName;
 			if (lastConfigFileName != null)
 				main.LastConfigFileName = lastConfigFileName;
 			main.Show();

@@ -13,7 +13,7 @@ namespace CaldaVan.DigitalWatchdog.Driver
 		/// <summary>
 		/// The number of channels the stand-in NVR reports.
 		/// </summary>
-		public const int ChannelCount = 4;
+		private const int ChannelCount = 4;
 
 		public DigitalWatchdogCamera(LoggerBase logger) : base(logger)
 		{

@@ -11,7 +11,7 @@ namespace CaldaVan.WinForms.VideoView {
   /// kinds. Choosing an alarm moves the control's playback to the alarm's start.
   /// </summary>
   public class AlarmsForm : Form {
-    public VideoControl Control { get; set; }
+    public VideoControl Control { get; private set; }
 
     public AlarmsForm(VideoControl control, List<VideoAlarm> alarms) {
       Control = control;

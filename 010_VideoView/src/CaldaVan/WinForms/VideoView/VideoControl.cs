@@ -470,13 +470,13 @@ namespace CaldaVan.WinForms.VideoView
 		}
 
 		/// <summary>
-		/// When a client handles ProcessGetAlarms (here or on the view), it gets this control as
-		/// sender and is expected to assign VideoAlarms; otherwise the driver is asked.
+		/// When a client handles the view's ProcessGetAlarms, it gets this control as sender and is
+		/// expected to assign VideoAlarms; otherwise the driver is asked.
 		/// </summary>
 		public List<VideoAlarm> GetAlarms(DateTime startTime, DateTime endTime, bool systemAlarms, bool bookmarks, bool events, bool alarms)
 		{
 			/* allow a client program to override the alarm retrieval functions */
-			if (ProcessGetAlarms != null && View.HandlesGetAlarms)
+			if (View.HandlesGetAlarms)
 				ProcessGetAlarms(this, new GetAlarmsArgs(startTime, endTime, systemAlarms, bookmarks, events, alarms));
 			else
 				VideoAlarms = CameraDriver.GetAlarms(startTime, endTime, systemAlarms, bookmarks, events, alarms);
