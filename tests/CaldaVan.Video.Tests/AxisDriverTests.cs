@@ -50,6 +50,9 @@ namespace CaldaVan.Video.Tests
                 Assert.Equal("http://localhost/axis-cgi/mjpg/video.cgi", viewer.MediaURL);
                 Assert.True(pane.Connected);
                 Assert.Equal("Streaming", pane.VideoStatusText);
+
+                wall.View.SetLayout(VideoView.VideoLayouts.One);
+                Assert.Equal(pane.Size, viewer.Size);
             }
         }
 

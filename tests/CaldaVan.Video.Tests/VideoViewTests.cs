@@ -48,6 +48,9 @@ namespace CaldaVan.Video.Tests
         {
             using (var wall = new Wall())
             {
+                // As in MainForm, the menu docks above the wall.
+                wall.Form.Controls.Add(new MenuStrip { Items = { "Cameras..." } });
+                Rectangle wallBounds = wall.View.Bounds;
                 ToolsForm tools = wall.Show(0, new AvailableCamera("Empty", true));
                 Ui.Click(tools, "settingsButton");
                 ContextMenuStrip menu = Ui.Get<ContextMenuStrip>(wall.View, "settingsMenuStrip");
@@ -57,11 +60,12 @@ namespace CaldaVan.Video.Tests
                 Form fullScreen = wall.View.FindForm();
                 Assert.NotSame(wall.Form, fullScreen);
                 Assert.Equal(FormBorderStyle.None, fullScreen.FormBorderStyle);
-                Assert.Equal(Screen.PrimaryScreen.Bounds.Size, fullScreen.Size);
+                Assert.Equal(Screen.PrimaryScreen.Bounds, fullScreen.Bounds);
 
                 Ui.Call(wall.View, typeof(Control), "OnKeyDown", new KeyEventArgs(Keys.Escape));
                 Ui.Pump();
                 Assert.Same(wall.Form, wall.View.FindForm());
+                Assert.Equal(wallBounds, wall.View.Bounds);
                 Assert.False(fullScreen.Visible);
             }
         }
@@ -83,6 +87,17 @@ namespace CaldaVan.Video.Tests
                 Ui.Press(wall.Pane(2));
                 Ui.Press(wall.Pane(3));
                 Assert.Equal(new[] { false, false, false, true }, wall.View.Controls.Cast<VideoControl>().Select(p => p.LastActive));
+            }
+        }
+
+        [Fact]
+        public void TimelineClick_WithoutPlayback_LeavesThePaneLive()
+        {
+            using (var wall = new Wall())
+            {
+                ToolsForm tools = wall.Show(0, null);
+                Ui.Call(tools, typeof(ToolsForm), "OnTimelineMouseDown", tools, new MouseEventArgs(MouseButtons.Left, 1, 10, 30, 0));
+                Assert.False(wall.Pane(0).PlaybackMode);
             }
         }
 

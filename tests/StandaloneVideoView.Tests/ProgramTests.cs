@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using AxAXISMEDIACONTROLLib;
 using CaldaVan.WinForms.VideoView;
 using Xunit;
 using static StandaloneVideoView.Tests.Dialogs;
@@ -104,46 +103,6 @@ namespace StandaloneVideoView.Tests
 			foreach (int i in path ?? new int[0])
 				node = (node == null ? tree.Nodes : node.Nodes)[i];
 			return node;
-		}
-
-		private static AvailableCamera Gate()
-		{
-			var camera = new AvailableCamera("Gate", true);
-			camera.Properties = new List<EditProperty> { new EditProperty("Driver", "AxisMediaControl"), new EditProperty("Address", "localhost"), new EditProperty("MediaType", "MEDIA_TYPE_MJPEG") };
-			return camera;
-		}
-
-		private static ToolsForm Hover(VideoControl pane)
-		{
-			pane.OnMouseHover(pane, EventArgs.Empty);
-			Pump();
-			return Application.OpenForms.OfType<ToolsForm>().Single(tools => tools.Control == pane);
-		}
-
-		/// <summary>
-		/// Clicks the item at the path of a context menu kept in the owner's field.
-		/// </summary>
-		private static void Choose(Control owner, string menuField, params string[] path)
-		{
-			var items = ((ContextMenuStrip) owner.GetType().GetField(menuField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner)).Items;
-			ToolStripMenuItem item = null;
-			foreach (string text in path)
-			{
-				item = items.OfType<ToolStripMenuItem>().Single(i => i.Text == text);
-				items = item.DropDownItems;
-			}
-			item.PerformClick();
-			Pump();
-		}
-
-		/// <summary>
-		/// Picks from the camera menu of the pane's hover toolbar.
-		/// </summary>
-		private static void PickCamera(VideoControl pane, params string[] path)
-		{
-			var tools = Hover(pane);
-			Click(tools, "cameraButton");
-			Choose(tools, "cameraMenu", path);
 		}
 
 		[Fact]
@@ -277,6 +236,12 @@ namespace StandaloneVideoView.Tests
 			Assert.True(first.IsCamera);
 			Assert.Equal("9000", first.PropertyDictionary["Port"]);
 			Assert.Equal("admin", first.PropertyDictionary["Username"]);
+
+			// A discovered camera connects through the NVR's driver.
+			var pane = (VideoControl) main.videoView.Controls[0];
+			pane.CameraInfo = first;
+			Pump();
+			Assert.Single(pane.Controls);
 		}
 
 		[Fact]
@@ -314,88 +279,6 @@ namespace StandaloneVideoView.Tests
 				}
 				Assert.Empty(((AvailableCamera) tree.Nodes[i].Tag).Children);
 			}
-		}
-
-		[Fact]
-		public void LiveViewConnectsDisconnectsAndReconnectsFromTheCameraMenu()
-		{
-			Start();
-			var site = new AvailableCamera("Site");
-			site.Children.Add(Gate());
-			main.Configuration = new Configuration { AvailableCameras = { site } };
-			var pane = (VideoControl) main.videoView.Controls[0];
-
-			PickCamera(pane, "Site", "Gate");
-			var viewer = pane.Controls.OfType<Panel>().Single().Controls.OfType<AxAxisMediaControl>().Single();
-			Assert.Equal("http://localhost/axis-cgi/mjpg/video.cgi", viewer.MediaURL);
-			Assert.True(pane.Connected);
-			Assert.Equal("Streaming", pane.VideoStatusText);
-
-			PickCamera(pane, "Disconnect", "This Camera");
-			Assert.False(pane.Connected);
-			Assert.Empty(pane.Controls);
-
-			PickCamera(pane, "Site", "Gate");
-			Assert.True(pane.Connected);
-			var other = (VideoControl) main.videoView.Controls[1];
-			other.CameraInfo = site.Children[0];
-			Pump();
-			PickCamera(pane, "Disconnect", "All");
-			Assert.False(pane.Connected || other.Connected);
-		}
-
-		[Fact]
-		public void SettingsMenuChangesLayoutAndFullScreenEndsWithEscape()
-		{
-			Start();
-			var view = main.videoView;
-
-			Click(Hover((VideoControl) view.Controls[0]), "settingsButton");
-			Choose(view, "settingsMenuStrip", "9 Windows");
-			Assert.Equal(9, view.Controls.Count);
-			Assert.Equal(new System.Drawing.Point(view.Width / 3 * 2, view.Height / 3 * 2), view.Controls[8].Location);
-
-			Click(Hover((VideoControl) view.Controls[0]), "settingsButton");
-			Choose(view, "settingsMenuStrip", "Full Screen");
-			Assert.NotSame(main, view.FindForm());
-			Assert.Equal(FormBorderStyle.None, view.FindForm().FormBorderStyle);
-
-			typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(KeyEventArgs) }, null)
-				.Invoke(view, new object[] { new KeyEventArgs(Keys.Escape) });
-			Assert.Same(main, view.FindForm());
-		}
-
-		[Fact]
-		public void ToolbarJobsReachTheAxisDriver()
-		{
-			Start();
-			main.Configuration = new Configuration { AvailableCameras = { Gate() } };
-			var pane = (VideoControl) main.videoView.Controls[0];
-			PickCamera(pane, "Gate");
-			var tools = Hover(pane);
-
-			Click(tools, "ptzButton");
-			Assert.Equal("PTZ Initializing - Gate", Application.OpenForms.OfType<PTZForm>().Single().Text);
-
-			Click(tools, "playButton");
-			Assert.True(pane.PlaybackMode);
-			Assert.True(Find<Button>(tools, "liveButton").Visible);
-			Click(tools, "liveButton");
-			Assert.False(pane.PlaybackMode);
-
-			var time = new DateTime(2020, 1, 2, 3, 4, 5);
-			using (new Dialogs(form => { ((CalendarForm) form).dateTimePicker.Value = time; form.DialogResult = DialogResult.OK; }))
-				Click(tools, "calendarButton");
-			Assert.Equal(time, pane.PlaybackTime);
-
-			Click(tools, "alarmsButton");
-			Assert.Single(Application.OpenForms.OfType<AlarmsForm>());
-
-			Click(tools, "snapshotButton");
-			Click(tools, "saveClipButton");
-			Click(tools, "recordingButton");
-			Assert.False(pane.Recording);
-			Assert.True(pane.Connected);
 		}
 	}
 }

@@ -427,7 +427,8 @@ namespace CaldaVan.WinForms.VideoView {
     }
 
     private void OnTimelineMouseDown(object sender, MouseEventArgs e) {
-      if (!Control.View.DisableConfigChange) {
+      // Only where the timeline is painted.
+      if (!Control.View.DisableConfigChange && Control.PlaybackEnabled) {
         // The click's x maps back to a time with the same scale as the ruler. At width 512, x =
         // 256 gives 256 * 28.125 = 7200 s, two hours after the ruler start.
         Control.PlaybackTime = Control.RulerStartTime().AddSeconds((int)(e.X * SecondsPerPixel()));

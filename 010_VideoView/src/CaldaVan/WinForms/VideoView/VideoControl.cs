@@ -495,6 +495,7 @@ namespace CaldaVan.WinForms.VideoView
 					CameraDriver.VideoViewerWinForms.Location = new Point(0, 0);
 					CameraDriver.VideoViewerWinForms.Size = this.Size;
 				}
+				CameraDriver.ChangeSize(this.Size);
 			}
 		}
 

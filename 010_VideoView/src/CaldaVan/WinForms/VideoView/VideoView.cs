@@ -125,6 +125,7 @@ namespace CaldaVan.WinForms.VideoView
 
         private Form FullScreenForm { get; set; }
         private Control ParentControl { get; set; }
+        private int ParentIndex { get; set; }
 
         /// <summary>
         /// Logger is assigned before SetLayout so any layout failure can be logged. The default
@@ -643,7 +644,9 @@ namespace CaldaVan.WinForms.VideoView
                 FullScreenForm.WindowState = FormWindowState.Normal;
                 FullScreenForm.FormBorderStyle = FormBorderStyle.None;
                 // Always the primary monitor, whatever screen the host window is on.
+                FullScreenForm.StartPosition = FormStartPosition.Manual;
                 FullScreenForm.Bounds = Screen.PrimaryScreen.Bounds;
+                ParentIndex = ParentControl.Controls.GetChildIndex(this);
                 ParentControl.Controls.Remove(this);
                 FullScreenForm.Controls.Add(this);
 
@@ -653,6 +656,7 @@ namespace CaldaVan.WinForms.VideoView
             {
                 FullScreenForm.Controls.Remove(this);
                 ParentControl.Controls.Add(this);
+                ParentControl.Controls.SetChildIndex(this, ParentIndex);
 
                 FullScreenForm.Close();
                 FullScreenForm = null;
