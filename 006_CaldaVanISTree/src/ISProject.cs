@@ -252,13 +252,17 @@ namespace CaldaVan.ISTree
 
         /// <summary>
         /// Assigns a fresh ID and registers the object. With setChildIDs, each child then gets its
-        /// own fresh ID as well. AddObjIDToArray has already walked the children under their old
-        /// IDs, and those slots may then collide or be left holding stale entries.
+        /// own fresh ID as well.
         /// </summary>
         public void SetObjID(ISObject setObj, bool setChildIDs)
         {
             setObj.ID = GetNextAvailableID();
-            AddObjIDToArray(setObj);
+            if (!setChildIDs)
+                AddObjIDToArray(setObj);
+            else if (setObj.ID < ObjectArray.Count)
+                ObjectArray[(int)setObj.ID] = setObj;
+            else
+                ObjectArray.Add(setObj);
 
             if (setChildIDs)
             {

@@ -182,27 +182,15 @@ namespace CaldaVan.ISTree
         }
 
         /// <summary>
-        /// Live is refused in the Lite edition and Video Management without the camera module; with
-        /// no licence loaded both are refused.
-        /// </summary>
-        private bool LicenceRefuses(UserViewOptions option)
-        {
-            if (option != UserViewOptions.Live && option != UserViewOptions.VideoManagement)
-                return false;
-            if (Project == null || Project.License == null)
-                return true;
-            if (option == UserViewOptions.Live)
-                return IsCaldaVanLite;
-            return !Project.License.LicenseModules.Contains(ZendeTro.LicenseInfoMessage.Modules.Camera);
-        }
-
-        /// <summary>
         /// Edition and licence limits are checked before the stored flag, so a saved true can still
         /// read as false here. An option with no entry reads as false.
         /// </summary>
         public Boolean GetViewOption(UserViewOptions option)
         {
-            if (LicenceRefuses(option))
+            if (IsCaldaVanLite && option == UserViewOptions.Live)
+                return false;
+            if (!Project.License.LicenseModules.Contains(ZendeTro.LicenseInfoMessage.Modules.Camera) &&
+                option == UserViewOptions.VideoManagement)
                 return false;
 
             UserViewOption found = FindViewOption(option);
@@ -444,13 +432,19 @@ namespace CaldaVan.ISTree
                 errors.Add(new PropertyError("A default IM Layout is required.", propertyIMLayout, null, null));
             }
 
-            if (LicenceRefuses(UserViewOptions.Live) && FindViewOption(UserViewOptions.Live)?.Allowed == true)
+            if (IsCaldaVanLite)
             {
-                PropertyInfo propertyViewOptions = GetType().GetProperty("ViewOptions");
-                errors.Add(new PropertyError("Live View is not allowed in this version.", propertyViewOptions, null, null));
+                if (FindViewOption(UserViewOptions.Live).Allowed)
+                {
+                    PropertyInfo propertyViewOptions = GetType().GetProperty("ViewOptions");
+                    errors.Add(new PropertyError("Live View is not allowed in this version.", propertyViewOptions, null, null));
+                }
             }
 
-            if (LicenceRefuses(UserViewOptions.VideoManagement) && FindViewOption(UserViewOptions.VideoManagement)?.Allowed == true)
+            // Project and its licence must be set before Validate is called; there is no null
+            // check here.
+            if (!Project.License.LicenseModules.Contains(ZendeTro.LicenseInfoMessage.Modules.Camera) &&
+                FindViewOption(UserViewOptions.VideoManagement).Allowed)
             {
                 PropertyInfo propertyViewOptions = GetType().GetProperty("ViewOptions");
                 errors.Add(new PropertyError("Video View is not enabled in the license.", propertyViewOptions, null, null));

@@ -390,8 +390,6 @@ namespace CaldaVan.UIFramework
         public static bool IsServerBased(PropertyInfo property)
         {
             // ServerBased may be set on a rule of any type.
-            if (property == null)
-                return false;
             List<RuleTypeAttribute> ruleList = GetRules(property);
             foreach (RuleTypeAttribute rule in ruleList)
             {

@@ -10,9 +10,11 @@ namespace CaldaVan.ISTree.Tests
         public void CardDatabaseDefinesLinkedTablesAndTheirColumns()
         {
             ISProject project = AccessControlTests.NewProject();
-            ISDatabase database = project.AddChild(project, new ISDatabase("CardList", null, null, null, null, null, null, null, true));
+            ISPlaceholder databases = ProjectTree.Folder(project, project.AddChild(project, new ISSetup()), "Databases", PlaceholderType.Root, typeof(ISDatabase));
+            ISDatabase database = project.AddChild(databases, new ISDatabase("CardList", null, null, null, null, null, null, null, true));
             project.CreateCardDatabaseChildren(database);
 
+            Assert.Same(database, project.MainDatabase);
             Assert.Equal(new[] { "Card", "Personnel", "Scheduled Event", "Vehicle" }, database.GetTables().Select(t => t.Name));
             ISDBTable cards = database.GetTable("extra", "CardToken");
             ISDBTable personnel = database.GetTable("AllPersonnel");

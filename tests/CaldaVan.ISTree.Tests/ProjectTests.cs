@@ -60,29 +60,6 @@ namespace CaldaVan.ISTree.Tests
         }
 
         [Fact]
-        public void CreateCardDatabaseChildren_DefinesTheLinkedCardTables()
-        {
-            var project = ProjectTree.NewProject();
-            var setup = project.AddChild(project, new ISSetup());
-            var databases = ProjectTree.Folder(project, setup, "Databases", PlaceholderType.Root, typeof(ISDatabase));
-            var database = project.AddChild(databases, new ISDatabase("CardList", null, null, null, null, null, null, null, true));
-
-            project.CreateCardDatabaseChildren(database);
-
-            Assert.Same(database, project.MainDatabase);
-            ISDBTable card = database.GetTable("CardToken"), personnel = database.GetTable("AllPersonnel");
-            Assert.Equal(FieldType.Byte, card.GetField("card_format").FieldType);
-            Assert.Equal(FieldType.Date, card.GetField("deactivate_date").FieldType);
-            Assert.NotNull(database.GetTable("ScheduledEvent"));
-            foreach (var table in new[] { card, database.GetTable("AllVehicle") })
-            {
-                Assert.Same(personnel, table.GetField("personnel_id").ForeignKeyTargetTable);
-                Assert.Same(personnel.GetField("id"), table.GetField("personnel_id").ForeignKeyTargetField);
-            }
-            Assert.Same(card.GetField("site_code"), project.FindNodeByID(card.GetField("site_code").ID));
-        }
-
-        [Fact]
         public void Lookup_FindsNodesByIdTypePathAndPlaceholder()
         {
             ISRTU panel;
@@ -124,6 +101,21 @@ namespace CaldaVan.ISTree.Tests
             var point = project.AddChild(project.Root_SystemLayout, new ISIOPoint());
             Assert.Equal(panelID, point.ID);
             Assert.Equal(panelID + 1, project.GetNextAvailableID());
+        }
+
+        [Fact]
+        public void CutAndPaste_LeavesTheOldIdsFree()
+        {
+            ISRTU panel;
+            var project = ProjectTree.Layout(out panel);
+            uint[] oldIDs = { panel.ID, panel[0].ID, panel[1].ID };
+            ISObject copy = project.Clone(panel, true);
+
+            project.DeleteNode(panel);
+            project.AddChild(project.Root_SystemLayout, copy);
+            project.DeleteNode(copy);
+
+            Assert.All(oldIDs, id => Assert.Null(project.FindNodeByID(id)));
         }
 
         [Fact]
