@@ -245,7 +245,8 @@ namespace CaldaVan.CommonUtil
             }
 
             // Close all accepted sockets
-            if (AcceptedSockets.Count > 0) AcceptedSockets.RemoveRange(0, AcceptedSockets.Count);
+            foreach (SocketState accepted in AcceptedSockets.ToArray()) accepted.Socket.Close();
+            AcceptedSockets.Clear();
 
             // Log the close
             if (Logger != null) Logger.Write(Name + " Closed");
@@ -308,7 +309,7 @@ namespace CaldaVan.CommonUtil
                     SocketState socketState = AcceptedSockets[i];
                     // Type0 acts as a wildcard; any other value sends only to sockets whose Type
                     // matches.
-                    if (type == (byte)MessageId.Type0 || socketState.Type == type) Send(socketState, message);
+                    if (type == (byte)MessageId.Type0 || socketState.Type == type) Send(socketState, new MessageBase(message));
                 }
             }
 
@@ -673,6 +674,7 @@ namespace CaldaVan.CommonUtil
             SocketServer = new SocketServer("MessageSocketServer", encoding, logger);
             // Every accepted connection arrives through this event and becomes a MessageStream.
             SocketServer.ConnectionAccepted += new EventHandler<ConnectionArgs>(ConnectionAccepted);
+            SocketServer.ConnectionLoss += OnClientConnectionLoss;
         }
 
         /// <summary>
@@ -699,11 +701,11 @@ namespace CaldaVan.CommonUtil
             {
                 if (disposing)
                 {
-                    while (MessageStreams.Count > 0) OnClientConnectionLoss(MessageStreams[0].Stream, new ErrorArgs(this, "Shutdown", null));
+                    if (SocketServer != null) SocketServer.Dispose();
+                    lock (MessageStreams) while (MessageStreams.Count > 0) OnClientConnectionLoss(MessageStreams[0].Stream, new ErrorArgs(this, "Shutdown", null));
                     // The loop above empties the list only if each call finds and removes the
                     // stream it was given; Clear makes sure nothing is left.
                     MessageStreams.Clear();
-                    if (SocketServer != null) SocketServer.Dispose();
                 }
             }
         }
@@ -771,13 +773,13 @@ namespace CaldaVan.CommonUtil
         {
             // A match is found either by the MessageStream itself or by its underlying client
             // stream, so callers can pass either one.
-            foreach (MessageStream ms in MessageStreams)
+            lock (MessageStreams) foreach (MessageStream ms in MessageStreams)
                 if (ms == (sender as MessageStream) || ms.Stream == (sender as PeekableSocketClientStream))
                 {
-                    // SocketServer is told first, then the list entry goes, then subscribers get
-                    // the stream before it is disposed.
-                    SocketServer.OnClientConnectionLoss(ms.Stream, args);
+                    // The list entry goes first, so SocketServer's ConnectionLoss coming back here
+                    // finds nothing; then subscribers get the stream before it is disposed.
                     MessageStreams.Remove(ms);
+                    SocketServer.OnClientConnectionLoss(ms.Stream, args);
                     if (ConnectionLoss != null) { ConnectionLoss(ms, args); }
                     ms.Dispose();
                     // The list was just changed, so the foreach must stop here; continuing would

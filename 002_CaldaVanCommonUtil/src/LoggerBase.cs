@@ -166,8 +166,9 @@ namespace CaldaVan.CommonUtil
       // Nulling the handle makes Write drop entries instead of setting the disposed event.
       if (writeWaitHandle != null)
       {
-        writeWaitHandle.Unregister(writeEvent);
+        writeWaitHandle.Unregister(null);
         writeWaitHandle = null;
+        if (disposing) WriteCallback(this, false);
       }
       if (disposing)
       {

@@ -215,9 +215,9 @@ namespace CaldaVan.CommonUtil
             args.RemoteEndPoint = endPoint;
             args.UserToken = this;
             args.Completed += new EventHandler<SocketAsyncEventArgs>(OnConnectCompleted);
-            Socket = new Socket(endPoint.AddressFamily, socketType, protocolType);
             try
             {
+                Socket = new Socket(endPoint.AddressFamily, socketType, protocolType);
                 if (!Socket.ConnectAsync(args))
                     OnConnectCompleted(this, args);
                 else if (waitForCompletion && !ConnectEvent.WaitOne(timeout ?? TimeSpan.FromMinutes(1.0)))
@@ -292,7 +292,7 @@ namespace CaldaVan.CommonUtil
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (!Connected)
+            if (!Connected && ChunkCount == 0)
                 return 0;
             while (!StopReading && ChunkCount == 0)
                 DataReceivedEvent.WaitOne(250);
@@ -339,15 +339,10 @@ namespace CaldaVan.CommonUtil
                 OutputDebug("Write failed, socket null or disconnected.");
                 return;
             }
-            SocketAsyncEventArgs args = new SocketAsyncEventArgs();
-            args.SetBuffer(buffer, offset, count);
-            args.UserToken = this;
-            args.Completed += new EventHandler<SocketAsyncEventArgs>(OnWriteCompleted);
             try
             {
                 OutputDebug("{0}: Tx: {1}", Name, BitConverter.ToString(buffer).Replace("-", " "));
-                if (!Socket.SendAsync(args))
-                    OnWriteCompleted(this, args);
+                Socket.Send(buffer, offset, count, SocketFlags.None);
             }
             catch (SocketException se)
             {
@@ -359,7 +354,6 @@ namespace CaldaVan.CommonUtil
                 OutputDebug("{0}: Write failed, {1}", Name, e);
                 OnConnectionLoss(new ErrorArgs(this, "Write failed, ", e));
             }
-            args.Dispose();
         }
 
         public override bool CanRead

@@ -57,7 +57,7 @@ namespace CaldaVan.CommonUtil
 
         public void Close()
         {
-            foreach (var client in Clients)
+            foreach (var client in Clients.ToArray())
             {
                 client.Close();
                 client.Dispose();

@@ -51,12 +51,15 @@ namespace CaldaVan.CommonUtil.Tests
             int port = FreePort();
             var server = new MessageSocket("Server", null);
             var client = new MessageSocket("Client", null);
-            var lost = new ManualResetEvent(false);
-            client.SocketConnectionLoss = (state, e) => lost.Set();
+            var other = new MessageSocket("Other", null);
+            var lost = new[] { new ManualResetEvent(false), new ManualResetEvent(false) };
+            client.SocketConnectionLoss = (state, e) => lost[0].Set();
+            other.SocketConnectionLoss = (state, e) => lost[1].Set();
             try
             {
                 Assert.True(server.Open(null, port, SocketType.Stream, ProtocolType.Tcp));
                 Assert.True(client.Open("127.0.0.1", port, SocketType.Stream, ProtocolType.Tcp));
+                Assert.True(other.Open("127.0.0.1", port, SocketType.Stream, ProtocolType.Tcp));
                 Assert.True(client.Connected);
 
                 // 1300 bytes: three chunks, each behind its own header.
@@ -68,15 +71,22 @@ namespace CaldaVan.CommonUtil.Tests
                 Assert.Equal(data, first.Message.Data);
                 Assert.Equal("second", Assert.IsType<ConnectMessage>(Take(server).Message).ClientName);
 
+                // Each client gets each message once, the long one too; then Close tells both.
+                Assert.True(WaitFor(() => server.AcceptedSockets.Count == 2));
                 server.SendAll(new ConnectStatusMessage(ConnectionStatus.Success), (byte)MessageId.Type0);
-                Assert.Equal(ConnectionStatus.Success, Assert.IsType<ConnectStatusMessage>(Take(client).Message).Status);
-
-                foreach (SocketState accepted in server.AcceptedSockets.ToArray()) accepted.Socket.Close();
-                Assert.True(lost.WaitOne(10000), "connection loss not reported");
+                server.SendAll(new MessageBase(3001, data), (byte)MessageId.Type0);
+                foreach (MessageSocket to in new[] { client, other })
+                {
+                    Assert.Equal(ConnectionStatus.Success, Assert.IsType<ConnectStatusMessage>(Take(to).Message).Status);
+                    Assert.Equal(data, Take(to).Message.Data);
+                }
+                server.Close();
+                Assert.True(lost.All(l => l.WaitOne(10000)), "connection loss not reported");
             }
             finally
             {
                 client.Dispose();
+                other.Dispose();
                 server.Dispose();
             }
         }
@@ -87,48 +97,50 @@ namespace CaldaVan.CommonUtil.Tests
             int port = FreePort();
             var atServer = new BlockingCollection<MessageBase>();
             var atClient = new BlockingCollection<MessageBase>();
+            var lost = new BlockingCollection<object>();
             using (var server = new MessageSocketServer("Server", (s, e) => atServer.Add(((MessageStream)s).GetMessage())))
             using (var client = new PeekableSocketClientStream("Client"))
             {
+                server.ConnectionLoss += (s, e) => lost.Add(s);
                 Assert.True(server.Listen(port));
-                Assert.True(client.Connect("localhost", port));
-                var stream = new MessageStream("Client", (s, e) => atClient.Add(((MessageStream)s).GetMessage()), client, null, this);
+                Assert.False(client.Connect("no-such-host.invalid", port));
+                Assert.NotNull(client.ConnectError);
 
+                var leaving = new PeekableSocketClientStream("Leaving");
+                Assert.True(leaving.Connect("localhost", port));
+                var stream = new MessageStream("Leaving", null, leaving, null, this);
                 byte[] data = Enumerable.Range(0, 2000).Select(i => (byte)i).ToArray();
                 stream.SendMessage(new MessageBase(3002, data));
                 stream.SendMessage(new MessageBase(3003, new byte[] { 9 }));
-                MessageBase arrived;
+                MessageBase arrived, second;
                 Assert.True(atServer.TryTake(out arrived, 10000));
                 Assert.Equal(data, arrived.Data);
-                Assert.True(atServer.TryTake(out arrived, 10000));
-                Assert.Equal((short)3003, arrived.Type);
+                Assert.True(atServer.TryTake(out second, 10000));
+                Assert.Equal((short)3003, second.Type);
+                Assert.NotSame(arrived, second);
 
+                // A client that leaves is reported and its stream dropped.
+                leaving.Dispose();
+                object gone;
+                Assert.True(lost.TryTake(out gone, 10000));
+                Assert.IsType<MessageStream>(gone);
+                Assert.Empty(server.MessageStreams);
+
+                // The client sees the server's Dispose, and still reads all written just before it.
+                Assert.True(client.Connect("127.0.0.1", port));
                 Assert.True(WaitFor(() => server.MessageStreams.Count == 1));
+                for (int i = 0; i < 10; i++) server.MessageStreams[0].SendMessage(new MessageBase(3004, data));
                 server.MessageStreams[0].SendMessage(new HeartbeatMessage());
+                server.Dispose();
+                Assert.True(WaitFor(() => !client.Connected));
+                stream = new MessageStream("Client", (s, e) => atClient.Add(((MessageStream)s).GetMessage()), client, null, this);
+                for (int i = 0; i < 10; i++)
+                {
+                    Assert.True(atClient.TryTake(out arrived, 10000));
+                    Assert.Equal(data, arrived.Data);
+                }
                 Assert.True(atClient.TryTake(out arrived, 10000));
                 Assert.IsType<HeartbeatMessage>(arrived);
-                stream.Dispose();
-            }
-        }
-
-        [Fact]
-        public void MessageStreamKeepsUnknownMessagesApart()
-        {
-            int port = FreePort();
-            var atServer = new BlockingCollection<MessageBase>();
-            using (var server = new MessageSocketServer("Server", (s, e) => atServer.Add(((MessageStream)s).GetMessage())))
-            using (var client = new PeekableSocketClientStream("Client"))
-            {
-                Assert.True(server.Listen(port));
-                Assert.True(client.Connect("127.0.0.1", port));
-                var stream = new MessageStream("Client", null, client, null, this);
-                stream.SendMessage(new MessageBase(3004, new byte[] { 1 }));
-                stream.SendMessage(new MessageBase(3005, new byte[] { 2 }));
-                MessageBase first, second;
-                Assert.True(atServer.TryTake(out first, 10000));
-                Assert.True(atServer.TryTake(out second, 10000));
-                Assert.NotSame(first, second);
-                Assert.Equal(new byte[] { 1 }, first.Data);
                 stream.Dispose();
             }
         }

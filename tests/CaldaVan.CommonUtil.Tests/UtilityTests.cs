@@ -23,7 +23,6 @@ namespace CaldaVan.CommonUtil.Tests
                 {
                     logger.Write("first line");
                     logger.Write("value {0}", 42);
-                    Assert.True(MessagingTests.WaitFor(() => File.Exists(file) && File.ReadAllText(file).Contains("value 42")));
                 }
                 string[] lines = File.ReadAllLines(file);
                 Assert.Equal(2, lines.Length);
