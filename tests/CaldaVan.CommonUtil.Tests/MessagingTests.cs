@@ -103,7 +103,8 @@ namespace CaldaVan.CommonUtil.Tests
             {
                 server.ConnectionLoss += (s, e) => lost.Add(s);
                 Assert.True(server.Listen(port));
-                Assert.False(client.Connect("no-such-host.invalid", port));
+                // A 64-character label is refused by the resolver without asking a name server.
+                Assert.False(client.Connect(new string('x', 64) + ".invalid", port));
                 Assert.NotNull(client.ConnectError);
 
                 var leaving = new PeekableSocketClientStream("Leaving");
