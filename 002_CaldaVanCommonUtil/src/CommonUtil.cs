@@ -674,7 +674,6 @@ namespace CaldaVan.CommonUtil
             SocketServer = new SocketServer("MessageSocketServer", encoding, logger);
             // Every accepted connection arrives through this event and becomes a MessageStream.
             SocketServer.ConnectionAccepted += new EventHandler<ConnectionArgs>(ConnectionAccepted);
-            SocketServer.ConnectionLoss += OnClientConnectionLoss;
         }
 
         /// <summary>
@@ -761,7 +760,10 @@ namespace CaldaVan.CommonUtil
         {
             // Every stream gets the same name, handler and logger; this server is passed as the
             // owner.
-            MessageStreams.Add(new MessageStream("New Message Stream", MessageReceivedHandler, args.Stream, Logger, this));
+            MessageStream stream = new MessageStream("New Message Stream", MessageReceivedHandler, args.Stream, Logger, this);
+            // The loss is taken when the stream has read everything that arrived.
+            stream.ReadMessageError += OnClientConnectionLoss;
+            MessageStreams.Add(stream);
         }
 
         /// <summary>
@@ -776,10 +778,10 @@ namespace CaldaVan.CommonUtil
             lock (MessageStreams) foreach (MessageStream ms in MessageStreams)
                 if (ms == (sender as MessageStream) || ms.Stream == (sender as PeekableSocketClientStream))
                 {
-                    // The list entry goes first, so SocketServer's ConnectionLoss coming back here
-                    // finds nothing; then subscribers get the stream before it is disposed.
-                    MessageStreams.Remove(ms);
+                    // SocketServer is told first, then the list entry goes, then subscribers get
+                    // the stream before it is disposed.
                     SocketServer.OnClientConnectionLoss(ms.Stream, args);
+                    MessageStreams.Remove(ms);
                     if (ConnectionLoss != null) { ConnectionLoss(ms, args); }
                     ms.Dispose();
                     // The list was just changed, so the foreach must stop here; continuing would

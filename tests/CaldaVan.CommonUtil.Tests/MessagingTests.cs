@@ -107,25 +107,33 @@ namespace CaldaVan.CommonUtil.Tests
                 Assert.False(client.Connect(new string('x', 64) + ".invalid", port));
                 Assert.NotNull(client.ConnectError);
 
-                var leaving = new PeekableSocketClientStream("Leaving");
-                Assert.True(leaving.Connect("localhost", port));
-                var stream = new MessageStream("Leaving", null, leaving, null, this);
+                // A client that writes and leaves at once: all it wrote arrives before its loss
+                // is reported, once, and its stream is dropped.
                 byte[] data = Enumerable.Range(0, 2000).Select(i => (byte)i).ToArray();
-                stream.SendMessage(new MessageBase(3002, data));
-                stream.SendMessage(new MessageBase(3003, new byte[] { 9 }));
-                MessageBase arrived, second;
-                Assert.True(atServer.TryTake(out arrived, 10000));
-                Assert.Equal(data, arrived.Data);
-                Assert.True(atServer.TryTake(out second, 10000));
-                Assert.Equal((short)3003, second.Type);
-                Assert.NotSame(arrived, second);
-
-                // A client that leaves is reported and its stream dropped.
-                leaving.Dispose();
+                MessageBase arrived = null;
+                MessageStream stream;
                 object gone;
-                Assert.True(lost.TryTake(out gone, 10000));
-                Assert.IsType<MessageStream>(gone);
-                Assert.Empty(server.MessageStreams);
+                for (int round = 0; round < 20; round++)
+                {
+                    var leaving = new PeekableSocketClientStream("Leaving");
+                    Assert.True(leaving.Connect("localhost", port));
+                    stream = new MessageStream("Leaving", null, leaving, null, this);
+                    for (int i = 0; i < 10; i++) stream.SendMessage(new MessageBase(3002, data));
+                    leaving.Dispose();
+                    Assert.True(lost.TryTake(out gone, 10000));
+                    Assert.IsType<MessageStream>(gone);
+                    Assert.Equal(10, atServer.Count);
+                    for (int i = 0; i < 10; i++)
+                    {
+                        MessageBase previous = arrived;
+                        arrived = atServer.Take();
+                        Assert.Equal((short)3002, arrived.Type);
+                        Assert.Equal(data, arrived.Data);
+                        Assert.NotSame(previous, arrived);
+                    }
+                    Assert.Empty(server.MessageStreams);
+                }
+                Assert.False(lost.TryTake(out gone, 500), "a loss reported twice");
 
                 // The client sees the server's Dispose, and still reads all written just before it.
                 Assert.True(client.Connect("127.0.0.1", port));

@@ -36,10 +36,15 @@ namespace CaldaVan.Video.Tests
                 wall.View.SetLayout(VideoView.VideoLayouts.OnePlusSeven);
                 Assert.Equal(new Rectangle(0, 0, 540, 540), wall.Pane(0).Bounds);   // the large pane, 3 of 4 units
 
+                // Chosen from a pane's toolbar, the layout closes it, and hovering brings it back.
+                ToolsForm tools = wall.Show(0, null);
+                Ui.Click(tools, "settingsButton");
                 ContextMenuStrip menu = Ui.Get<ContextMenuStrip>(wall.View, "settingsMenuStrip");
                 Ui.Item(menu.Items, "9 Windows").PerformClick();
                 Assert.Equal(VideoView.VideoLayouts.ThreeByThree, wall.View.VideoLayout);
                 Assert.Equal(9, wall.View.Controls.Count);
+                Assert.False(tools.Visible);
+                Assert.True(wall.Show(0, null).Visible);
             }
         }
 

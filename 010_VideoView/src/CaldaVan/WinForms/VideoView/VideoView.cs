@@ -291,7 +291,11 @@ namespace CaldaVan.WinForms.VideoView
                 ResizeControls();
                 foreach (VideoControl videoControl in Controls)
                     if (videoControl.Tools != null)
+                    {
                         videoControl.Tools.Close();
+                        videoControl.Tools = null;
+                        videoControl.Hover = false;
+                    }
             }
             catch (Exception e)
             {
