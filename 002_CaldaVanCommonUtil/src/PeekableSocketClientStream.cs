@@ -30,7 +30,7 @@ namespace CaldaVan.CommonUtil
 
         public bool Connected
         {
-            get { return Socket != null && Socket.Connected; }
+            get { Socket socket = Socket; return socket != null && socket.Connected; }
         }
 
         /// <summary>
