@@ -70,10 +70,11 @@ namespace CaldaVan.AxisMediaControl.Driver
                     _videoViewerWF.TabIndex = 0;
                     _videoViewerWF.TabStop = false;
 
-                    // Only the panel's HandleCreated hooks the viewer into the panel. If the panel
-                    // already has a handle when Init runs, this never fires and the viewer is
-                    // never added.
+                    // The panel's HandleCreated hooks the viewer into the panel. If the panel
+                    // already has a handle when Init runs, the handler is called directly.
                     _videoViewerPanel.HandleCreated += new System.EventHandler(Panel_OnHandleCreated);
+                    if (_videoViewerPanel.IsHandleCreated)
+                        Panel_OnHandleCreated(_videoViewerPanel, EventArgs.Empty);
 
                     _videoViewerWF.OnError += new AxAXISMEDIACONTROLLib._IAxisMediaControlEvents_OnErrorEventHandler(AxisMediaControl_OnError);
                     _videoViewerWF.OnStatusChange += new AxAXISMEDIACONTROLLib._IAxisMediaControlEvents_OnStatusChangeEventHandler(AxisMediaControl_OnStatusChange);
@@ -119,7 +120,7 @@ namespace CaldaVan.AxisMediaControl.Driver
         }
 
         /// <summary>
-        /// Both panel and viewer get the same size and location. Base state is updated first, so
+        /// Both panel and viewer get the same size; the viewer sits at the panel's origin. Base state is updated first, so
         /// Start can reapply the size later.
         /// </summary>
         public override void ChangeSize(Size size)
@@ -137,7 +138,7 @@ namespace CaldaVan.AxisMediaControl.Driver
                 Logger.Write($"AxisMediaControl.Driver.AxisMediaControlCamera.ChangeLocation( point = {point.ToString()} )");
             base.ChangeLocation(point);
             _videoViewerPanel.Location = point;
-            _videoViewerWF.Location = point;
+            _videoViewerWF.Location = Point.Empty;
         }
 
         public override bool Connect(object parent)
