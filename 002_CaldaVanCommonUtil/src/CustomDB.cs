@@ -270,6 +270,11 @@ namespace CaldaVan.CommonUtil
                 lastErrorText = ex.ToString();
                 OutputDebug("CustomDB Get Error (" + tableName + ") " + lastErrorText);
             }
+            finally
+            {
+                if (connection != null)
+                    connection.Close();
+            }
 
             return result;
         }
@@ -329,6 +334,11 @@ namespace CaldaVan.CommonUtil
             {
                 lastErrorText = ex.ToString();
                 OutputDebug("CustomDB Get Error (" + tableName + ") " + lastErrorText);
+            }
+            finally
+            {
+                if (connection != null)
+                    connection.Close();
             }
 
             return result;
@@ -469,6 +479,11 @@ namespace CaldaVan.CommonUtil
                 lastErrorText = ex.ToString();
                 OutputDebug("CustomDB Set Error (" + tableName + ") " + lastErrorText);
             }
+            finally
+            {
+                if (connection != null)
+                    connection.Close();
+            }
 
             return result;
         }
@@ -581,6 +596,11 @@ namespace CaldaVan.CommonUtil
                 lastErrorText = ex.ToString();
                 OutputDebug("CustomDB Add Error (" + tableName + ") " + lastErrorText);
             }
+            finally
+            {
+                if (connection != null)
+                    connection.Close();
+            }
             return result;
         }
 
@@ -628,6 +648,11 @@ namespace CaldaVan.CommonUtil
             {
                 lastErrorText = ex.ToString();
                 OutputDebug("CustomDB Delete Error (" + tableName + ") " + lastErrorText);
+            }
+            finally
+            {
+                if (connection != null)
+                    connection.Close();
             }
             return result;
         }
@@ -842,9 +867,9 @@ namespace CaldaVan.CommonUtil
                             {
                                 lastErrorText = ex.ToString();
                                 CustomDB.OutputDebug("CustomDB ExecuteSQL Error, line: " + line + ": " + lastErrorText);
-                                // The first failing batch stops the script, but the method still
-                                // returns true. Only an open or connection failure gives false.
-                                break;
+                                // The first failing batch stops the script and the method
+                                // returns false.
+                                return false;
                             }
                         }
                     }
