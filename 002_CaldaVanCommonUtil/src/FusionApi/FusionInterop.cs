@@ -90,7 +90,8 @@ namespace CaldaVan.CommonUtil.FusionApi
         /// </summary>
         void GetName([In, Out] ref uint lpcwBuffer, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwzName);
         void GetVersion(out uint pdwVersionHi, out uint pdwVersionLow);
-        void IsEqual(IAssemblyName pName, uint dwCmpFlags);
+        [PreserveSig]
+        int IsEqual(IAssemblyName pName, uint dwCmpFlags);
         void Clone(out IAssemblyName pName);
     }
 
