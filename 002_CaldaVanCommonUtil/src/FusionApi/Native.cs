@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace CaldaVan.CommonUtil.FusionApi
 {
@@ -113,15 +114,27 @@ namespace CaldaVan.CommonUtil.FusionApi
             out IAssemblyCache ppAsmCache, [Optional]uint dwReserved);
 
         /// <summary>
-        /// pwzCachePath is marshalled as an out string with no caller-supplied buffer, while
+        /// pwzCachePath is read into a buffer sized by a first length query, while
         /// pcchPath reports the length in characters.
         /// </summary>
-        [DllImport("fusion.dll", EntryPoint = "GetCachePath", PreserveSig = false)]
-        [return: MarshalAs(UnmanagedType.Error)]
-        internal static extern void GetCachePath(
+        internal static void GetCachePath(
             ASM_CACHE_FLAGS dwCacheFlags,
-            [MarshalAs(UnmanagedType.LPWStr)] out string pwzCachePath,
-            out uint pcchPath);
+            out string pwzCachePath,
+            out uint pcchPath)
+        {
+            uint size = 0;
+            GetCachePathNative(dwCacheFlags, null, ref size);
+            StringBuilder buffer = new StringBuilder((int)size);
+            Marshal.ThrowExceptionForHR(GetCachePathNative(dwCacheFlags, buffer, ref size));
+            pwzCachePath = buffer.ToString();
+            pcchPath = size;
+        }
+
+        [DllImport("fusion.dll", EntryPoint = "GetCachePath", CharSet = CharSet.Unicode)]
+        private static extern int GetCachePathNative(
+            ASM_CACHE_FLAGS dwCacheFlags,
+            [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwzCachePath,
+            ref uint pcchPath);
 
         /// <summary>
         /// riid selects which interface ppIdentity is returned as; the caller must cast the object
