@@ -40,10 +40,13 @@ namespace CaldaVan.CommonUtil
 
         public MessageBase GetMessage()
         {
-            if (MessageQueue.Count == 0)
-                return null;
-            MessageBase message = MessageQueue.Dequeue();
-            return message;
+            lock (MessageQueue)
+            {
+                if (MessageQueue.Count == 0)
+                    return null;
+                MessageBase message = MessageQueue.Dequeue();
+                return message;
+            }
         }
 
         public static MessageDictionary MessageDictionary = null;
@@ -128,7 +131,8 @@ namespace CaldaVan.CommonUtil
                         MessageBase newMessage = (MessageBase)MessageDictionary.GetMessageOfType(message);
                         OutputDebug("New Message: {0}", newMessage);
                         //Post New Message to Queue For Owner
-                        MessageQueue.Enqueue(newMessage);
+                        lock (MessageQueue)
+                            MessageQueue.Enqueue(newMessage);
                         //Send Event to Control Client
                         EventHandler<EventArgs> newMessageHandler = MessageReceived;
                         if (newMessageHandler != null)
