@@ -23,6 +23,7 @@ namespace CaldaVan.CommonUtil
     public class RequestHandler : IDisposable
     {
         private bool disposed = false;
+        private RegisteredWaitHandle receiveWaitHandle;
 
         /// <summary>
         /// RequestHandler default constructor. When a RequestHandler object is listening for connections
@@ -89,13 +90,20 @@ namespace CaldaVan.CommonUtil
         {
             if (!disposed)
             {
-                // On the finalizer path nothing managed is touched, and only the socket is
-                // disposed here.
+                // On the finalizer path nothing managed is touched; an explicit Dispose stops the
+                // timers, releases the receive wait and disposes the socket.
                 if (disposing)
                 {
+                    if (ReconnectTimer != null)
+                        ReconnectTimer.Stop();
+                    if (HeartbeatTimer != null)
+                        HeartbeatTimer.Stop();
+                    if (receiveWaitHandle != null)
+                        receiveWaitHandle.Unregister(null);
                     if (Socket != null)
                         Socket.Dispose();
                 }
+                disposed = true;
             }
         }
 
@@ -204,6 +212,11 @@ namespace CaldaVan.CommonUtil
                 if (Socket == null || !Socket.Listening
                     && !Connected)
                 {
+                    if (receiveWaitHandle != null)
+                    {
+                        receiveWaitHandle.Unregister(null);
+                        receiveWaitHandle = null;
+                    }
                     if (Socket != null)
                         Socket.Dispose();
 
@@ -232,7 +245,7 @@ namespace CaldaVan.CommonUtil
                         // is signalled and also every 1000 ms on timeout. It ignores timedOut and
                         // just tries the queue, so a waiting message is picked up within about a
                         // second.
-                        ThreadPool.RegisterWaitForSingleObject(Socket.FromRemoteEvent,
+                        receiveWaitHandle = ThreadPool.RegisterWaitForSingleObject(Socket.FromRemoteEvent,
                                                                ReceiveCallback,
                                                                this,
                                                                1000,
