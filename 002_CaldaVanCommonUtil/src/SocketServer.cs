@@ -92,7 +92,11 @@ namespace CaldaVan.CommonUtil
                 // as a chain.
                 AcceptAsync();
             }
-            else OutputDebug("{0}: OnAccept error, {1}", Name, args.SocketError);
+            else
+            {
+                OutputDebug("{0}: OnAccept error, {1}", Name, args.SocketError);
+                if (args.SocketError != SocketError.OperationAborted && ListeningSocket != null) AcceptAsync();
+            }
         }
 
         private void AcceptAsync()
