@@ -34,9 +34,9 @@ namespace CaldaVan.ZendeTro {
                     w.Write(childType);
                     if (stream != null) {
                         w.Write((int)stream.Length);
-                        // GetBuffer may hold unused capacity, so only Length bytes are copied.
+                        // ToArray copies only the Length bytes of content.
                         // Position is ignored: the whole content from 0 is sent.
-                        w.Write(stream.GetBuffer(), 0, (int)stream.Length);
+                        w.Write(stream.ToArray(), 0, (int)stream.Length);
                     }
                     else
                         w.Write((int)0);
@@ -56,7 +56,7 @@ namespace CaldaVan.ZendeTro {
                         w.Write(childStreams.Count);
                         for (int i = 0; i < childStreams.Count; i++) {
                             w.Write((int)childStreams[i].Length);
-                            w.Write(childStreams[i].GetBuffer(), 0, (int)childStreams[i].Length);
+                            w.Write(childStreams[i].ToArray(), 0, (int)childStreams[i].Length);
                         }
                     }
                     else
