@@ -126,9 +126,9 @@ namespace CaldaVan.ZendeTro {
         public void Write(BinaryWriter writer) {
             writer.Write(this.AlarmID);
             writer.Write(this.MessageType);
-            // Times travel as Windows file times in UTC; a default DateTime falls before 1601, so
-            // writing it throws.
-            writer.Write(this.OriginalTime.ToFileTimeUtc());
+            // Times travel as Windows file times in UTC; an original time before 1601, such as a
+            // default DateTime, is written as 0.
+            writer.Write(this.OriginalTime < DateTime.FromFileTimeUtc(0) ? 0L : this.OriginalTime.ToFileTimeUtc());
             writer.Write(this.Time.ToFileTimeUtc());
             writer.Write(this.PointID);
             writer.Write(this.Description);
