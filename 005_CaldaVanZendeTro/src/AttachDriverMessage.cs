@@ -29,13 +29,13 @@ namespace CaldaVan.ZendeTro
                     // Lengths are written as UInt32 but read as Int32. Sizes above int.MaxValue
                     // would read back negative and be rejected.
                     w.Write((UInt32)driver.Length);
-                    // Only Length bytes of each internal buffer are sent, so spare capacity never
+                    // Only Length bytes of each stream are sent, so spare capacity never
                     // reaches the wire. None of the three streams may be null.
-                    w.Write(driver.GetBuffer(), 0, (int)driver.Length);
+                    w.Write(driver.ToArray(), 0, (int)driver.Length);
                     w.Write((UInt32)comm.Length);
-                    w.Write(comm.GetBuffer(), 0, (int)comm.Length);
+                    w.Write(comm.ToArray(), 0, (int)comm.Length);
                     w.Write((UInt32)rtus.Length);
-                    w.Write(rtus.GetBuffer(), 0, (int)rtus.Length);
+                    w.Write(rtus.ToArray(), 0, (int)rtus.Length);
 
                     Data = stream.ToArray();
                 }
