@@ -105,10 +105,28 @@ namespace CaldaVan.ZendeTro
 
             public override int GetHashCode(ColumnInfo obj)
             {
-                // The hash always uses the default ordinal string hash, whatever ComparisonType
-                // is. A case-insensitive comparison can therefore put "Id" and "ID" in different
-                // buckets, so a HashSet may keep both.
-                return obj.Name.GetHashCode();
+                // The hash follows ComparisonType, so names that compare equal land in the same
+                // bucket and a HashSet keeps only one of them.
+                return GetStringComparer(ComparisonType).GetHashCode(obj.Name);
+            }
+
+            private static StringComparer GetStringComparer(StringComparison comparisonType)
+            {
+                switch (comparisonType)
+                {
+                    case StringComparison.CurrentCulture:
+                        return StringComparer.CurrentCulture;
+                    case StringComparison.CurrentCultureIgnoreCase:
+                        return StringComparer.CurrentCultureIgnoreCase;
+                    case StringComparison.InvariantCulture:
+                        return StringComparer.InvariantCulture;
+                    case StringComparison.InvariantCultureIgnoreCase:
+                        return StringComparer.InvariantCultureIgnoreCase;
+                    case StringComparison.OrdinalIgnoreCase:
+                        return StringComparer.OrdinalIgnoreCase;
+                    default:
+                        return StringComparer.Ordinal;
+                }
             }
         }
 
