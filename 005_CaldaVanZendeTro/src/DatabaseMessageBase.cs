@@ -276,12 +276,13 @@ namespace CaldaVan.ZendeTro
                     if (blobLength < 0)
                         throw new InvalidDataException($"Invalid binary length: {blobLength}");
                     // Limits the allocation to the bytes that are left, so a bad length cannot
-                    // create a huge array. On a stream that cannot seek, Read may return fewer
-                    // bytes and leave the rest of the array zero.
+                    // create a huge array. On a stream that cannot seek, ReadBytes keeps reading
+                    // until it has all the bytes or the stream ends.
                     if (reader.BaseStream.CanSeek && blobLength > reader.BaseStream.Length - reader.BaseStream.Position)
                         throw new EndOfStreamException($"Binary length {blobLength} exceeds the remaining message data");
-                    var blob = new byte[blobLength];
-                    reader.Read(blob, 0, blobLength);
+                    var blob = reader.ReadBytes(blobLength);
+                    if (blob.Length != blobLength)
+                        throw new EndOfStreamException($"Binary length {blobLength} exceeds the remaining message data");
                     return blob;
 
                 default:
