@@ -29,9 +29,9 @@ namespace CaldaVan.ZendeTro {
                     writer.Write(NodeID);
                     writer.Write(NodeType);
                     writer.Write((Int32)Stream.Length);
-                    // GetBuffer means the passed stream must expose its buffer; only Length bytes
-                    // are written.
-                    writer.Write(Stream.GetBuffer(), 0, (int)Stream.Length);
+                    // ToArray copies the stream's contents whether or not its buffer is exposed;
+                    // only Length bytes are written.
+                    writer.Write(Stream.ToArray());
                     // write client meta
                     writer.Write(SessionID.ToByteArray());
                     this.Data = stream2.ToArray();
