@@ -115,6 +115,8 @@ namespace CaldaVan.ISTree
 											areaItem.Children.Add(sectionItem);
 											foreach (ISObject rtu in section)
 											{
+												if (rtu is ISAccessPanelRTU && (rtu as ISAccessPanelRTU).AccessEntryParent != null)
+													continue;
 												foreach (ISObject reader in rtu)
 													if ((reader is ISReader || reader.CanAddToAccessGroup) && !Project.IsTreeNodeHidden(reader))
 													{
