@@ -475,7 +475,7 @@ namespace CaldaVan.ISTree
                 // Call-In Acked State
                 screenObject.AddState("Call-In Acked", mimicScreen, mimicTarget, 0, stateRed, Colors.Red, Colors.Gray, new List<Expression>() {
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.CallIn, ExprQualifierType.Not, ExprOperatorType.And),
-                        new Expression(this, (ExprSelectionType)CallStationSelectionType.CallIn, ExprQualifierType.None, ExprOperatorType.None)},  
+                        new Expression(this, (ExprSelectionType)CallStationSelectionType.SecondaryCallIn, ExprQualifierType.None, ExprOperatorType.None)},  
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.SelectCallStation, this),
                         new ActionItem(ActionType.Play, clickSound)
@@ -485,7 +485,7 @@ namespace CaldaVan.ISTree
                 // Call-In Acked & Selected State
                 screenObject.AddState("Call-In Acked & Selected", mimicScreen, mimicTarget, 7, stateRed, Colors.Black, Colors.Black, new List<Expression>() {
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.CallIn, ExprQualifierType.Not, ExprOperatorType.And),
-                        new Expression(this, (ExprSelectionType)CallStationSelectionType.CallIn, ExprQualifierType.None, ExprOperatorType.And),
+                        new Expression(this, (ExprSelectionType)CallStationSelectionType.SecondaryCallIn, ExprQualifierType.None, ExprOperatorType.And),
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Selected, ExprQualifierType.None, ExprOperatorType.None)},
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.DeselectCallStation, this),
@@ -496,7 +496,7 @@ namespace CaldaVan.ISTree
                 // Call-In Acked & Disabled State
                 screenObject.AddState("Call-In Acked & Disabled", mimicScreen, mimicTarget, 3, stateYellow, Colors.Red, Colors.Red, new List<Expression>() {
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.CallIn, ExprQualifierType.Not, ExprOperatorType.And),
-                        new Expression(this, (ExprSelectionType)CallStationSelectionType.CallIn, ExprQualifierType.None, ExprOperatorType.And),
+                        new Expression(this, (ExprSelectionType)CallStationSelectionType.SecondaryCallIn, ExprQualifierType.None, ExprOperatorType.And),
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Disabled, ExprQualifierType.None, ExprOperatorType.None)},
                     new ActionArray(new List<ActionItem>() {
                         new ActionItem(ActionType.SelectCallStation, this),
@@ -507,7 +507,7 @@ namespace CaldaVan.ISTree
                 // Call-In Acked, Disabled & Selected State
                 screenObject.AddState("Call-In Acked, Disabled & Selected", mimicScreen, mimicTarget, 4, stateYellow, Colors.DarkRed, Colors.DarkRed, new List<Expression>() {
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.CallIn, ExprQualifierType.Not, ExprOperatorType.And),
-                        new Expression(this, (ExprSelectionType)CallStationSelectionType.CallIn, ExprQualifierType.None, ExprOperatorType.And),
+                        new Expression(this, (ExprSelectionType)CallStationSelectionType.SecondaryCallIn, ExprQualifierType.None, ExprOperatorType.And),
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Disabled, ExprQualifierType.None, ExprOperatorType.And),
                         new Expression(this, (ExprSelectionType)CallStationSelectionType.Selected, ExprQualifierType.None, ExprOperatorType.None)},  
                     new ActionArray(new List<ActionItem>() {
