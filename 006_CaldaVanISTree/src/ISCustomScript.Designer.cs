@@ -221,17 +221,16 @@ namespace CaldaVan.ISTree
 		}
 
 		/// <summary>
-		/// Called when changing the segments, this will clear and re-populate the segmentActionArrays
-		/// ComboActionArray.
+		/// Called when changing the segments, this gives each segment that has none an empty action
+		/// array, so SegmentActionArrays holds one per segment.
 		/// </summary>
 		/// <param name="value"></param>
 		public void OnChangeSegments(object value)
 		{
 			List<Segment> data = (List<Segment>)value;
-			while (SegmentActionArrays.Count < data.Count)
-				SegmentActionArrays.Add(new ActionArray());
-			while (SegmentActionArrays.Count > data.Count)
-				SegmentActionArrays.RemoveAt(SegmentActionArrays.Count - 1);
+			foreach (Segment segment in data)
+				if (segment.Actions == null)
+					segment.Actions = new ActionArray();
 		}
 
 		/// <summary>
