@@ -298,6 +298,7 @@ namespace CaldaVan.ISTree
             IsPrimaryKey = isPrimaryKey;
             SpecialFieldType = specialFieldType;
             IsCustom = isCustom;
+            IsNullable = true;
 
             // A primary key is forced non-nullable after the other flags are set; the
             // parameterless constructor leaves IsNullable true.
