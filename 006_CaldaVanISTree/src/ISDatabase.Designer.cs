@@ -177,7 +177,7 @@ namespace CaldaVan.ISTree
 
 		public ISDBTable GetTable(string schemaName, string tableName)
 		{
-			return FindChild<ISDBTable>(child => child.Schema.Equals(schemaName, StringComparison.InvariantCulture) && child.Table.Equals(tableName, StringComparison.InvariantCulture), SearchMethod.BreadthFirst);
+			return FindChild<ISDBTable>(child => string.Equals(child.Schema, schemaName, StringComparison.InvariantCulture) && child.Table.Equals(tableName, StringComparison.InvariantCulture), SearchMethod.BreadthFirst);
 		}
 
 		public IEnumerable<ISDBTable> GetTables()
@@ -232,6 +232,7 @@ namespace CaldaVan.ISTree
 			this.UseSecureConnection = newDatabase.UseSecureConnection;
 			this.ConnectionString = newDatabase.ConnectionString;
 			this.IsInternal = newDatabase.IsInternal;
+			this.IsSharedDatabase = newDatabase.IsSharedDatabase;
 		}
 	}
 }
