@@ -220,7 +220,7 @@ namespace CaldaVan.ISTree
         // no need for a UI, this is just to create a rule that the comm method list of this driver should not be empty
         public bool NoCommMethod
         {
-            get { return !CommMethodRequired || (Children.Count == 0 && CommDLLs != null); }
+            get { return CommMethodRequired && (Children.Count == 0 && CommDLLs != null); }
         }
 
         /// <summary>
