@@ -212,12 +212,14 @@ namespace CaldaVan.ISTree
         }
 
         /// <summary>
-        /// Runs when the door list is edited, using the new list passed in. Trimming from the end
-        /// means removing a door other than the last shifts actions onto the wrong doors.
+        /// Runs when the door list is edited, using the new list passed in. Actions follow their
+        /// doors when the previous list is available; otherwise the lists are padded or trimmed.
         /// </summary>
         public void InterlockedDoorsChanged(Object value)
         {
             List<ISObject> doors = (List<ISObject>)value;
+            MatchDoorActions(UnsecuredDoorActions, InterlockedDoors, doors);
+            MatchDoorActions(ViolatingDoorActions, InterlockedDoors, doors);
             while (UnsecuredDoorActions.Count < doors.Count)
                 UnsecuredDoorActions.Add(new ActionArray());
             while (UnsecuredDoorActions.Count > doors.Count)
@@ -226,6 +228,25 @@ namespace CaldaVan.ISTree
                 ViolatingDoorActions.Add(new ActionArray());
             while (ViolatingDoorActions.Count > doors.Count)
                 ViolatingDoorActions.RemoveAt(ViolatingDoorActions.Count - 1);
+        }
+
+        private static void MatchDoorActions(ComboActionArray actions, List<ISObject> oldDoors, List<ISObject> newDoors)
+        {
+            if (oldDoors == null || newDoors == null || ReferenceEquals(oldDoors, newDoors) || actions.Count != oldDoors.Count)
+                return;
+            List<ActionArray> matched = new List<ActionArray>();
+            bool[] used = new bool[oldDoors.Count];
+            foreach (ISObject door in newDoors)
+            {
+                int index = -1;
+                for (int i = 0; i < oldDoors.Count; i++)
+                    if (!used[i] && ReferenceEquals(oldDoors[i], door)) { index = i; break; }
+                if (index >= 0) { used[index] = true; matched.Add(actions[index]); }
+                else matched.Add(new ActionArray());
+            }
+            actions.Clear();
+            foreach (ActionArray array in matched)
+                actions.Add(array);
         }
 
         /// <summary>
