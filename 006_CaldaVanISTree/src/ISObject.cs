@@ -528,7 +528,7 @@ namespace CaldaVan.ISTree
         private void UpdateControlTypeProperties(object testObj, bool updateDoNotSerializeProperties)
         {
             ISProject project = Project;
-            if ((project == null && testObj is ISObject) || testObj.GetType().IsSubclassOf(typeof(ISObject)))
+            if (project == null && (testObj is ISObject || testObj.GetType().IsSubclassOf(typeof(ISObject))))
                 project = ((ISObject)testObj).Project;
 
             PropertyInfo[] properties = testObj.GetType().GetProperties();
