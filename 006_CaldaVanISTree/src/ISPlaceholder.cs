@@ -331,8 +331,8 @@ namespace CaldaVan.ISTree
                     return (dropTarget is ISPlaceholder && ((ISPlaceholder)dropTarget).PlaceholderType == ISTree.PlaceholderType.Group
                         && ((ISPlaceholder)dropTarget).DataType == DataType);
                 case ISTree.PlaceholderType.Folder:
-                    // DataType.Equals(dropTarget) compares a Type with an ISObject instance.
-                    return (DataType.Equals(dropTarget) || (dropTarget is ISPlaceholder
+                    // DataType is compared with the runtime type of the drop target.
+                    return (DataType.Equals(dropTarget.GetType()) || (dropTarget is ISPlaceholder
                         && ((ISPlaceholder)dropTarget).PlaceholderType == ISTree.PlaceholderType.Group && ((ISPlaceholder)dropTarget).DataType == DataType));
                 default:
                     return (DataType == dropTarget.GetType());
