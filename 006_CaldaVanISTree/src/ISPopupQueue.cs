@@ -183,9 +183,9 @@ namespace CaldaVan.ISTree
         public override List<ISObject> UpgradeNecessaryCheck()
         {
             base.UpgradeNecessaryCheck();
-            // Older projects without a layout get the first IM layout; this assumes that root has
-            // at least one item and throws if it is empty.
-            if (Project != null && IMLayout == null)
+            // Older projects without a layout get the first IM layout; nothing is assigned if that
+            // root is empty.
+            if (Project != null && IMLayout == null && Project.Root_IMLayouts.Count > 0)
                 IMLayout = Project.Root_IMLayouts[0] as ISIMLayout;
             // Returns null even when a layout was assigned.
             return null;
