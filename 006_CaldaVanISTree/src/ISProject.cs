@@ -2670,6 +2670,7 @@ namespace CaldaVan.ISTree
                 Root_Setup.Insert(newRoot.Index, newRoot);
                 ObjectArray[(int)newRoot.ID] = newRoot;
                 Root_EventFormatters = newRoot;
+                Old_Root_EventFormatters = null;
             }
 
             // Projects created before hover texts existed get the root appended under Screen
