@@ -71,7 +71,7 @@ namespace CaldaVan.ISTree
         /// <summary>
         /// Only the first letter of the start value counts: T is today, D is yesterday, W is the
         /// previous Sunday-to-Saturday week, M is last month and Y is last year. An empty start
-        /// string throws. Any other letter leaves both values as they were and returns false.
+        /// string or any other letter leaves both values as they were and returns false.
         /// </summary>
         public static bool UpdateStartEndDate(string originalStartDate, string originalEndDate, out string updatedStartDate, out string updatedEndDate)
         {
@@ -80,6 +80,8 @@ namespace CaldaVan.ISTree
             
             DateTime startDate = DateTime.MinValue;
             DateTime endDate = DateTime.MinValue;
+            if (string.IsNullOrEmpty(originalStartDate))
+                return false;
             switch (originalStartDate.ToUpper().Substring(0, 1))
             {
                 case "T":
@@ -156,10 +158,10 @@ namespace CaldaVan.ISTree
             string query = Query;
             foreach (ComboItem queryParameter in QueryParameters)
             {
-                // Only the first occurrence of each parameter name is replaced. A name that is a
+                // Every occurrence of each parameter name is replaced. A name that is a
                 // prefix of a longer name can match inside it.
                 int index = query.IndexOf(queryParameter.Name);
-                if (index != -1)
+                while (index != -1)
                 {
                     // Strips a fixed 12-character prefix and 6-character suffix from the
                     // parameter's value expression to find the report parameter name. Values
@@ -177,6 +179,7 @@ namespace CaldaVan.ISTree
                         paramValue = paramValue.Substring(1, paramValue.Length - 2);
                     paramValue = "'" + paramValue.Replace("'", "''") + "'";
                     query = query.Substring(0, index) + paramValue + query.Substring(index + queryParameter.Name.Length);
+                    index = query.IndexOf(queryParameter.Name, index + paramValue.Length);
                 }
             }
             return query;
