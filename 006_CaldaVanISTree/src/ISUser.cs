@@ -214,9 +214,9 @@ namespace CaldaVan.ISTree
             base.UpgradeNecessaryCheck();
 
             // Project is null while the constructor runs Init, so a new user gets its layout only
-            // on a later call once it has a Project. Root_IMLayouts must hold at least one entry.
-            // If entry 0 is not an ISIMLayout, the layout stays null and Validate reports it.
-            if (Project != null && DefaultLogon.IMLayout == null)
+            // on a later call once it has a Project. With Root_IMLayouts empty, or entry 0 not an
+            // ISIMLayout, the layout stays null and Validate reports it.
+            if (Project != null && DefaultLogon.IMLayout == null && Project.Root_IMLayouts.Count > 0)
                 DefaultLogon.IMLayout = Project.Root_IMLayouts[0] as ISIMLayout;
 
             // Adds only the options that are missing, so flags a user has already set are kept. A
@@ -344,7 +344,7 @@ namespace CaldaVan.ISTree
 
         /// <summary>
         /// After the view options change, the default view must still be one the user may open. If
-        /// it is not, the first allowed view is picked. Items[0] throws when no view is allowed.
+        /// it is not, the first allowed view is picked. With no view allowed, it is left as it is.
         /// The value argument is not used.
         /// </summary>
         public void OnChangeUserViewOptions(object value)
@@ -356,7 +356,7 @@ namespace CaldaVan.ISTree
             bool bFound = false;
             foreach (CaldaVan.UIFramework.ComboItem item in Items)
                 bFound |= (ViewTypeEnum)item.Value == DefaultLogon.View;
-            if (!bFound)
+            if (!bFound && Items.Count > 0)
                 DefaultLogon.View = (ViewTypeEnum)Items[0].Value;
         }
 
