@@ -171,6 +171,9 @@ namespace StandaloneVideoView
 
 		private void OnEditData(object sender, EventArgs e)
 		{
+			if (!this.Editing && this.tree.SelectedNode == null)
+				return;
+
 			if (this.Editing)
 			{
 				this.Adding = false;
@@ -396,9 +399,19 @@ namespace StandaloneVideoView
 
 					propertyInfo = dataType.GetProperty("Protocol");
 					var pi = propertyInfo.PropertyType;
-					var enumValue = (Enum) Enum.Parse(pi, protocol);
+					Enum enumValue;
 
-					propertyInfo.SetValue(instance, Enum.Parse(propertyInfo.PropertyType, protocol));
+					try
+					{
+						enumValue = (Enum) Enum.Parse(pi, protocol);
+					}
+					catch (Exception ex)
+					{
+						System.Windows.Forms.MessageBox.Show("Invalid Protocol value: " + protocol + ". " + ex.Message, "Error", System.Windows.Forms.MessageBoxButtons.OK);
+						return;
+					}
+
+					propertyInfo.SetValue(instance, enumValue);
 
 					// The driver type is found in the assembly loaded above. Each camera it reports
 					// goes under the NVR node, named by its "Name" entry, with every entry as a
