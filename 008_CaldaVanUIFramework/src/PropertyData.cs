@@ -84,7 +84,7 @@ namespace CaldaVan.UIFramework
             }
             catch (ArgumentException)
             {
-                // Ignore this ex
+                throw;
             }
         }
 
