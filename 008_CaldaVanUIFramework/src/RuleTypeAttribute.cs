@@ -260,8 +260,9 @@ namespace CaldaVan.UIFramework
         public static int GetSelectedIndex(UIRuleType comboType, List<ComboItem> items, object value)
         {
             // Using Enum for the value?
+            ComboItem first = items.Find(item => item.Value != null);
             if (value != null)
-                if (value.GetType().IsEnum && !items[0].Value.GetType().IsEnum)
+                if (value.GetType().IsEnum && first != null && !first.Value.GetType().IsEnum)
                     value = Convert.ToInt32((Enum)value);
             // Default selected item to the first item
             int selectedIndex = -1;
