@@ -157,7 +157,7 @@ namespace CaldaVan.VideoCommon
                 // matching the name with its spaces kept.
                 var pi = CameraInfo.GetType().GetProperty(name.Replace(" ", null));
                 if (pi != null)
-                    return pi.GetValue(this.CameraInfo, null).ToString();
+                    return Convert.ToString(pi.GetValue(this.CameraInfo, null));
                 // PropertiesProperty is set only by ChangeCamera, so CameraInfo must be assigned
                 // through it before this lookup.
                 var properies = PropertiesProperty.GetValue(CameraInfo, null) as IEnumerable;
