@@ -237,7 +237,7 @@ namespace CaldaVan.WinForms.VideoView {
       // A camera item collects its presets at any depth directly under itself: non-preset children
       // are searched with the same menu item. Any other available node gets one item per child,
       // built recursively.
-      if (Control.View.IsAvailableCameraType(menuItem.Tag) && (Control.View.IsCameraProperty == null || (bool)Control.View.IsCameraProperty.GetValue(menuItem.Tag))) {
+      if (Control.View.IsAvailableCameraType(menuItem.Tag) && (Control.View.IsCameraProperty == null || (bool)Control.View.IsCameraProperty.GetValue(menuItem.Tag)) && Control.View.ChildrenProperty != null) {
         IEnumerable children = Control.View.ChildrenProperty.GetValue(camera, null) as System.Collections.IEnumerable;
         if (children != null) {
           foreach (var child in children) {
