@@ -213,7 +213,8 @@ namespace CaldaVan.WinForms.VideoView
 			}
 			catch (Exception e)
 			{
-				CameraDriver.Message = e.Message + "\n\nPlease check your connection parameters.";
+				if (CameraDriver != null)
+					CameraDriver.Message = e.Message + "\n\nPlease check your connection parameters.";
 				Console.WriteLine("CameraChanged exception, " + e.ToString());
 			}
 			finally
@@ -238,9 +239,13 @@ namespace CaldaVan.WinForms.VideoView
 					CameraDriver.VideoViewerWinForms.MouseDown += new MouseEventHandler(OnMouseDown);
 					CameraDriver.VideoViewerWinForms.MouseHover += new EventHandler(OnMouseHover);
 					CameraDriver.VideoViewerWinForms.MouseLeave += new EventHandler(OnMouseLeave);
+					CameraDriver.VideoStatus -= new EventHandler<VideoStatusArgs>(VideoStatus);
 					CameraDriver.VideoStatus += new EventHandler<VideoStatusArgs>(VideoStatus);
+					CameraDriver.VideoSetupInfo -= new EventHandler<VideoStatusArgs>(VideoSetupInfo);
 					CameraDriver.VideoSetupInfo += new EventHandler<VideoStatusArgs>(VideoSetupInfo);
+					CameraDriver.Streaming -= new EventHandler<EventArgs>(Streaming);
 					CameraDriver.Streaming += new EventHandler<EventArgs>(Streaming);
+					CameraDriver.ConnectionLost -= new EventHandler(ConnectionLost);
 					CameraDriver.ConnectionLost += new EventHandler(ConnectionLost);
 					BeginInvoke(new AddControlDelegate(AddControl), CameraDriver.VideoViewerWinForms);
 				}
