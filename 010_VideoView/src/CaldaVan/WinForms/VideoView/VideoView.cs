@@ -173,14 +173,14 @@ namespace CaldaVan.WinForms.VideoView
         }
 
         /// <summary>
-        /// SetAvailableCameraType must run first; otherwise this throws NullReferenceException.
+        /// The type must not be null; otherwise this throws NullReferenceException.
         /// </summary>
         public void SetPresetType(Type type)
         {
             PresetType = type;
-            PresetChildrenProperty = AvailableCameraType.GetProperty("Children");
-            IsPresetProperty = AvailableCameraType.GetProperty("IsPreset");
-            PresetAddressProperty = AvailableCameraType.GetProperty("Address");
+            PresetChildrenProperty = PresetType.GetProperty("Children");
+            IsPresetProperty = PresetType.GetProperty("IsPreset");
+            PresetAddressProperty = PresetType.GetProperty("Address");
         }
 
         /// <summary>
