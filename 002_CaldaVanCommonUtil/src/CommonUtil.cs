@@ -408,11 +408,17 @@ namespace CaldaVan.CommonUtil
                 }
                 catch (Exception ex)
                 {
-                    // The accept chain ends here because BeginAccept is not posted again. A
-                    // disposed listener makes EndAccept throw, which is how Close stops accepting.
+                    // A disposed listener makes EndAccept throw, which is how Close stops accepting.
                     ss.LastError = ex.ToString();
                     System.Console.WriteLine("Winsock error: " + ss.LastError);
                    if (ss.Parent.Logger != null) ss.Parent.Logger.Write(ss.Parent.Name + " Accept Exception: " + ss.LastError);
+                    // One failed accept, such as a client resetting before it was accepted, keeps
+                    // the chain going; only a closed listener ends it.
+                    if (ex is SocketException && ((SocketException)ex).SocketErrorCode != SocketError.OperationAborted)
+                    {
+                        ss.Socket.BeginAccept(AcceptCallback, ss);
+                        return;
+                    }
                     // Here ss is the listener's state, so the loss handler receives the listener
                     // and not a client.
                     if (ss.Parent.SocketConnectionLoss != null) ss.Parent.SocketConnectionLoss(ss, ex);
