@@ -51,10 +51,9 @@ namespace CaldaVan.ZendeTro
                     // content is sent wherever the caller left the stream positioned.
                     int length = (int)stream.Length;
                     writer.Write(length);
-                    // GetBuffer returns the stream's internal array, which can be longer than
-                    // Length, so only the first Length bytes are copied. It throws for a stream
-                    // created over a non-exposable buffer.
-                    writer.Write(stream.GetBuffer(), 0, length);
+                    // ToArray copies the stream's Length bytes, also for a stream created over a
+                    // byte array, such as a received message's.
+                    writer.Write(stream.ToArray(), 0, length);
 
                     Data = data.ToArray();
                 }
