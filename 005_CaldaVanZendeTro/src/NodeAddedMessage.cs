@@ -44,9 +44,8 @@ namespace CaldaVan.ZendeTro {
                     writer.Write(ChildType);
                     // write child class data
                     writer.Write((uint)Stream.Length);
-                    // GetBuffer requires a MemoryStream whose buffer is exposed; only the first
-                    // Length bytes are sent, not the whole buffer.
-                    writer.Write(Stream.GetBuffer(), 0, (int)Stream.Length);
+                    // ToArray copies the stream's Length bytes, whether or not its buffer is exposed.
+                    writer.Write(Stream.ToArray(), 0, (int)Stream.Length);
                     // write client meta
                     writer.Write(SessionID.ToByteArray());
 
