@@ -16,6 +16,7 @@ namespace CaldaVan.ISTree.Tests
 
             Assert.Same(database, project.MainDatabase);
             Assert.Equal(new[] { "Card", "Personnel", "Scheduled Event", "Vehicle" }, database.GetTables().Select(t => t.Name));
+            project.AddChild(database, new ISDBTable("Plain", "plain"));
             ISDBTable cards = database.GetTable("extra", "CardToken");
             ISDBTable personnel = database.GetTable("AllPersonnel");
             foreach (ISDBTable linked in new[] { cards, database.GetTable("AllVehicle") })

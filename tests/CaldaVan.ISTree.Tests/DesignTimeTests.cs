@@ -53,6 +53,23 @@ namespace CaldaVan.ISTree.Tests
         }
 
         [Fact]
+        public void OnChangeSegments_ReturnsAndLeavesEachSegmentItsOwnActions()
+        {
+            var script = new ISCustomScript();
+            Segment first = script.Segments[0], second = new Segment(), third = new Segment();
+            script.Segments.Add(second);
+            script.Segments.Add(third);
+            ActionArray thirdActions = third.Actions;
+
+            var edited = new List<Segment> { first, third };
+            Assert.True(System.Threading.Tasks.Task.Run(() => script.OnChangeSegments(edited)).Wait(5000));
+            script.Segments = edited;
+
+            Assert.Same(thirdActions, third.Actions);
+            Assert.Equal(new[] { first.Actions, thirdActions }, script.SegmentActionArrays);
+        }
+
+        [Fact]
         public void CanAddAndCanDelete_FollowPlaceholderKindsAndParents()
         {
             ISRTU panel;

@@ -177,6 +177,13 @@ namespace CaldaVan.ISTree.Tests
             Assert.Equal("[" + driver.ID + "] Bus.txt", driver.OutputFilename);
             Assert.Equal("named.txt", named.OutputFilename);
             Assert.Same(layout, queue.IMLayout);
+
+            var bare = ProjectTree.NewProject();
+            var bareSetup = ProjectTree.Folder(bare, bare, "Computer Setup", PlaceholderType.StaticRoot, null);
+            ProjectTree.Root(bare, "Root_IMLayouts", bareSetup, new ISPlaceholder("Information Manager Layouts", PlaceholderType.Root, typeof(ISIMLayout)));
+            var bareQueue = bare.AddChild(bareSetup, new ISPopupQueue());
+            bare.CheckForUpgradeNecessary(bareSetup);
+            Assert.Null(bareQueue.IMLayout);
         }
 
         [Fact]

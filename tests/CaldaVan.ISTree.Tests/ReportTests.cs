@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using CaldaVan.UIFramework;
 using Xunit;
 
 namespace CaldaVan.ISTree.Tests
@@ -45,6 +46,10 @@ namespace CaldaVan.ISTree.Tests
             string tonight = DateTime.Today.AddSeconds(86399).ToString("MM/dd/yyyy h:mm:ss tt");
             Assert.Equal("SELECT * FROM events WHERE time >= '" + today + "' AND time <= '" + tonight + "' AND name = 'O''Brien'",
                 dataSets.Single().BuildQueryString(parameters));
+
+            DataSetEntry twice = new DataSetEntry("Names", "SELECT * FROM events WHERE name = @Name OR alias = @Name",
+                new List<ComboItem> { new ComboItem("@Name", "=Parameters!Name.Value") });
+            Assert.Equal("SELECT * FROM events WHERE name = 'O''Brien' OR alias = 'O''Brien'", twice.BuildQueryString(parameters));
         }
 
         [Fact]
@@ -68,6 +73,7 @@ namespace CaldaVan.ISTree.Tests
             string unchanged, unchangedEnd;
             Assert.False(DataSetEntry.UpdateStartEndDate("01/02/2020", "x", out unchanged, out unchangedEnd));
             Assert.Equal("01/02/2020", unchanged);
+            Assert.False(DataSetEntry.UpdateStartEndDate("", "x", out unchanged, out unchangedEnd));
         }
 
         [Fact]

@@ -41,5 +41,17 @@ namespace CaldaVan.ISTree.Tests
             Assert.True(ActionItem.IsValidATCombo(ActionType.OfflineDriver, driver, true, out error));
             Assert.False(ActionItem.IsValidATCombo(ActionType.ForceOn, point, true, out error));
         }
+
+        private class NonDeviceDriver : ISSerializationTests.TestDriver
+        {
+            public override bool CommMethodRequired { get { return false; } }
+        }
+
+        [Fact]
+        public void OnlyADriverThatNeedsACommMethodIsHeldBackWithoutOne()
+        {
+            Assert.True(new ISSerializationTests.TestDriver().NoCommMethod);
+            Assert.False(new NonDeviceDriver().NoCommMethod);
+        }
     }
 }

@@ -38,6 +38,7 @@ namespace CaldaVan.ZendeTro.Tests
             Assert.Single(ColumnInfo.CreateNameComparedSet(new[] { code, new ColumnInfo("Code", FieldType.String) }));
             Assert.False(ColumnInfo.DefaultNameComparer.Equals(code, new ColumnInfo("code", FieldType.Int32)));
             Assert.True(new ColumnInfo.NameComparer(StringComparison.OrdinalIgnoreCase).Equals(code, new ColumnInfo("CODE", FieldType.Int32)));
+            Assert.Single(new HashSet<ColumnInfo>(new[] { code, new ColumnInfo("CODE", FieldType.Int32) }, new ColumnInfo.NameComparer(StringComparison.OrdinalIgnoreCase)));
             Assert.False(ColumnInfo.DefaultNameComparer.Equals(null, null));
         }
     }

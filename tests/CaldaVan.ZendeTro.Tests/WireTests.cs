@@ -26,6 +26,8 @@ namespace CaldaVan.ZendeTro.Tests
                 AlarmData alarm = new AlarmData { AlarmID = 5, OriginalTime = DateTime.UtcNow, Description = "Door forced" };
                 AlarmMessage nested = wire.Send<AlarmMessage>(new AlarmMessage(alarm));
                 Assert.Equal("Door forced", nested.AlarmData.Description);
+                AlarmMessage unsetTime = wire.Send<AlarmMessage>(new AlarmMessage(new AlarmData { AlarmID = 9 }));
+                Assert.Equal(DateTime.FromFileTimeUtc(0), unsetTime.AlarmData.OriginalTime);
 
                 // Ten 512-byte chunks, each behind its own 14-byte header.
                 byte[] file = Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray();
@@ -37,6 +39,22 @@ namespace CaldaVan.ZendeTro.Tests
                 Assert.Equal(new byte[] { 1, 2, 3 }, unknown.Data);
 
                 Assert.Equal(97, MessageStream.MessageDictionary.Dictionary.Values.Count(t => t.Assembly == typeof(ISMessageBase).Assembly));
+            }
+        }
+
+        [Fact]
+        public void ReceivedStreamsAreSentOn()
+        {
+            using (Loopback wire = new Loopback())
+            {
+                Guid session = Guid.NewGuid();
+                NodeChangedMessage changed = wire.Send<NodeChangedMessage>(new NodeChangedMessage(7, "ISArea", new MemoryStream(new byte[] { 1, 2, 3 }), session));
+                NodeChangedMessage forwarded = wire.Send<NodeChangedMessage>(new NodeChangedMessage(changed.NodeID, changed.NodeType, changed.Stream, session));
+                Assert.Equal(new byte[] { 1, 2, 3 }, forwarded.Stream.ToArray());
+
+                SaveChangesMessage saved = wire.Send<SaveChangesMessage>(new SaveChangesMessage(session, 7, "ISArea", new MemoryStream(new byte[] { 4, 5 })));
+                SaveChangesMessage resaved = wire.Send<SaveChangesMessage>(new SaveChangesMessage(session, 7, "ISArea", saved.Stream));
+                Assert.Equal(new byte[] { 4, 5 }, resaved.Stream.ToArray());
             }
         }
 

@@ -171,6 +171,10 @@ namespace StandaloneVideoView.Tests
 			}
 			Assert.Empty(main.Configuration.AvailableCameras);
 			Assert.Empty(tree.Nodes);
+
+			// With nothing selected there is nothing to edit, so Edit does not start an edit.
+			Click(editor, "editDataButton");
+			Assert.Equal("Edit", Find<Button>(editor, "editDataButton").Text);
 		}
 
 		[Fact]
