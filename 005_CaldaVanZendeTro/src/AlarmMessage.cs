@@ -27,10 +27,10 @@ namespace CaldaVan.ZendeTro {
 
         public AlarmMessage(MessageBase message) : base(message) {
             using (var stream = new MemoryStream(this.Data)) {
-                using (var writer = new BinaryReader(stream)) {
+                using (var reader = new BinaryReader(stream)) {
                     // Starts from a default AlarmData, then Read overwrites every field it sends.
                     this.AlarmData = new AlarmData();
-                    this.AlarmData.Read(writer);
+                    this.AlarmData.Read(reader);
                 }
             }
         }

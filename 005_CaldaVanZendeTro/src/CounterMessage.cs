@@ -43,11 +43,11 @@ namespace CaldaVan.ZendeTro {
 
         public CounterMessage(MessageBase message) : base(message) {
             using (var stream = new MemoryStream(this.Data)) {
-                using (var writer = new BinaryReader(stream)) {
-                    this.CounterId  = writer.ReadUInt32();
+                using (var reader = new BinaryReader(stream)) {
+                    this.CounterId  = reader.ReadUInt32();
                     // The byte is cast without a range check, so an unknown value gives an enum
                     // value with no name.
-                    this.Command    = (CommandType)writer.ReadByte();
+                    this.Command    = (CommandType)reader.ReadByte();
                 }
             }
         }

@@ -39,9 +39,9 @@ namespace CaldaVan.ZendeTro {
 
         public CustomScriptMessage(MessageBase message) : base(message) {
             using (var stream = new MemoryStream(this.Data)) {
-                using (var writer = new BinaryReader(stream)) {
-                    this.CustomScriptId = writer.ReadUInt32();
-                    this.Command        = (CommandType)writer.ReadByte();
+                using (var reader = new BinaryReader(stream)) {
+                    this.CustomScriptId = reader.ReadUInt32();
+                    this.Command        = (CommandType)reader.ReadByte();
                 }
             }
         }

@@ -33,10 +33,10 @@ namespace CaldaVan.ZendeTro {
         // construct from message base
         public DeleteNodeMessage(MessageBase message) : base(message) {
             using (var stream = new MemoryStream(this.Data)) { // deserialize
-                using (var writer = new BinaryReader(stream)) {
+                using (var reader = new BinaryReader(stream)) {
                     // read client meta
-                    this.SessionID = new Guid(writer.ReadBytes(16));
-                    this.NodeID = writer.ReadUInt32();
+                    this.SessionID = new Guid(reader.ReadBytes(16));
+                    this.NodeID = reader.ReadUInt32();
                 }
             }
         }

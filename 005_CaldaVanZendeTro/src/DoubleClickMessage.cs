@@ -27,8 +27,8 @@ namespace CaldaVan.ZendeTro {
         public DoubleClickMessage(MessageBase message) : base(message) {
             // Reads back the single UInt32 written by the other constructor.
             using (var stream = new MemoryStream(this.Data)) { // deserialize
-                using (var writer = new BinaryReader(stream)) {
-                    this.NodeID = writer.ReadUInt32();
+                using (var reader = new BinaryReader(stream)) {
+                    this.NodeID = reader.ReadUInt32();
                 }
             }
         }

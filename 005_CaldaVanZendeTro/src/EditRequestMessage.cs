@@ -31,11 +31,11 @@ namespace CaldaVan.ZendeTro {
         // construct from message base
         public EditRequestMessage(MessageBase message) : base(message) {
             using (var stream = new MemoryStream(this.Data)) { // deserialize
-                using (var writer = new BinaryReader(stream)) {
+                using (var reader = new BinaryReader(stream)) {
                     // The GUID must be read first, because the writer puts it ahead of the node
                     // ID.
-                    this.SessionID = new Guid(writer.ReadBytes(16));
-                    this.NodeID = writer.ReadUInt32();
+                    this.SessionID = new Guid(reader.ReadBytes(16));
+                    this.NodeID = reader.ReadUInt32();
                 }
             }
         }

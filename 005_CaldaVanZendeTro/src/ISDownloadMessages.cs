@@ -189,12 +189,12 @@ namespace CaldaVan.ZendeTro
 
             using (MemoryStream ms = new MemoryStream())
             {
-                using (BinaryWriter br = new BinaryWriter(ms))
+                using (BinaryWriter bw = new BinaryWriter(ms))
                 {
-                    br.Write(sessionID.ToByteArray());
-                    br.Write(rtuID);
-                    br.Write((byte)download);
-                    br.Write(accessSetID.ToByteArray());
+                    bw.Write(sessionID.ToByteArray());
+                    bw.Write(rtuID);
+                    bw.Write((byte)download);
+                    bw.Write(accessSetID.ToByteArray());
                     Data = ms.ToArray();
                 }
             }

@@ -34,13 +34,13 @@ namespace CaldaVan.ZendeTro {
 
         public LoadAlarmQueueMessage(MessageBase message) : base(message) {
             using (var stream = new MemoryStream(this.Data)) {
-                using (var writer = new BinaryReader(stream)) {
+                using (var reader = new BinaryReader(stream)) {
                     this.AlarmList = new List<AlarmData>();
                     // The count is not checked, so a negative value simply yields an empty list.
-                    int numAlarms = writer.ReadInt32();
+                    int numAlarms = reader.ReadInt32();
                     for (int i = 0; i < numAlarms; i++) {
                         AlarmData alarm = new AlarmData();
-                        alarm.Read(writer);
+                        alarm.Read(reader);
                         this.AlarmList.Add(alarm);
                     }
                 }

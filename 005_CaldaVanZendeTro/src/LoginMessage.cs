@@ -39,13 +39,13 @@ namespace CaldaVan.ZendeTro {
         // construct from message base
         public LoginMessage(MessageBase message) : base(message) {
             using (var stream = new MemoryStream(this.Data)) { // deserialize
-                using (var writer = new BinaryReader(stream)) {
+                using (var reader = new BinaryReader(stream)) {
                     // Fields are read in the order they are written: GUID, user ID, computer ID,
                     // logon flag.
-                    this.SessionID = new Guid(writer.ReadBytes(16));
-                    this.UserID = writer.ReadUInt32();
-                    this.ComputerID = writer.ReadUInt32();
-                    this.Logon = writer.ReadBoolean();
+                    this.SessionID = new Guid(reader.ReadBytes(16));
+                    this.UserID = reader.ReadUInt32();
+                    this.ComputerID = reader.ReadUInt32();
+                    this.Logon = reader.ReadBoolean();
                 }
             }
         }

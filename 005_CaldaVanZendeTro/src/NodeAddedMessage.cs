@@ -71,35 +71,35 @@ namespace CaldaVan.ZendeTro {
         // construct from message base
         public NodeAddedMessage(MessageBase message) : base(message) {
             using (var stream = new MemoryStream(this.Data)) { // deserialize
-                using (var writer = new BinaryReader(stream)) {
+                using (var reader = new BinaryReader(stream)) {
                     // read parent meta
-                    this.ParentID = writer.ReadUInt32();
-                    this.ChildID = writer.ReadUInt32();
-                    this.ChildType = writer.ReadString();
+                    this.ParentID = reader.ReadUInt32();
+                    this.ChildID = reader.ReadUInt32();
+                    this.ChildType = reader.ReadString();
                     // read child class data
-                    int length = writer.ReadInt32();
+                    int length = reader.ReadInt32();
                     // Checking the length against the bytes left stops a corrupt length from
                     // causing a huge allocation or a short read.
                     if (length < 0 || length > stream.Length - stream.Position) {
                         throw new InvalidDataException("Child data length exceeds message size.");
                     }
                     byte[] buffer = new byte[length];
-                    writer.Read(buffer, 0, length);
+                    reader.Read(buffer, 0, length);
                     this.Stream = new MemoryStream(buffer);
                     // read client meta
-                    this.SessionID = new Guid(writer.ReadBytes(16));
+                    this.SessionID = new Guid(reader.ReadBytes(16));
 
                     // read messages if present
                     this.Messages = new List<MessageBase>();
-                    uint count = writer.ReadUInt32();
+                    uint count = reader.ReadUInt32();
                     for (int i = 0; i < count; i++) {
-                        Int16 type = writer.ReadInt16();
-                        Int32 size = writer.ReadInt32();
+                        Int16 type = reader.ReadInt16();
+                        Int32 size = reader.ReadInt32();
                         // Each embedded size is checked the same way before ReadBytes is called.
                         if (size < 0 || size > stream.Length - stream.Position) {
                             throw new InvalidDataException("Message data length exceeds message size.");
                         }
-                        byte[] msgData = writer.ReadBytes(size);
+                        byte[] msgData = reader.ReadBytes(size);
                         this.Messages.Add(new MessageBase(type, msgData));
                     }
                 }

@@ -42,21 +42,21 @@ namespace CaldaVan.ZendeTro {
         // construct from message base
         public NodeChangedMessage(MessageBase message) : base(message) {
             using (var stream = new MemoryStream(this.Data)) { // deserialize
-                using (var writer = new BinaryReader(stream)) {
+                using (var reader = new BinaryReader(stream)) {
                     // read node
-                    this.NodeID = writer.ReadUInt32();
-                    this.NodeType = writer.ReadString();
-                    int length = writer.ReadInt32();
+                    this.NodeID = reader.ReadUInt32();
+                    this.NodeType = reader.ReadString();
+                    int length = reader.ReadInt32();
                     // Rejects negative lengths or lengths longer than the remaining data before
                     // the buffer is allocated.
                     if (length < 0 || length > stream.Length - stream.Position) {
                         throw new InvalidDataException("Node data length exceeds message size.");
                     }
                     byte[] buffer = new byte[length];
-                    writer.Read(buffer, 0, length);
+                    reader.Read(buffer, 0, length);
                     this.Stream = new MemoryStream(buffer);
                     // read client meta
-                    this.SessionID = new Guid(writer.ReadBytes(16));
+                    this.SessionID = new Guid(reader.ReadBytes(16));
                 }
             }
         }

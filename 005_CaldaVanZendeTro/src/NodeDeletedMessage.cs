@@ -37,10 +37,10 @@ namespace CaldaVan.ZendeTro {
 
         public NodeDeletedMessage(MessageBase message) : base(message) {
             using (var stream = new MemoryStream(this.Data)) { // deserialize
-                using (var writer = new BinaryReader(stream)) {
-                    this.NodeID = writer.ReadUInt32();
+                using (var reader = new BinaryReader(stream)) {
+                    this.NodeID = reader.ReadUInt32();
                     // The flag must be read after the node ID, in the order it is written.
-                    this.RemoveRefs = writer.ReadBoolean();
+                    this.RemoveRefs = reader.ReadBoolean();
                 }
             }
         }

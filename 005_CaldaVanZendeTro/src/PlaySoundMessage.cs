@@ -28,8 +28,8 @@ namespace CaldaVan.ZendeTro {
         /// </summary>
         public PlaySoundMessage(MessageBase message) : base(message) {
             using (var stream = new MemoryStream(this.Data)) {
-                using (var writer = new BinaryReader(stream)) {
-                    this.SoundID = writer.ReadUInt32();
+                using (var reader = new BinaryReader(stream)) {
+                    this.SoundID = reader.ReadUInt32();
                 }
             }
         }

@@ -66,26 +66,26 @@ namespace CaldaVan.ZendeTro {
             // Fields are read in exactly the order the other constructor writes them; any change
             // to one side must be made on the other.
             using (var stream = new MemoryStream(Data)) { // deserialize
-                using (var writer = new BinaryReader(stream)) {
-                    SessionID = new Guid(writer.ReadBytes(16));
-                    ParentID = writer.ReadUInt32();
-                    DriverID = writer.ReadUInt32();
-                    UInt16 rtuCount = writer.ReadUInt16();
+                using (var reader = new BinaryReader(stream)) {
+                    SessionID = new Guid(reader.ReadBytes(16));
+                    ParentID = reader.ReadUInt32();
+                    DriverID = reader.ReadUInt32();
+                    UInt16 rtuCount = reader.ReadUInt16();
                     RTUList = new List<RTUEntry>();
                     
                     for (int i = 0; i < rtuCount; i++) {
                         RTUEntry rtu = new RTUEntry();
                         rtu.Vendors = new List<string>();
                         rtu.Devices = new List<List<string>>();
-                        rtu.ClassName = writer.ReadString();
-                        UInt16 classLength = writer.ReadUInt16();
+                        rtu.ClassName = reader.ReadString();
+                        UInt16 classLength = reader.ReadUInt16();
                         for (int j = 0; j < classLength; j++ ) {
-                            string vendor = writer.ReadString();
+                            string vendor = reader.ReadString();
                             rtu.Vendors.Add(vendor);
                             List<string> deviceList = new List<string>();
-                            UInt16 devicesCount = writer.ReadUInt16();
+                            UInt16 devicesCount = reader.ReadUInt16();
                             for (int k = 0; k < devicesCount; k++) {
-                                deviceList.Add(writer.ReadString());
+                                deviceList.Add(reader.ReadString());
                             }
                             rtu.Devices.Add(deviceList);
                         }

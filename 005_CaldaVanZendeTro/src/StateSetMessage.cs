@@ -132,23 +132,23 @@ namespace CaldaVan.ZendeTro
         {
             using (MemoryStream stream = new MemoryStream(Data))
             {
-                using (BinaryReader messsage = new BinaryReader(stream))
+                using (BinaryReader reader = new BinaryReader(stream))
                 {
-                    long ticks = messsage.ReadInt64();
+                    long ticks = reader.ReadInt64();
                     // The time comes back as UTC whatever its original Kind was.
                     Time = DateTime.FromFileTimeUtc(ticks);
-                    PointId = messsage.ReadUInt32();
-                    State = messsage.ReadBoolean();
-                    SetType = (StateType)messsage.ReadByte();
-                    Status = messsage.ReadString();
-                    CardNumber = messsage.ReadUInt64();
-                    SiteCode = messsage.ReadUInt64();
-                    Format = messsage.ReadByte();
-                    CardholderName = messsage.ReadString();
-                    NotInDatabase = messsage.ReadBoolean();
+                    PointId = reader.ReadUInt32();
+                    State = reader.ReadBoolean();
+                    SetType = (StateType)reader.ReadByte();
+                    Status = reader.ReadString();
+                    CardNumber = reader.ReadUInt64();
+                    SiteCode = reader.ReadUInt64();
+                    Format = reader.ReadByte();
+                    CardholderName = reader.ReadString();
+                    NotInDatabase = reader.ReadBoolean();
                     // The GUID is read last, so a payload without these trailing fields throws
                     // EndOfStreamException.
-                    TokenID = new Guid(messsage.ReadBytes(16));
+                    TokenID = new Guid(reader.ReadBytes(16));
                 }
             }
         }
