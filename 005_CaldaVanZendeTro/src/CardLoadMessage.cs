@@ -84,7 +84,7 @@ namespace CaldaVan.ZendeTro
               writer.Write(ae);
           }
           // The bool is written as one byte, read by ReadBoolean at the end.
-          writer.Write((bool)allCards);
+          writer.Write(allCards);
           Data = m.ToArray();
         }
       }

@@ -403,7 +403,7 @@ namespace CaldaVan.ZendeTro
                 case FieldType.Binary:
                     byte[] blob = (byte[])value;
                     // An Int32 length prefix goes before the raw bytes, and ReadValue checks it.
-                    writer.Write((int)blob.Length);
+                    writer.Write(blob.Length);
                     writer.Write(blob);
                     break;
             }

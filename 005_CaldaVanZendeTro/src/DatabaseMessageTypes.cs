@@ -967,10 +967,10 @@ namespace CaldaVan.ZendeTro
                             // database message type has to be added to this list.
                             switch (messageBase.Type)
                             {
-                                case 5003: messages[messageIndex] = new DBAddRowMessage(messageBase); break;
-                                case 5005: messages[messageIndex] = new DBDeleteRowMessage(messageBase); break;
-                                case 5007: messages[messageIndex] = new DBErrorMessage(messageBase); break;
-                                case 5001: messages[messageIndex] = new DBLoadRequestMessage(messageBase); break;
+                                case DBAddRowMessage.MessageType: messages[messageIndex] = new DBAddRowMessage(messageBase); break;
+                                case DBDeleteRowMessage.MessageType: messages[messageIndex] = new DBDeleteRowMessage(messageBase); break;
+                                case DBErrorMessage.MessageType: messages[messageIndex] = new DBErrorMessage(messageBase); break;
+                                case DBLoadRequestMessage.MessageType: messages[messageIndex] = new DBLoadRequestMessage(messageBase); break;
                                 case DBLoadResponseMessage.MessageType: messages[messageIndex] = new DBLoadResponseMessage(messageBase); break;
                                 case DBUpdateRowMessage.MessageType: messages[messageIndex] = new DBUpdateRowMessage(messageBase); break;
                                 case DBSQLQueryMessage.MessageType: messages[messageIndex] = new DBSQLQueryMessage(messageBase); break;
