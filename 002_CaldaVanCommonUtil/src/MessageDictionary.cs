@@ -266,8 +266,7 @@ namespace CaldaVan.CommonUtil {
                 // the original message.
                 ConstructorInfo constructor = messageType.GetConstructor(constructorArgTypes);
                 object[] constructorArgs = { message };
-                object o = constructor.Invoke(constructorArgs);
-                return (o);
+                return constructor.Invoke(constructorArgs);
             }
             catch {
                 // if any error occurred (admittedly not a picky way to find out,) return the original

@@ -44,8 +44,7 @@ namespace CaldaVan.CommonUtil
             {
                 if (MessageQueue.Count == 0)
                     return null;
-                MessageBase message = MessageQueue.Dequeue();
-                return message;
+                return MessageQueue.Dequeue();
             }
         }
 

@@ -862,7 +862,7 @@ namespace CaldaVan.CommonUtil
 			// Choosing the highest version only applies to product assemblies.
 			bool loadHighestVersion = isProductAssembly && options.HasFlag(ResolveProductAssemblyOptions.LoadHighestVersionForProductAssemblies);
 			List<Tuple<AssemblyName, Func<Assembly>>> candidatesWithLoadMethods = new List<Tuple<AssemblyName, Func<Assembly>>>();
-			Action<AssemblyName, Func<Assembly>> checkCandidateAssembly = (AssemblyName name, Func<Assembly> loadMethod) => candidatesWithLoadMethods.Add(new Tuple<AssemblyName, Func<Assembly>>(name, loadMethod));
+			Action<AssemblyName, Func<Assembly>> addCandidateAssembly = (AssemblyName name, Func<Assembly> loadMethod) => candidatesWithLoadMethods.Add(new Tuple<AssemblyName, Func<Assembly>>(name, loadMethod));
 
 			try
 			{
@@ -896,7 +896,7 @@ namespace CaldaVan.CommonUtil
 							// this value. The shared assemblyPath is overwritten by the registry
 							// pass.
 							string installAssemblyPath = assemblyPath;
-							checkCandidateAssembly(installPathAssemblyName, () => Assembly.LoadFrom(installAssemblyPath));
+							addCandidateAssembly(installPathAssemblyName, () => Assembly.LoadFrom(installAssemblyPath));
 						}
 					}
 				}
@@ -936,13 +936,13 @@ namespace CaldaVan.CommonUtil
 							// path.
 							string itemPath = assemblyPath;
 							AssemblyName itemAssemblyName = AssemblyName.GetAssemblyName(assemblyPath);
-							if (AssemblyNameMatches(itemAssemblyName, assemblyName, allowLaterVersion)) checkCandidateAssembly(itemAssemblyName, () => Assembly.LoadFrom(itemPath));
+							if (AssemblyNameMatches(itemAssemblyName, assemblyName, allowLaterVersion)) addCandidateAssembly(itemAssemblyName, () => Assembly.LoadFrom(itemPath));
 						}
 						else if (!string.IsNullOrWhiteSpace(assemblyNameString))
 						{
 							string itemAssemblyPath = FusionWrapper.GetAssemblyPath(assemblyNameString, ProcessorArchitecture.None);
 							AssemblyName itemAssemblyName = AssemblyName.GetAssemblyName(itemAssemblyPath);
-							if (AssemblyNameMatches(itemAssemblyName, assemblyName, allowLaterVersion)) checkCandidateAssembly(itemAssemblyName, () => Assembly.Load(itemAssemblyName));
+							if (AssemblyNameMatches(itemAssemblyName, assemblyName, allowLaterVersion)) addCandidateAssembly(itemAssemblyName, () => Assembly.Load(itemAssemblyName));
 						}
 					}
 					catch (Exception ex)
@@ -968,10 +968,7 @@ namespace CaldaVan.CommonUtil
 						{
 							if (AssemblyNameMatches(itemAssemblyName, assemblyName, allowLaterVersion))
 							{
-								// This is a per-iteration copy so each deferred load captures its own
-								// name.
-								var itemAssemblyName2 = itemAssemblyName;
-								checkCandidateAssembly(itemAssemblyName2, () => Assembly.Load(itemAssemblyName2));
+								addCandidateAssembly(itemAssemblyName, () => Assembly.Load(itemAssemblyName));
 							}
 						}
 					}

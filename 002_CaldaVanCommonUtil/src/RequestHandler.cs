@@ -313,7 +313,7 @@ namespace CaldaVan.CommonUtil
 
         public void SendAllClientMessage(MessageBase message)
         {
-            SendAllClientMessage(message, 0);
+            SendAllClientMessage(message, (byte)MessageId.Type0);
         }
         public void SendAllClientMessage(MessageBase message, byte type)
         {

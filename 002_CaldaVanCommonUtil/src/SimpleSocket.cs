@@ -170,7 +170,7 @@ namespace CaldaVan.CommonUtil
                 else
                 {
                     socket.Close();
-                    throw new SocketException(10060); // Connection timed out.
+                    throw new SocketException((int)SocketError.TimedOut);
                 }
             }
             catch (Exception e)
@@ -282,12 +282,12 @@ namespace CaldaVan.CommonUtil
 
                     Byte[] receiveBuffer = state.IsBuffer1 ? state.FromRemoteBuffer1 : state.FromRemoteBuffer2;
                     state.IsBuffer1 = !state.IsBuffer1;
-                    Byte[] receiveBuffer1 = state.IsBuffer1 ? state.FromRemoteBuffer1 : state.FromRemoteBuffer2;
+                    Byte[] nextReceiveBuffer = state.IsBuffer1 ? state.FromRemoteBuffer1 : state.FromRemoteBuffer2;
 
                     // The next receive is posted into the other buffer before this chunk is copied
                     // out, so the copy never reads a buffer the socket is filling. Both buffers
                     // are 16 KB, so FromRemoteBuffer1.Length serves for either.
-                    state.Socket.BeginReceive(receiveBuffer1, 0, state.FromRemoteBuffer1.Length, SocketFlags.None, new AsyncCallback(ReceiveCallback), state);
+                    state.Socket.BeginReceive(nextReceiveBuffer, 0, state.FromRemoteBuffer1.Length, SocketFlags.None, new AsyncCallback(ReceiveCallback), state);
 
                     // Chunks pile up here until Receive takes them. With 100 bytes waiting and 50
                     // arriving, a 150-byte array replaces the old one.

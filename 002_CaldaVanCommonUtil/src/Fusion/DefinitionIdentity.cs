@@ -32,8 +32,7 @@ namespace CaldaVan.CommonUtil.Fusion
 				// The COM identity is released in finally even when building the wrapper throws,
 				// so the attributes are copied out first.
 				FusionWrapper.GetAssemblyIdentityFromFile(filepath, out d);
-				DefinitionIdentity ident = new DefinitionIdentity(d);
-				return ident;
+				return new DefinitionIdentity(d);
 			}
 			finally
 			{

@@ -731,8 +731,7 @@ namespace CaldaVan.CommonUtil.Fusion
             instance.GetDisplayName(sb, ref size, displayFlags);
             // The AssemblyName constructor parses the display name, so a malformed name throws
             // here.
-            var name = new AssemblyName(sb.ToString());
-            return name;
+            return new AssemblyName(sb.ToString());
         }
 
         /// <summary>

@@ -31,8 +31,7 @@ namespace CaldaVan.CommonUtil.Fusion
 				// The COM identity is released in finally even when building the wrapper throws,
 				// so the attributes are copied out first.
 				FusionWrapper.GetAssemblyIdentityFromFile(filepath, out d);
-				ReferenceIdentity ident = new ReferenceIdentity(d);
-				return ident;
+				return new ReferenceIdentity(d);
 			}
 			finally
 			{
