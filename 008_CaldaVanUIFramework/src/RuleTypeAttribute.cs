@@ -574,8 +574,7 @@ namespace CaldaVan.UIFramework
         public bool CellDisabled(PropertyInfo property)
         {
             // Check if the column is disabled
-            bool disabled = ColumnDisabled(property);
-            return disabled;
+            return ColumnDisabled(property);
         }
 
         public static bool IsInitialControl(PropertyInfo property)

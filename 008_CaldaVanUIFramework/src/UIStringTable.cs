@@ -31,12 +31,12 @@ namespace CaldaVan.UIFramework
 				}
 				catch (System.ArgumentException)
 				{
-					string aval = "";
+					string existingValue = "";
 					// A key that is already present is accepted when its text matches, so merging
 					// overlapping tables is idempotent; only a differing text rethrows the
 					// original exception.
-					this.TryGetValue(str, out aval);
-					if (aval != stringtable[str])
+					this.TryGetValue(str, out existingValue);
+					if (existingValue != stringtable[str])
 						throw;
 				}
 			}

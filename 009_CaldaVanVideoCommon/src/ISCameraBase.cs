@@ -95,17 +95,17 @@ namespace CaldaVan.VideoCommon
             {
                 // The assembly name is the type name minus a leading "CaldaVan." and its last
                 // segment. For example, "CaldaVan.Foo.Driver.FooCamera" gives "Foo.Driver".
-                var asym = fullTypeName;
+                var assemblyName = fullTypeName;
 
-                if (asym.StartsWith("CaldaVan."))
-                    asym = asym.Substring("CaldaVan.".Length);
+                if (assemblyName.StartsWith("CaldaVan."))
+                    assemblyName = assemblyName.Substring("CaldaVan.".Length);
 
                 // The remaining name must contain a dot; otherwise index is -1 and Substring
                 // throws.
-                var index = asym.LastIndexOf(".");
-                asym = asym.Substring(0, index);
+                var index = assemblyName.LastIndexOf(".");
+                assemblyName = assemblyName.Substring(0, index);
 
-                ProductInfo.Current.LoadAssemblyFromName(asym);
+                ProductInfo.Current.LoadAssemblyFromName(assemblyName);
                 tp = GetTypeEx(fullTypeName);
             }
 

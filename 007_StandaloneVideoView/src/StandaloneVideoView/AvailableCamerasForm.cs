@@ -398,12 +398,12 @@ namespace StandaloneVideoView
 					propertyInfo.SetValue(instance, password);
 
 					propertyInfo = dataType.GetProperty("Protocol");
-					var pi = propertyInfo.PropertyType;
+					var protocolType = propertyInfo.PropertyType;
 					Enum enumValue;
 
 					try
 					{
-						enumValue = (Enum) Enum.Parse(pi, protocol);
+						enumValue = (Enum) Enum.Parse(protocolType, protocol);
 					}
 					catch (Exception ex)
 					{

@@ -461,14 +461,13 @@ namespace CaldaVan.WinForms.VideoView {
       int arrowWidth = 14;
 
       // Calculate the dimensions of the 2 rectangles used here
-      Rectangle textRect = new Rectangle(r.Right - arrowWidth - 1, border, arrowWidth, r.Height - (border * 2));
-      int fh = border;
-      Rectangle ddRect = new Rectangle(fh, fh, r.Width - textRect.Width - fh, r.Height - (fh * 2));
+      Rectangle arrowRect = new Rectangle(r.Right - arrowWidth - 1, border, arrowWidth, r.Height - (border * 2));
+      Rectangle textRect = new Rectangle(border, border, r.Width - arrowRect.Width - border, r.Height - (border * 2));
 
       // Calculate inner location of the arrow
-      Point arrowPoint = new Point(Convert.ToInt32(textRect.Left + (textRect.Width / 2)), Convert.ToInt32(textRect.Top + (textRect.Height / 2)));
+      Point arrowPoint = new Point(Convert.ToInt32(arrowRect.Left + (arrowRect.Width / 2)), Convert.ToInt32(arrowRect.Top + (arrowRect.Height / 2)));
       // An odd arrow width moves the point one pixel right; at width 14 there is no shift.
-      arrowPoint.X = arrowPoint.X + (textRect.Width % 2);
+      arrowPoint.X = arrowPoint.X + (arrowRect.Width % 2);
 
       //now add pixel to X to center the image (modulo for impair pixels)
       // Create an array of points to make a triangle
@@ -481,7 +480,7 @@ namespace CaldaVan.WinForms.VideoView {
       TextFormatFlags flags = TextFormatFlags.HidePrefix | TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter;
       // An empty name skips text drawing and leaves only the arrow.
       if (!string.IsNullOrEmpty(cameraButton.Text))
-        TextRenderer.DrawText(g, cameraButton.Text, Font, ddRect, System.Drawing.SystemColors.ControlText, flags);
+        TextRenderer.DrawText(g, cameraButton.Text, Font, textRect, System.Drawing.SystemColors.ControlText, flags);
     }
 
     private void OnCameraButtonClicked(object sender, EventArgs e) {

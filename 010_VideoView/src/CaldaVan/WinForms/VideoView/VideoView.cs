@@ -322,12 +322,12 @@ namespace CaldaVan.WinForms.VideoView
                 // or one column.
                 case VideoLayouts.OneByTwo:
                     {
-                        bool portrait = Size.Width > Size.Height;
-                        Size outputSize = portrait ? new Size(Size.Width / 2, Size.Height) : new Size(Size.Width, Size.Height / 2);
+                        bool landscape = Size.Width > Size.Height;
+                        Size outputSize = landscape ? new Size(Size.Width / 2, Size.Height) : new Size(Size.Width, Size.Height / 2);
                         foreach (Control control in Controls)
                             control.Size = outputSize;
                         for (int i = 0; i < Controls.Count; i++)
-                            if (portrait)
+                            if (landscape)
                                 Controls[i].Location = new Point((i % 2) * outputSize.Width, (i / 2) * outputSize.Height);
                             else
                                 Controls[i].Location = new Point((i / 2) * outputSize.Width, (i % 2) * outputSize.Height);
