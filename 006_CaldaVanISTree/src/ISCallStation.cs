@@ -373,19 +373,19 @@ namespace CaldaVan.ISTree
             {
                 // Assumes the project has the Intercom image and Selections sound placeholders; if
                 // either FindChild returns null, the following lookups throw.
-                ISPlaceholder griphicsImages = this.Project.Root_Images.FindChild<ISPlaceholder>("Intercom", true, false);
-                ISPlaceholder griphicsSounds = this.Project.Root_Sounds.FindChild<ISPlaceholder>("Selections", true, false);
-                ISImage stateGreen = griphicsImages.FindChild<ISImage>("green.gif", true, false);
-                ISImage stateYellow = griphicsImages.FindChild<ISImage>("yellow.gif", true, false);
-                ISImage stateRed = griphicsImages.FindChild<ISImage>("red.gif", true, false);
-                ISImage stateMagenta = griphicsImages.FindChild<ISImage>("magenta.gif", true, false);
-                ISImage stateDullRed = griphicsImages.FindChild<ISImage>("dull_red.gif", true, false);
+                ISPlaceholder intercomImages = this.Project.Root_Images.FindChild<ISPlaceholder>("Intercom", true, false);
+                ISPlaceholder selectionSounds = this.Project.Root_Sounds.FindChild<ISPlaceholder>("Selections", true, false);
+                ISImage stateGreen = intercomImages.FindChild<ISImage>("green.gif", true, false);
+                ISImage stateYellow = intercomImages.FindChild<ISImage>("yellow.gif", true, false);
+                ISImage stateRed = intercomImages.FindChild<ISImage>("red.gif", true, false);
+                ISImage stateMagenta = intercomImages.FindChild<ISImage>("magenta.gif", true, false);
+                ISImage stateDullRed = intercomImages.FindChild<ISImage>("dull_red.gif", true, false);
                 // A missing click sound is not checked; the tone actions are still created with a
                 // null target.
-                ISSound clickSound = griphicsSounds.FindChild<ISSound>("Click.wav", true, false);
+                ISSound clickSound = selectionSounds.FindChild<ISSound>("Click.wav", true, false);
                 // The sound is left out of this check; it decides only between the image layout
                 // and the plain button layout near the end.
-                bool griphicsOK = (stateGreen != null) && (stateYellow != null) && (stateRed != null) && (stateMagenta != null) && (stateDullRed != null);
+                bool imagesFound = (stateGreen != null) && (stateYellow != null) && (stateRed != null) && (stateMagenta != null) && (stateDullRed != null);
 
                 // These two arrays are built but never attached; the states below build their own
                 // equal arrays.
@@ -537,7 +537,7 @@ namespace CaldaVan.ISTree
 
                 // Image layout: a larger rectangle with the name on a new line under the image.
                 // Without all five images, a button coloured per state is used instead.
-                if (griphicsOK)
+                if (imagesFound)
                 {
                     TextFormat textFormat = new TextFormat("Arial", FontStyles.Normal, FontWeights.Bold, FontStretches.Normal, 14.0, false, false);
                     screenObject.DrawingRegion = new List<Point> { new Point(0, 0), new Point(85, 88) };

@@ -55,7 +55,7 @@ namespace CaldaVan.ISTree
         /// </summary>
         [ControlType(UIControlType.UITimeControl, Label = "Relock Time:", LabelID = "RELOCKTIME")]
         [RuleType(UIRuleType.UINumberRange, IntValue = 00)]
-        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = (bool)false)]
+        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = false)]
         [RuleType(UIRuleType.UIVisibleIf, StringValue = "DoorType", IntValue = (int)DoorType.MusterDoor)]
         public uint RelockTime { get; set; }
 
@@ -71,13 +71,13 @@ namespace CaldaVan.ISTree
 
         [ControlType(UIControlType.UITimeControl, Label = "DOTL Time:", LabelID = "DOTLTIME")]
         [RuleType(UIRuleType.UINumberRange, IntValue = 00)]
-        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = (bool)false)]
+        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = false)]
         [RuleType(UIRuleType.UIVisibleIf, StringValue = "DoorType", IntValue = (int)DoorType.MusterDoor)]
         public uint DOTLTime { get; set; }
 
         [ControlType(UIControlType.UITimeControl, Label = "Long DOTL Time:", LabelID = "LONGDOTLTIME")]
         [RuleType(UIRuleType.UINumberRange, IntValue = 00)]
-        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = (bool)false)]
+        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = false)]
         [RuleType(UIRuleType.UIVisibleIf, StringValue = "DoorType", IntValue = (int)DoorType.MusterDoor)]
         public uint LongDOTLTime { get; set; }
 
@@ -125,7 +125,7 @@ namespace CaldaVan.ISTree
 
         [ControlType(UIControlType.UISelectorControl, Label = "Entry Alarm Output:", LabelID = "ENTRYALARMOUTPUT")]
         [RuleType(UIRuleType.UIDataType, DataType = typeof(ISIOPoint))]
-        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = (bool)false)]
+        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = false)]
         [RuleType(UIRuleType.UIVisibleIf, StringValue = "DoorType", IntValue = (int)DoorType.MusterDoor)]
         public ISIOPoint EntryAlarmOutput { get; set; }
 
@@ -136,7 +136,7 @@ namespace CaldaVan.ISTree
 
         [ControlType(UIControlType.UISelectorControl, Label = "Entry Disable:", LabelID = "ENTRYDISABLE")]
         [RuleType(UIRuleType.UIDataType, DataType = typeof(ISIOPoint))]
-        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = (bool)false)]
+        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = false)]
         [RuleType(UIRuleType.UIVisibleIf, StringValue = "DoorType", IntValue = (int)DoorType.MusterDoor)]
         public ISIOPoint EntryDisable { get; set; }
 
@@ -159,7 +159,7 @@ namespace CaldaVan.ISTree
 
         [ControlType(UIControlType.UISelectorControl, Label = "Exit Alarm Output:", LabelID = "EXITALARMOUTPUT")]
         [RuleType(UIRuleType.UIDataType, DataType = typeof(ISIOPoint))]
-        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = (bool)false)]
+        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = false)]
         [RuleType(UIRuleType.UIVisibleIf, StringValue = "DoorType", IntValue = (int)DoorType.MusterDoor)]
         public ISIOPoint ExitAlarmOutput { get; set; }
 
@@ -171,7 +171,7 @@ namespace CaldaVan.ISTree
 
         [ControlType(UIControlType.UISelectorControl, Label = "Exit Disable:", LabelID = "EXITDISABLE")]
         [RuleType(UIRuleType.UIDataType, DataType = typeof(ISIOPoint))]
-        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = (bool)false)]
+        [RuleType(UIRuleType.UIVisibleIf, StringValue = "HostControlled", BoolValue = false)]
         [RuleType(UIRuleType.UIVisibleIf, StringValue = "DoorType", IntValue = (int)DoorType.MusterDoor)]
         public ISIOPoint ExitDisable { get; set; }
 

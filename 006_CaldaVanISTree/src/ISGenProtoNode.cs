@@ -121,8 +121,7 @@ namespace CaldaVan.ISTree
 
         public override ISObject CreateChild()
         {
-            var child = new ISGenProtoNode();
-            return child;
+            return new ISGenProtoNode();
         }
 
         public override string ValueName
@@ -430,7 +429,7 @@ namespace CaldaVan.ISTree
             {
                 // Looks up the click sound among the application sounds. It may be null, and it is
                 // still attached to the actions.
-                var logSound = Project.Root_ApplicationSounds.FindChild<ISSound>("Click.wav", true, false) as ISSound;
+                var clickSound = Project.Root_ApplicationSounds.FindChild<ISSound>("Click.wav", true, false);
 
                 var screenObject = new ISScreenObject();
                 screenObject.Name = Name;
@@ -448,7 +447,7 @@ namespace CaldaVan.ISTree
                 normalState.InteriorColor = Colors.Green;
                 normalState.LabelObject = this;
                 // Clicking plays the sound first and then sends a reset or command for this node.
-                normalState.MouseDownActionArray.Add(new ActionItem(ActionType.Play, logSound));
+                normalState.MouseDownActionArray.Add(new ActionItem(ActionType.Play, clickSound));
                 normalState.MouseDownActionArray.Add(new ActionItem(ActionType.SendCommand, this));
 
                 // Only IO nodes get a second state, Active, chosen when this node's value equals
@@ -462,7 +461,7 @@ namespace CaldaVan.ISTree
                     activeState.InteriorColor = Colors.Red;
                     activeState.LabelObject = this;
                     activeState.LabelColor = Colors.White;
-                    activeState.MouseDownActionArray.Add(new ActionItem(ActionType.Play, logSound));
+                    activeState.MouseDownActionArray.Add(new ActionItem(ActionType.Play, clickSound));
                     activeState.MouseDownActionArray.Add(new ActionItem(ActionType.SendCommand, this));
                     screenObject.States.Add(activeState);
                 }

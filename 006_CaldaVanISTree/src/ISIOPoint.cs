@@ -244,9 +244,9 @@ namespace CaldaVan.ISTree
         [ControlType(UIControlType.EditCombo,
                      Label = "Email Action:",
                      LabelID = "EMAILACTION")]
-        [RuleType(UIRuleType.ValueList, StringValue = "Email when point is High", IntValue = 0)]
-        [RuleType(UIRuleType.ValueList, StringValue = "Email when point is Low", IntValue = 1)]
-        [RuleType(UIRuleType.ValueList, StringValue = "Email on point state change", IntValue = 2)]
+        [RuleType(UIRuleType.ValueList, StringValue = "Email when point is High", IntValue = (int)EmailActionType.EmailOnHigh)]
+        [RuleType(UIRuleType.ValueList, StringValue = "Email when point is Low", IntValue = (int)EmailActionType.EmailOnLow)]
+        [RuleType(UIRuleType.ValueList, StringValue = "Email on point state change", IntValue = (int)EmailActionType.EmailOnChange)]
         [RuleType(UIRuleType.Enable, StringValue = "IsReader", BoolValue = true)]
         public EmailActionType EmailAction { get; set; }
         [ControlType(UIControlType.EditCombo,
@@ -630,11 +630,11 @@ namespace CaldaVan.ISTree
             if (added || deleted)
                 return true;
             ISRTU rtu = RTUParent;
-			var ip=obj as ISIOPoint;
-			var b=false;
+			var point=obj as ISIOPoint;
+			var downloadRequired=false;
             if(rtu!=null)
-                b=rtu.DownloadRequiredCheck(ip);
-			return b;
+                downloadRequired=rtu.DownloadRequiredCheck(point);
+			return downloadRequired;
         }
 
         public override List<ISObject> UpgradeNecessaryCheck()

@@ -49,8 +49,7 @@ namespace CaldaVan.ISTree
         /// </summary>
         public override ISObject CreateChild()
         {
-            ISGenProtoNode node = new ISGenProtoNode();
-            return node;
+            return new ISGenProtoNode();
         }
         #endregion
 
@@ -64,8 +63,7 @@ namespace CaldaVan.ISTree
             // The list is empty, so the vendor and device pickers offer nothing for this panel.
             get
             {
-                List<string> result = new List<string>();
-                return result;
+                return new List<string>();
             }
         }
 
@@ -76,8 +74,7 @@ namespace CaldaVan.ISTree
         /// <returns>A list of device options.</returns>
         public override List<string> GetDevices(string vendor)
         {
-            List<string> result = new List<string>();
-            return result;
+            return new List<string>();
         }
         /// <summary>
         /// Creates an RTU for the specified network, driver, network port, vendor, and device.

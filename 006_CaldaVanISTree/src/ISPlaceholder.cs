@@ -209,10 +209,10 @@ namespace CaldaVan.ISTree
                 if (DataType != null && DataType != typeof(ISPlaceholder))
                 {
                     PropertyInfo prop;
-                    prop = prop = DataType.GetProperty("PlaceholderPropertyPageImageKey", BindingFlags.Static | BindingFlags.Public);
+                    prop = DataType.GetProperty("PlaceholderPropertyPageImageKey", BindingFlags.Static | BindingFlags.Public);
                     if (prop != null && prop.CanRead && prop.PropertyType == typeof(string))
                         return (string)prop.GetValue(null, null);
-                    prop = prop = DataType.GetProperty("PlaceholderImageKey", BindingFlags.Static | BindingFlags.Public);
+                    prop = DataType.GetProperty("PlaceholderImageKey", BindingFlags.Static | BindingFlags.Public);
                     if (prop != null && prop.CanRead && prop.PropertyType == typeof(string))
                         return (string)prop.GetValue(null, null);
 

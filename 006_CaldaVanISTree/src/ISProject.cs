@@ -603,7 +603,7 @@ namespace CaldaVan.ISTree
             // The database is created early because the card data screens below read its tables.
             ISDatabase internalDB = CreateCardDatabase(databases);
 
-            var themes = AddPlaceholder("Distribution Lists", PlaceholderType.Root, typeof(ISDistributionList), setupRoot);
+            var distributionLists = AddPlaceholder("Distribution Lists", PlaceholderType.Root, typeof(ISDistributionList), setupRoot);
 
             var documentation = AddPlaceholder("Documentation", PlaceholderType.StaticRoot, typeof(ISDocument), setupRoot);
             var applicationDocs = AddPlaceholder("Application Documentation", PlaceholderType.StaticRoot, typeof(ISDocument), documentation);
@@ -931,10 +931,9 @@ namespace CaldaVan.ISTree
                 AddChild(hoverTextGroup, hoverText);
             }
 
-            var temp = this;
             // Every node is finally set to All Access, replacing the per-parent levels that
             // AddChild assigned.
-            SetAllUserLevel(temp, allAccess);
+            SetAllUserLevel(this, allAccess);
             // Runs the upgrade checks once, so a new project starts in the same state as an
             // upgraded one.
             CheckForUpgradeNecessary();
@@ -2513,10 +2512,10 @@ namespace CaldaVan.ISTree
                         {
                             foreach (var child in rtu)
                             {
-                                foreach (var desiredDll in child)
+                                foreach (var grandchild in child)
                                 {
-                                    if (desiredDll is ISReader)
-                                        readers.Add(desiredDll);
+                                    if (grandchild is ISReader)
+                                        readers.Add(grandchild);
                                 }
                             }
                         }
@@ -2678,10 +2677,10 @@ namespace CaldaVan.ISTree
             if (Root_HoverText == null)
                 Root_HoverText = AddPlaceholder("Hover Texts", PlaceholderType.RootWithGroups, typeof(ISHoverText), Root_ScreenControl);
 
-            var hoverTextRoot = Root_ApplicationImages.FindChild<ISObject>("Themes", true);
-            if (hoverTextRoot != null)
+            var themesFolder = Root_ApplicationImages.FindChild<ISObject>("Themes", true);
+            if (themesFolder != null)
             {
-                var residentGuardTheme = hoverTextRoot.FindChild<ISObject>("Cuddles - Resident Guard", true);
+                var residentGuardTheme = themesFolder.FindChild<ISObject>("Cuddles - Resident Guard", true);
                 if (residentGuardTheme != null)
                 {
                     // These theme images are deleted from disk as well as from the tree.

@@ -63,7 +63,7 @@ namespace CaldaVan.ISTree
                 // allowed point's State is true; entries without a level are skipped.
                 foreach (ConditionalRoutingLevel conditionalRoutingLevel in ConditionalRoutingLevels)
                     if ((conditionalRoutingLevel.RoutingLevel != null) && ((conditionalRoutingLevel.AllowedPoint == null)
-                        || ((conditionalRoutingLevel.AllowedPoint is ISIOPoint) && (conditionalRoutingLevel.AllowedPoint as ISIOPoint).State)))
+                        || ((conditionalRoutingLevel.AllowedPoint is ISIOPoint) && conditionalRoutingLevel.AllowedPoint.State)))
                         routingLevels.Add(conditionalRoutingLevel.RoutingLevel);
 
                 return routingLevels;

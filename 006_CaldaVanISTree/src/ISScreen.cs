@@ -63,8 +63,7 @@ namespace CaldaVan.ISTree
 
         public override ISObject CreateChild()
         {
-            ISScreenObject so = new ISScreenObject();
-            return so;
+            return new ISScreenObject();
         }
 
         /// <summary>

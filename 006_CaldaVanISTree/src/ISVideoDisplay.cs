@@ -160,7 +160,7 @@ namespace CaldaVan.ISTree
             else
             {
                 foreach (ISCounterValue value in Counter)
-                    max = (uint)Math.Max(max, value.CounterValue);
+                    max = Math.Max(max, value.CounterValue);
             } //end
             //Find All Others
             foreach (CameraInfo camInfo in CameraTree)
@@ -182,7 +182,7 @@ namespace CaldaVan.ISTree
                     if (existing == null)
                     {
                         existing = new ISCounterValue();
-                        existing.Name = existing.Name = camInfo.Target.Name;
+                        existing.Name = camInfo.Target.Name;
                         existing.CounterValue = ++max;
                         newCounterValues.Add(existing);
                     }

@@ -49,8 +49,7 @@ namespace CaldaVan.ISTree
         /// </summary>
         public override ISObject CreateChild()
         {
-            ISGenProtoNode node = new ISGenProtoNode();
-            return node;
+            return new ISGenProtoNode();
         }
         #endregion
 
@@ -65,8 +64,7 @@ namespace CaldaVan.ISTree
             // editor.
             get
             {
-                List<string> result = new List<string>();
-                return result;
+                return new List<string>();
             }
         }
 
@@ -77,8 +75,7 @@ namespace CaldaVan.ISTree
         /// <returns>A list of device options.</returns>
         public override List<string> GetDevices(string vendor)
         {
-            List<string> result = new List<string>();
-            return result;
+            return new List<string>();
         }
         /// <summary>
         /// Creates an RTU for the specified network, driver, network port, vendor, and device.
