@@ -24,15 +24,15 @@ namespace CaldaVan.ISTree
         /// an alarm queue button needs both values to be at least 1.
         /// </summary>
         [ControlType(UIControlType.TextBox, Label="Label", LabelID="BUTTONLABEL"),
-            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=8),
+            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=(int)AlarmQueueButtonEnum.NONE),
             RuleType(UIRuleType.IntValue, IntValue=1)]
         public string Label { get; set; }
         [ControlType(UIControlType.NumberBox, Label="Row", LabelID="BUTTONROW"),
-            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=8),
+            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=(int)AlarmQueueButtonEnum.NONE),
             RuleType(UIRuleType.IntValue, IntValue=2)]
         public byte Row { get; set; }
         [ControlType(UIControlType.NumberBox, Label="Column", LabelID="BUTTONCOLUMN"),
-            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=8),
+            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=(int)AlarmQueueButtonEnum.NONE),
             RuleType(UIRuleType.IntValue, IntValue=3)]
         public byte Column { get; set; }
 

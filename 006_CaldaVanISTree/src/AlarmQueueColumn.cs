@@ -11,17 +11,17 @@ namespace CaldaVan.ISTree
         public AlarmQueueColumnEnum Type { get; set; }
 
         [UIFramework.ControlTypeAttribute(UIFramework.UIControlType.EditBox, Label = "Label", LabelID = "COLLABEL"),
-        UIFramework.RuleTypeAttribute(UIFramework.UIRuleType.HiddenIf, StringValue="Type", IntValue = 11),
+        UIFramework.RuleTypeAttribute(UIFramework.UIRuleType.HiddenIf, StringValue="Type", IntValue = (int)AlarmQueueColumnEnum.None),
         UIFramework.RuleTypeAttribute(UIFramework.UIRuleType.GridOrder, IntValue=1)]
         public string Label { get; set; }
 
         [UIFramework.ControlTypeAttribute(UIFramework.UIControlType.Combo, Label = "Justification", LabelID = "JUSTIFICATION"),
-        UIFramework.RuleTypeAttribute(UIFramework.UIRuleType.HiddenIf, StringValue="Type", IntValue = 11),
+        UIFramework.RuleTypeAttribute(UIFramework.UIRuleType.HiddenIf, StringValue="Type", IntValue = (int)AlarmQueueColumnEnum.None),
         UIFramework.RuleTypeAttribute(UIFramework.UIRuleType.GridOrder, IntValue=2)]
         public HorizJust Justification { get; set; }
 
         [UIFramework.ControlTypeAttribute(UIFramework.UIControlType.Numeric, Label = "Width", LabelID = "COLWIDTH"),
-        UIFramework.RuleTypeAttribute(UIFramework.UIRuleType.HiddenIf, StringValue="Type", IntValue = 11),
+        UIFramework.RuleTypeAttribute(UIFramework.UIRuleType.HiddenIf, StringValue="Type", IntValue = (int)AlarmQueueColumnEnum.None),
         UIFramework.RuleTypeAttribute(UIFramework.UIRuleType.GridOrder, IntValue=3)]
         public short Width { get; set; }
 

@@ -91,10 +91,10 @@ namespace CaldaVan.ISTree
         /// value list.
         /// </summary>
         [ControlType( UIControlType.EditText, Label="Values:", LabelID="VALUES" )]
-        [RuleType( UIRuleType.Hide, StringValue="ControlType", IntValue=0 )]
-        [RuleType( UIRuleType.Hide, StringValue="ControlType", IntValue=1 )]
-        [RuleType( UIRuleType.Hide, StringValue="ControlType", IntValue=3 )]
-        [RuleType( UIRuleType.Hide, StringValue="ControlType", IntValue=4 )]
+        [RuleType( UIRuleType.Hide, StringValue="ControlType", IntValue=(int)DBControlType.EditText )]
+        [RuleType( UIRuleType.Hide, StringValue="ControlType", IntValue=(int)DBControlType.MultilineText )]
+        [RuleType( UIRuleType.Hide, StringValue="ControlType", IntValue=(int)DBControlType.DateTime )]
+        [RuleType( UIRuleType.Hide, StringValue="ControlType", IntValue=(int)DBControlType.CheckBox )]
         public string Values { get; set; }
 
         override public ScreenObjectStyle Style

@@ -24,11 +24,11 @@ namespace CaldaVan.ISTree
         public bool AlarmIntervalInSeconds { get; set; }
 
         [ControlTypeAttribute(UIControlType.CheckBox, Label = "First Point Starts:", LabelID = "FIRSTPOINTSTARTSTHETOUR"),
-        RuleTypeAttribute(UIRuleType.HiddenIf, StringValue = "TourType", IntValue = 0)]
+        RuleTypeAttribute(UIRuleType.HiddenIf, StringValue = "TourType", IntValue = (int)TourType.Sequenced)]
         public bool FirstPointStartsTour { get; set; }
 
         [ControlTypeAttribute(UIControlType.CheckBox, Label = "Last Point Stops:", LabelID = "LASTPOINTSTOPSTHETOUR"),
-        RuleTypeAttribute(UIRuleType.HiddenIf, StringValue = "TourType", IntValue = 0)]
+        RuleTypeAttribute(UIRuleType.HiddenIf, StringValue = "TourType", IntValue = (int)TourType.Sequenced)]
         public bool LastPointStopsTour { get; set; }
 
         [ControlTypeAttribute(UIControlType.GridView, Label = "Points:", LabelID = "POINTS"),

@@ -21,15 +21,15 @@ namespace CaldaVan.ISTree
 		/// account types.
 		/// </summary>
 		[ControlType(UIControlType.RadioButtons, Label = "Type:", LabelID = "USERTYPE")]
-        [RuleType(UIRuleType.ComboBoxValue, StringValue = "Private", IntValue = 0L)]
-        [RuleType(UIRuleType.ComboBoxValue, StringValue = "Domain User", IntValue = 3L)]
-        [RuleType(UIRuleType.ComboBoxValue, StringValue = "Domain Group", IntValue = 4L)]
+        [RuleType(UIRuleType.ComboBoxValue, StringValue = "Private", IntValue = (int)UserTypeEnum.Internal)]
+        [RuleType(UIRuleType.ComboBoxValue, StringValue = "Domain User", IntValue = (int)UserTypeEnum.DomainUser)]
+        [RuleType(UIRuleType.ComboBoxValue, StringValue = "Domain Group", IntValue = (int)UserTypeEnum.DomainGroup)]
        public UserTypeEnum UserType { get; set; }
         
         [ControlType(UIControlType.TextBox, Label = "Password:", LabelID = "PASSWORD")]
         [RuleType(UIRuleType.Readonly, StringValue = "Masked")]
-        [RuleType(UIRuleType.Invisible, StringValue = "UserType", IntValue = 3L)]
-        [RuleType(UIRuleType.Invisible, StringValue = "UserType", IntValue = 4L)]
+        [RuleType(UIRuleType.Invisible, StringValue = "UserType", IntValue = (int)UserTypeEnum.DomainUser)]
+        [RuleType(UIRuleType.Invisible, StringValue = "UserType", IntValue = (int)UserTypeEnum.DomainGroup)]
         [DoNotSerialize()]
         public string Password {
             // The plaintext is never stored. Each read decrypts EncryptedPassword, and the

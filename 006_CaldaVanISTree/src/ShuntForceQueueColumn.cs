@@ -20,18 +20,18 @@ namespace CaldaVan.ISTree
             RuleType(UIRuleType.IntValue, IntValue=0)]
         public ShuntForceQueueColumnEnum Type { get; set; }
         [ControlType(UIControlType.TextBox, Label="Label", LabelID="COLLABEL"),
-            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=8),
+            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=(int)ShuntForceQueueColumnEnum.NONE),
             RuleType(UIRuleType.IntValue, IntValue=1)]
         public string Label { get; set; }
         [ControlType(UIControlType.Combo, Label="Justification", LabelID="JUSTIFICATION"),
-            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=8),
+            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=(int)ShuntForceQueueColumnEnum.NONE),
             RuleType(UIRuleType.IntValue, IntValue=2)]
         public HorizJust Just { get; set; }
         /// <summary>
         /// Width is a short, and the queue's default columns use widths between 85 and 270.
         /// </summary>
         [ControlType(UIControlType.NumberBox, Label="Width", LabelID="COLWIDTH"),
-            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=8),
+            RuleType(UIRuleType.Hide, StringValue="Type", IntValue=(int)ShuntForceQueueColumnEnum.NONE),
             RuleType(UIRuleType.IntValue, IntValue=3)]
         public short Width { get; set; }
 
