@@ -104,8 +104,9 @@ namespace CaldaVan.CommonUtil
                         short dataType = reader.ReadInt16();
                         if (totalSize < 0)
                             throw new InvalidDataException(string.Format("MessageStream[{0}]: Invalid message size {1}.", Name, totalSize));
-                        CheckChunk(totalSize, transferSize, transferOffset, totalSize);
-                        message.Data = new byte[totalSize];
+                        int messageSize = totalSize;
+                        CheckChunk(totalSize, transferSize, transferOffset, messageSize);
+                        message.Data = new byte[Math.Min(totalSize, MessageBase.MessageBlockSize)]; // Grows as data arrives.
                         message.Type = dataType;
                         int bytesTransferred = 0;
                         while (bytesTransferred < totalSize)
@@ -113,6 +114,12 @@ namespace CaldaVan.CommonUtil
                             byte[] transferBytes = reader.ReadBytes(transferSize);
                             if (transferBytes.Length < transferSize)
                                 throw new EndOfStreamException();
+                            if (transferOffset + transferSize > message.Data.Length)
+                            {
+                                byte[] grown = message.Data;
+                                Array.Resize(ref grown, Math.Min(messageSize, Math.Max(grown.Length * 2, transferOffset + transferSize)));
+                                message.Data = grown;
+                            }
                             Array.Copy(transferBytes, 0, message.Data, transferOffset, transferSize);
                             bytesTransferred += transferSize;
 
@@ -123,7 +130,7 @@ namespace CaldaVan.CommonUtil
                                 transferSize = reader.ReadInt32();
                                 transferOffset = reader.ReadInt32();
                                 short id = reader.ReadInt16();
-                                CheckChunk(totalSize, transferSize, transferOffset, message.Data.Length);
+                                CheckChunk(totalSize, transferSize, transferOffset, messageSize);
                             }
                         }
                         OutputDebug("New Message: Type: {0}", (int)message.Type);
@@ -162,7 +169,7 @@ namespace CaldaVan.CommonUtil
 
         private void CheckChunk(int totalSize, int transferSize, int transferOffset, int messageSize)
         {
-            if (totalSize != messageSize || transferSize < 0 || transferOffset < 0 || transferOffset > messageSize - transferSize)
+            if (totalSize != messageSize || transferSize < 0 || transferSize > MessageBase.MessageBlockSize - MessageBase.MessageHeaderSize || transferOffset < 0 || transferOffset > messageSize - transferSize)
                 throw new InvalidDataException(string.Format("MessageStream[{0}]: Invalid message chunk (size {1}, offset {2}, total {3}).", Name, transferSize, transferOffset, totalSize));
         }
 
