@@ -51,14 +51,14 @@ namespace CaldaVan.CommonUtil
     {
       get
       {
-        lock (this.filename)
+        lock (this.filenameLock)
         {
           return this.filename;
         }
       }
       set
       {
-        lock (this.filename)
+        lock (this.filenameLock)
         {
           this.filename = value;
         }
@@ -84,6 +84,11 @@ namespace CaldaVan.CommonUtil
     ///     Contains the log filename.
     /// </summary>
     private string filename;
+
+    /// <summary>
+    ///     Guards the log filename and the file; the name itself may be null or replaced.
+    /// </summary>
+    private readonly object filenameLock = new object();
 
     /// <summary>
     ///     A working queue for writing to the file.
@@ -243,7 +248,7 @@ namespace CaldaVan.CommonUtil
     public void WriteCallback(Object state, bool timedOut)
     {
       if (!timedOut)
-        lock (this.filename)
+        lock (this.filenameLock)
         {
           NewLineOptions newLineHandling = NewLineHandling;
           bool translateToCurrentPlatform = newLineHandling.HasFlag(NewLineOptions.TranslateToCurrentPlatform);

@@ -39,6 +39,7 @@ namespace CaldaVan.CommonUtil.Tests
             handlerLogger.Write("   ");
             Assert.Equal("to handler", logged.Single().Message);
             Assert.NotNull(logged[0].Timestamp);
+            Assert.Null(handlerLogger.Filename);
         }
 
         [Fact]
