@@ -83,7 +83,7 @@ namespace CaldaVan.ISTree
             RuleType(UIRuleType.IntCompValues, StringValue="Ack Only", IntValue=(int) AckOperation.AckOnly),
             RuleType(UIRuleType.IntCompValues, StringValue="Ack & Close", IntValue=(int) AckOperation.AckAndClose),
             RuleType(UIRuleType.IntCompValues, StringValue="Ack & Clear", IntValue=(int) AckOperation.AckAndClear),
-            RuleType(UIRuleType.IntCompValues, StringValue="Ack, Clear & Close", IntValue=(int) AckOperation.AckAndClear)]
+            RuleType(UIRuleType.IntCompValues, StringValue="Ack, Clear & Close", IntValue=(int) AckOperation.AckClearAndClose)]
         public AckOperation AckOperation { get; set; }
 
         [ControlType(UIControlType.TextBox, Label="Ack Button Text:", LabelID="ACKBUTTONTEXT")]
