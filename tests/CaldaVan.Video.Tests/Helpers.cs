@@ -46,14 +46,14 @@ namespace CaldaVan.Video.Tests
             return declaring.GetMethods(Any).Single(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(target, args);
         }
 
-        public static void Press(Control control)
+        public static void Press(Control control, MouseButtons button = MouseButtons.Left)
         {
-            Call(control, typeof(Control), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
+            Call(control, typeof(Control), "OnMouseDown", new MouseEventArgs(button, 1, 1, 1, 0));
         }
 
-        public static void Release(Control control)
+        public static void Release(Control control, MouseButtons button = MouseButtons.Left)
         {
-            Call(control, typeof(Control), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
+            Call(control, typeof(Control), "OnMouseUp", new MouseEventArgs(button, 1, 1, 1, 0));
         }
 
         public static void Click(object form, string button)

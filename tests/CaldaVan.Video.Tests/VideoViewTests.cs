@@ -179,6 +179,9 @@ namespace CaldaVan.Video.Tests
 
                 Ui.Press(Ui.Get<Button>(pad, "upLeftbutton"));
                 Ui.Release(Ui.Get<Button>(pad, "upLeftbutton"));
+                // The right button neither starts nor stops a movement.
+                Ui.Press(Ui.Get<Button>(pad, "upButton"), MouseButtons.Right);
+                Ui.Release(Ui.Get<Button>(pad, "upButton"), MouseButtons.Right);
                 Ui.Press(Ui.Get<Button>(pad, "zoomInButton"));
                 Assert.Equal(new[] { "PTZUpLeft True", "PTZUpLeft False", "ZoomIn True" }, driver.Calls.Skip(1));
 

@@ -94,46 +94,55 @@ namespace CaldaVan.WinForms.VideoView
 		#region PTZ Control
 		/// <summary>
 		/// Each MouseDown handler sends its command with true to start the action. The matching
-		/// MouseUp handler sends the same command with false to end it.
+		/// MouseUp handler sends the same command with false to end it. Both act on the left
+		/// button only.
 		/// </summary>
 		private void OnPTZNW(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZUpLeft, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.PTZUpLeft, true);
 		}
 
 		private void OnPTZN(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZUp, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.PTZUp, true);
 		}
 
 		private void OnPTZNE(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZUpRight, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.PTZUpRight, true);
 		}
 
 		private void OnPTZW(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZLeft, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.PTZLeft, true);
 		}
 
 		private void OnPTZE(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZRight, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.PTZRight, true);
 		}
 
 		private void OnPTZSW(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZDownLeft, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.PTZDownLeft, true);
 		}
 
 		private void OnPTZS(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZDown, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.PTZDown, true);
 		}
 
 		private void OnPTZSE(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZDownRight, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.PTZDownRight, true);
 		}
 
 		/// <summary>
@@ -141,7 +150,8 @@ namespace CaldaVan.WinForms.VideoView
 		/// </summary>
 		private void OnHome(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZHome, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.PTZHome, true);
 		}
 
 		/// <summary>
@@ -149,78 +159,92 @@ namespace CaldaVan.WinForms.VideoView
 		/// </summary>
 		private void OnPTZSpeedUp(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZSpeedUp, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.PTZSpeedUp, true);
 		}
 
 		private void OnPTZSpeedDown(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.PTZSpeedDown, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.PTZSpeedDown, true);
 		}
 		#endregion
 
 		#region PTZ zoom
 		private void OnZoomIn(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.ZoomIn, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.ZoomIn, true);
 		}
 
 		private void OnZoomOut(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.ZoomOut, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.ZoomOut, true);
 		}
 
 		private void OnZoomSpeedUp(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.ZoomSpeedUp, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.ZoomSpeedUp, true);
 		}
 
 		private void OnZoomSpeedDown(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.ZoomSpeedDown, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.ZoomSpeedDown, true);
 		}
 		#endregion
 
 		#region PTZ focus
 		private void OnFocusNear(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.FocusNear, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.FocusNear, true);
 		}
 
 		private void OnFocusFar(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.FocusFar, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.FocusFar, true);
 		}
 
 		private void OnFocusSpeedUp(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.FocusSpeedUp, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.FocusSpeedUp, true);
 		}
 
 		private void OnFocusSpeedDown(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.FocusSpeedDown, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.FocusSpeedDown, true);
 		}
 		#endregion
 
 		#region PTZ iris
 		private void OnIrisOpen(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.IrisOpen, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.IrisOpen, true);
 		}
 
 		private void OnIrisClose(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.IrisClose, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.IrisClose, true);
 		}
 
 		private void OnIrisSpeedUp(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.IrisSpeedUp, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.IrisSpeedUp, true);
 		}
 
 		private void OnIrisSpeedDown(object sender, MouseEventArgs e)
 		{
-			VideoControl.PTZ(PTZCommands.IrisSpeedDown, true);
+			if (e.Button == MouseButtons.Left)
+				VideoControl.PTZ(PTZCommands.IrisSpeedDown, true);
 		}
 		#endregion
 
