@@ -223,8 +223,9 @@ namespace CaldaVan.CommonUtil
             }
             catch (Exception ex)
             {
-                SocketState.LastError = ex.ToString();
-                if (Logger != null) Logger.Write(Name + " Open exception: " + SocketState.LastError);
+                // SocketState is still null when the socket itself could not be created.
+                if (SocketState != null) SocketState.LastError = ex.ToString();
+                if (Logger != null) Logger.Write(Name + " Open exception: " + ex);
                 return false;
             }
         }
@@ -454,7 +455,7 @@ namespace CaldaVan.CommonUtil
                         if (ss.Parent.Logger != null) ss.Parent.Logger.Write(ss.Parent.Name + " Socket closed.");
                         // Only accepted sockets are in the list, so a connected-mode socket is not
                         // removed here.
-                        if (ss.Parent.Listening) ss.Parent.AcceptedSockets.Remove(ss);
+                        if (ss.Parent.Listening) lock (ss.Parent.AcceptedSockets) ss.Parent.AcceptedSockets.Remove(ss);
                         if (ss.Parent.SocketConnectionLoss != null) ss.Parent.SocketConnectionLoss(ss, new Exception());
                         return;
                     }
@@ -512,11 +513,11 @@ namespace CaldaVan.CommonUtil
                 }
                 catch (Exception ex)
                 {
-                    if (ss.Parent.Listening) ss.Parent.AcceptedSockets.Remove(ss);
+                    if (ss.Parent.Listening) lock (ss.Parent.AcceptedSockets) ss.Parent.AcceptedSockets.Remove(ss);
                     ss.LastError = ex.ToString();
                     if (ss.Parent.Logger != null) ss.Parent.Logger.Write(ss.Parent.Name + " Receive Exception: " + ss.LastError);
                     if (ss.Parent.SocketConnectionLoss != null) ss.Parent.SocketConnectionLoss(ss, ex);
-                    ss.Parent.AcceptedSockets.Remove(ss);
+                    lock (ss.Parent.AcceptedSockets) ss.Parent.AcceptedSockets.Remove(ss);
                 }
             }
         }
