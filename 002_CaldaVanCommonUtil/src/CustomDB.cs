@@ -391,13 +391,14 @@ namespace CaldaVan.CommonUtil
             sql = sql.Remove(sql.LastIndexOf(','), 1);
             sql += fromClause;
 
-            // The filter field is added to whereClauseEntries, and that list is never cleared
-            // here. Repeated Get calls on one instance therefore keep adding conditions unless
-            // ClearWhereClauseEntries is called between them.
+            // The filter field joins whereClauseEntries for this query only, so repeated Get calls
+            // on one instance keep just the entries added with AddWhereClauseEntry.
             if (whereClauseField.Length != 0)
                 AddWhereClauseEntry(whereClauseField, whereClauseFieldValue, sqlOperator, SQLLogicalOperator.And);
 
             sql += BuildWhereClause(command, dataObject);
+            if (whereClauseField.Length != 0)
+                whereClauseEntries.RemoveAt(whereClauseEntries.Count - 1);
 
             sql += groupByClause;
 
