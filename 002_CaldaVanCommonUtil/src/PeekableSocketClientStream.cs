@@ -211,6 +211,7 @@ namespace CaldaVan.CommonUtil
             ConnectError = null;
             HostAddress = null;
             Port = -1;
+            StopReading = false;
             SocketAsyncEventArgs args = new SocketAsyncEventArgs();
             args.RemoteEndPoint = endPoint;
             args.UserToken = this;
