@@ -27,6 +27,13 @@ namespace CaldaVan.CommonUtil {
         static readonly object buildLock = new object();
 
         /// <summary>
+        /// Static like the table they describe, so every instance shares them.
+        /// </summary>
+        static List<Assembly> productAssemblies;
+        static List<string> processedAssemblyNames;
+        static List<string> failedAssemblyNames;
+
+        /// <summary>
         /// Logger is used for debugging.
         /// </summary>
         public LoggerBase Logger { get; set; }
@@ -36,17 +43,17 @@ namespace CaldaVan.CommonUtil {
         /// by the same product that loaded this assembly.
         /// </summary>
         /// <remarks>List is builty by Build() function.</remarks>
-        public List<Assembly> ProductAssemblies { get; set; }
+        public List<Assembly> ProductAssemblies { get { return productAssemblies; } set { productAssemblies = value; } }
 
         /// <summary>
         /// A list of assembly names that have been processed.
         /// </summary>
-        public List<string> ProcessedAssemblyNames { get; set; }
+        public List<string> ProcessedAssemblyNames { get { return processedAssemblyNames; } set { processedAssemblyNames = value; } }
 
         /// <summary>
         /// A list of assembly names that have failed.
         /// </summary>
-        public List<string> FailedAssemblyNames { get; set; }
+        public List<string> FailedAssemblyNames { get { return failedAssemblyNames; } set { failedAssemblyNames = value; } }
 
         /// <summary>
         /// Dictionary of types indexed by message type.
@@ -96,9 +103,7 @@ namespace CaldaVan.CommonUtil {
         /// </summary>
         private void Build() {
             lock(buildLock) {
-                // A table left by an earlier instance is reused as is. The list properties of this
-                // instance then stay null, and the public BuildFromAssembly overloads would throw on
-                // them.
+                // A table left by an earlier instance is reused as is, with the lists that built it.
                 if(dictionary != null)
                     return;
 
