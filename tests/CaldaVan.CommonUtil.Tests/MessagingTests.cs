@@ -57,6 +57,7 @@ namespace CaldaVan.CommonUtil.Tests
             other.SocketConnectionLoss = (state, e) => lost[1].Set();
             try
             {
+                Assert.False(new MessageSocket("Unsupported", null).Open(null, port, SocketType.Dgram, ProtocolType.Tcp));
                 Assert.True(server.Open(null, port, SocketType.Stream, ProtocolType.Tcp));
                 Assert.True(client.Open("127.0.0.1", port, SocketType.Stream, ProtocolType.Tcp));
                 Assert.True(other.Open("127.0.0.1", port, SocketType.Stream, ProtocolType.Tcp));
@@ -134,6 +135,26 @@ namespace CaldaVan.CommonUtil.Tests
                     Assert.Empty(server.MessageStreams);
                 }
                 Assert.False(lost.TryTake(out gone, 500), "a loss reported twice");
+
+                // A client that connects again after a loss reads the new connection's data.
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                using (var again = new PeekableSocketClientStream("Again"))
+                {
+                    int listenerPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+                    Assert.True(again.Connect("127.0.0.1", listenerPort));
+                    listener.AcceptSocket().Close();
+                    Assert.True(WaitFor(() => !again.Connected));
+                    Assert.True(again.Connect("127.0.0.1", listenerPort));
+                    using (Socket peer = listener.AcceptSocket())
+                    {
+                        var read = System.Threading.Tasks.Task.Run(() => again.Read(new byte[3], 0, 3));
+                        Thread.Sleep(200);
+                        peer.Send(new byte[] { 1, 2, 3 });
+                        Assert.Equal(3, read.Result);
+                    }
+                }
+                listener.Stop();
 
                 // The client sees the server's Dispose, and still reads all written just before it.
                 Assert.True(client.Connect("127.0.0.1", port));
@@ -221,7 +242,6 @@ namespace CaldaVan.CommonUtil.Tests
         public void MessageDictionaryRejectsDuplicateAndMissingCodes()
         {
             var dictionary = new MessageDictionary();
-            if (dictionary.ProcessedAssemblyNames == null) dictionary.ProcessedAssemblyNames = new System.Collections.Generic.List<string>();
             Assert.Throws<DuplicateMessageTypeException>(() => dictionary.BuildFromAssembly(MessageAssembly(3100, 3100)));
             Assert.Throws<NoMessageTypeException>(() => dictionary.BuildFromAssembly(MessageAssembly(new short?[] { null })));
         }
